@@ -1,0 +1,6 @@
+using System.Collections;
+
+internal class RuntimeCache
+{
+	internal static Hashtable Entries;
+}

@@ -1,0 +1,6 @@
+using System.Collections;
+
+internal class StateHolder
+{
+	internal static Hashtable Items;
+}
