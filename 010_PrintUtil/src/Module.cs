@@ -18,13 +18,13 @@ static partial class Module
     [DllImport("gdi32.dll")]
     [SuppressUnmanagedCodeSecurity]
     public static extern unsafe int GetDeviceCaps(HDC__* hdc, int @param);
-    [DllImport("msvcrt.dll")]
+    [DllImport("msvcrt.dll", EntryPoint = "free")]
     [SuppressUnmanagedCodeSecurity]
     public static extern unsafe void delete(void* ptr);
     [DllImport("gdi32.dll")]
     [SuppressUnmanagedCodeSecurity]
     public static extern unsafe int StartDocW(HDC__* hdc, _DOCINFOW* docInfo);
-    [DllImport("msvcrt.dll")]
+    [DllImport("msvcrt.dll", EntryPoint = "malloc")]
     [SuppressUnmanagedCodeSecurity]
     public static extern unsafe void* @new(uint number);
     [DllImport("msvcrt.dll")]
@@ -83,7 +83,7 @@ static partial class Module
     public static extern unsafe uint wcslen(ushort* stri);
     [DllImport("msvcrt.dll")]
     [SuppressUnmanagedCodeSecurity]
-    public static extern unsafe int memcpy(void* dst, uint n, void* src);
+    public static extern unsafe void* memcpy(void* dst, void* src, uint n);
 
     public static unsafe int getMaxCopies(ushort* printer, ushort* port)
     {
