@@ -65,7 +65,7 @@ namespace Mirilix.SyneZa
                     return;
                 }
                 m_oPushbuttonPub = new PushbuttonPub();
-                if (m_oPushbuttonPub.SetNativeApp("Excel", m_oExcelApp, AddinShared.PRODUCT_CODE) != pbResult.pbErrSuccess)
+                if (m_oPushbuttonPub.SetNativeApp("Excel", m_oExcelApp, AddinShared.PRODUCT_CODE) != pbResult.pbSuccess)
                 {
                     PushbuttonPub.log.Err(null, "SetNativeApp failed!");
                 }

@@ -147,11 +147,11 @@ public class ExcelPageSetup : APageSetup
 
 			switch (m_epbPageSetupType)
 			{
-				case pbPageSetupTypeEnu.ePageSetupTypeLocal:
+				case pbPageSetupTypeEnu.pbCustomPageSetup:
 					m_bIsInitialed = GetCustomPageSetup((ExcelDocument)pNativeDoc);
 					Set("UsePageSetup", "1");
 					break;
-				case pbPageSetupTypeEnu.ePageSetupTypeGlobal:
+				case pbPageSetupTypeEnu.pbGlobalPageSetup:
 					string currentglobal = GetString("GlobalPageSetupSelected");
 
 					// default to "Global" when missing or unknown
@@ -170,7 +170,7 @@ public class ExcelPageSetup : APageSetup
 						Set("UsePageSetup", "0");
 					}
 					break;
-				case pbPageSetupTypeEnu.ePageSetupTypeNoAdjust:
+				case pbPageSetupTypeEnu.pbNativePageSetup:
 					m_bIsInitialed = GetNativePageSetup((ExcelDocument)pNativeDoc, pSheetName);
 					Set("UsePageSetup", "0");
 					break;
@@ -192,7 +192,7 @@ public class ExcelPageSetup : APageSetup
 		LoadGlobalPageSetups(pNativeDoc);
 		if (GetGlobalPageSetup(pName))
 		{
-			m_epbPageSetupType = pbPageSetupTypeEnu.ePageSetupTypeGlobal;
+			m_epbPageSetupType = pbPageSetupTypeEnu.pbGlobalPageSetup;
 			Set("UsePageSetup", "2");
 			Set("GlobalPageSetupSelected", pName);
 			UpdateSettings();
@@ -471,14 +471,14 @@ public class ExcelPageSetup : APageSetup
 
 		switch (m_epbPageSetupType)
 		{
-			case pbPageSetupTypeEnu.ePageSetupTypeLocal:
+			case pbPageSetupTypeEnu.pbCustomPageSetup:
 				success = this.SaveNativePageSetup((ExcelDocument)pNativeDoc);
 				break;
-			case pbPageSetupTypeEnu.ePageSetupTypeGlobal:
+			case pbPageSetupTypeEnu.pbGlobalPageSetup:
 				SetGlobalPageSetup(m_sCurrentPageSetup);
 				success = SaveGlobalPageSetups(pNativeDoc);
 				break;
-			case pbPageSetupTypeEnu.ePageSetupTypeNoAdjust:
+			case pbPageSetupTypeEnu.pbNativePageSetup:
 				success = true;
 				break;
 		}
@@ -915,11 +915,11 @@ public class ExcelPageSetup : APageSetup
 
 				if (whichPageSetup == "0") // no adjust
 				{
-					m_epbPageSetupType = pbPageSetupTypeEnu.ePageSetupTypeNoAdjust;
+					m_epbPageSetupType = pbPageSetupTypeEnu.pbNativePageSetup;
 				}
 				else if (whichPageSetup == "2") // global
 				{
-					m_epbPageSetupType = pbPageSetupTypeEnu.ePageSetupTypeGlobal;
+					m_epbPageSetupType = pbPageSetupTypeEnu.pbGlobalPageSetup;
 					string currentGlobal = "Global";
 					if (pPageSetups.Length > 1)
 					{
@@ -929,7 +929,7 @@ public class ExcelPageSetup : APageSetup
 				}
 				else // local
 				{
-					m_epbPageSetupType = pbPageSetupTypeEnu.ePageSetupTypeLocal;
+					m_epbPageSetupType = pbPageSetupTypeEnu.pbCustomPageSetup;
 				}
 			}
 			else
@@ -939,7 +939,7 @@ public class ExcelPageSetup : APageSetup
 		}
 		else
 		{
-			m_epbPageSetupType = pbPageSetupTypeEnu.ePageSetupTypeGlobal;
+			m_epbPageSetupType = pbPageSetupTypeEnu.pbGlobalPageSetup;
 		}
 	}
 
@@ -981,15 +981,15 @@ public class ExcelPageSetup : APageSetup
 
 			if (whichPageSetup == "0") // no adjust
 			{
-				m_epbPageSetupType = pbPageSetupTypeEnu.ePageSetupTypeNoAdjust;
+				m_epbPageSetupType = pbPageSetupTypeEnu.pbNativePageSetup;
 			}
 			else if (whichPageSetup == "2") // global
 			{
-				m_epbPageSetupType = pbPageSetupTypeEnu.ePageSetupTypeGlobal;
+				m_epbPageSetupType = pbPageSetupTypeEnu.pbGlobalPageSetup;
 			}
 			else // local
 			{
-				m_epbPageSetupType = pbPageSetupTypeEnu.ePageSetupTypeLocal;
+				m_epbPageSetupType = pbPageSetupTypeEnu.pbCustomPageSetup;
 			}
 
 			pPageSetups[0] = whichPageSetup;
@@ -1006,7 +1006,7 @@ public class ExcelPageSetup : APageSetup
 	{
 		try
 		{
-			m_epbPageSetupType = pbPageSetupTypeEnu.ePageSetupTypeLocal;
+			m_epbPageSetupType = pbPageSetupTypeEnu.pbCustomPageSetup;
 			SaveDataToPbPageSetup(pDoc, "PaperMarginBottom");
 			SaveDataToPbPageSetup(pDoc, "PaperMarginTop");
 			SaveDataToPbPageSetup(pDoc, "PaperMarginRight");

@@ -587,7 +587,7 @@ namespace Mirilix.DorvoMex
 					}
 				}
 
-				if (eError != AddToPubDocResultEnu.OK) 
+				if (eError != AddToPubDocResultEnu.pbAddToPubDocSuccessful) 
 				{
 					return eError;
 				}
@@ -597,7 +597,7 @@ namespace Mirilix.DorvoMex
 				{
 					if (m_oForm.IsAborting) 
 					{
-						return AddToPubDocResultEnu.USER_ABORT;
+						return AddToPubDocResultEnu.pbUserCancelled;
 					}
 					m_oForm.Increment(dblChunk);
 				}
@@ -836,7 +836,7 @@ namespace Mirilix.DorvoMex
 		public override PbWindowStateEnu WindowState 
 		{
 			get {
-				return PbWindowStateEnu.PB_WINDOW_NORMAL;
+				return PbWindowStateEnu.pbNorm;
 			}
 			set {
 			}

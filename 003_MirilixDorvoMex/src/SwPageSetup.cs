@@ -145,13 +145,13 @@ namespace Mirilix.DorvoMex
 				this.Set("Medias", this.m_Medias);
 				switch (this.m_epbPageSetupType)
 				{
-					case pbPageSetupTypeEnu.Custom:
+					case pbPageSetupTypeEnu.pbCustomPageSetup:
 					{
 						this.m_bIsInitialed = this.GetCustomPageSetup((SwNativeDoc)pNativeDoc);
 						this.Set("UsePageSetup", "1");
 						break;
 					}
-					case pbPageSetupTypeEnu.Global:
+					case pbPageSetupTypeEnu.pbGlobalPageSetup:
 					{
 						string globalName = this.GetString("GlobalPageSetupSelected");
 						if (globalName == null || globalName == "" || !this.ContainsGlobalPageSetup(globalName))
@@ -172,7 +172,7 @@ namespace Mirilix.DorvoMex
 							break;
 						}
 					}
-					case pbPageSetupTypeEnu.Native:
+					case pbPageSetupTypeEnu.pbNativePageSetup:
 					{
 						this.m_bIsInitialed = this.GetNativePageSetup((SwNativeDoc)pNativeDoc);
 						this.Set("UsePageSetup", "0");
@@ -207,7 +207,7 @@ namespace Mirilix.DorvoMex
 			{
 				return false;
 			}
-			this.m_epbPageSetupType = pbPageSetupTypeEnu.Global;
+			this.m_epbPageSetupType = pbPageSetupTypeEnu.pbGlobalPageSetup;
 			this.Set("UsePageSetup", "2");
 			this.Set("GlobalPageSetupSelected", pName);
 			this.UpdateSettings();
@@ -321,7 +321,7 @@ namespace Mirilix.DorvoMex
 		{
 			if (pSwNativeDoc == null)
 			{
-				this.m_epbPageSetupType = pbPageSetupTypeEnu.Global;
+				this.m_epbPageSetupType = pbPageSetupTypeEnu.pbGlobalPageSetup;
 				return;
 			}
 			string[] nativeData = pSwNativeDoc.GetNativeData("PltSel");
@@ -334,15 +334,15 @@ namespace Mirilix.DorvoMex
 			this.Set("UsePageSetup", selection);
 			if (selection == "0")
 			{
-				this.m_epbPageSetupType = pbPageSetupTypeEnu.Native;
+				this.m_epbPageSetupType = pbPageSetupTypeEnu.pbNativePageSetup;
 				return;
 			}
 			if (selection != "2")
 			{
-				this.m_epbPageSetupType = pbPageSetupTypeEnu.Custom;
+				this.m_epbPageSetupType = pbPageSetupTypeEnu.pbCustomPageSetup;
 				return;
 			}
-			this.m_epbPageSetupType = pbPageSetupTypeEnu.Global;
+			this.m_epbPageSetupType = pbPageSetupTypeEnu.pbGlobalPageSetup;
 			string globalName = "Global";
 			if ((int)nativeData.Length > 1)
 			{
@@ -362,15 +362,15 @@ namespace Mirilix.DorvoMex
 			string globalName = this.GetString("GlobalPageSetupSelected");
 			if (selection == "0")
 			{
-				this.m_epbPageSetupType = pbPageSetupTypeEnu.Native;
+				this.m_epbPageSetupType = pbPageSetupTypeEnu.pbNativePageSetup;
 			}
 			else if (selection == "2")
 			{
-				this.m_epbPageSetupType = pbPageSetupTypeEnu.Global;
+				this.m_epbPageSetupType = pbPageSetupTypeEnu.pbGlobalPageSetup;
 			}
 			else
 			{
-				this.m_epbPageSetupType = pbPageSetupTypeEnu.Custom;
+				this.m_epbPageSetupType = pbPageSetupTypeEnu.pbCustomPageSetup;
 			}
 			selectionData[0] = selection;
 			selectionData[1] = globalName;
@@ -383,18 +383,18 @@ namespace Mirilix.DorvoMex
 			this.SavePageSetupSelection((SwNativeDoc)pNativeDoc);
 			switch (this.m_epbPageSetupType)
 			{
-				case pbPageSetupTypeEnu.Custom:
+				case pbPageSetupTypeEnu.pbCustomPageSetup:
 				{
 					result = this.SaveCustomPageSetup((SwNativeDoc)pNativeDoc);
 					break;
 				}
-				case pbPageSetupTypeEnu.Global:
+				case pbPageSetupTypeEnu.pbGlobalPageSetup:
 				{
 					this.SetGlobalPageSetup(this.m_sCurrentPageSetup);
 					result = this.SaveGlobalPageSetups(pNativeDoc);
 					break;
 				}
-				case pbPageSetupTypeEnu.Native:
+				case pbPageSetupTypeEnu.pbNativePageSetup:
 				{
 					result = true;
 					break;
@@ -456,7 +456,7 @@ namespace Mirilix.DorvoMex
 			bool result;
 			try
 			{
-				this.m_epbPageSetupType = pbPageSetupTypeEnu.Custom;
+				this.m_epbPageSetupType = pbPageSetupTypeEnu.pbCustomPageSetup;
 				string[] plotData = new string[24];
 				plotData[0] = "";
 				plotData[1] = this.GetString("PaperMarginTop");
@@ -640,7 +640,7 @@ namespace Mirilix.DorvoMex
 					pWidth = num;
 					pOrientation = 2;
 				}
-				if (this.m_epbPageSetupType != pbPageSetupTypeEnu.Native)
+				if (this.m_epbPageSetupType != pbPageSetupTypeEnu.pbNativePageSetup)
 				{
 					int plotSizeType = this.GetInt("PlotSizeType");
 					switch (plotSizeType)

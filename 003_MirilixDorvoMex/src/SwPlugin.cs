@@ -225,11 +225,11 @@ namespace Mirilix.DorvoMex {
 						// Save the File to Disk
 						pbSaveAsResultEnu res = m_oDoc.SaveAs(pHwnd, this.ProductCode, sOutputFilename, m_oGlobalConversionSettings.AppName);
 
-						if (res == pbSaveAsResultEnu.USER_CANCELED)
+						if (res == pbSaveAsResultEnu.UserCancel)
 						{
 							PushbuttonPub.log.Log("", "User Cancelled");
 						}
-						else if (res == pbSaveAsResultEnu.READER_NOT_INSTALLED)
+						else if (res == pbSaveAsResultEnu.ViewerNotInstalled)
 						{
 							PushbuttonPub.log.Err(null, "Reader Not Installed", null);
 							MsgBox("MSG_ERR_READER_NOT_INSTALLED", Path.GetExtension(sOutputFilename));

@@ -171,7 +171,7 @@ namespace FTPClientApp
 					foreach (XmlNode node in list)
 					{
 						XmlNode tmpNode = node.SelectSingleNode("FileName/text()");
-						string fileName = localPath + @"\" + (tmpNode != null ? tmpNode.Value : "");
+						string fileName = localPath + @"\" + (tmpNode != null ? System.Web.HttpUtility.UrlDecode(tmpNode.Value) : "");
 
 						if ((File.Exists(fileName)) && (! hashtable.ContainsKey(fileName)))
 						{

@@ -9,7 +9,7 @@ internal class TextConstants
 	{
 	private TextConstants() {}
 
-	public static string Primary = null;
+	public static string Primary = "SOFTWARE\\Mirilix Software\\Brewery\\V45\\Batch";
 	public static string Secondary = null;
 	}
 
@@ -86,13 +86,13 @@ internal class CadDrawing
 		cXmlNode	= pXmlNode.SelectSingleNode(StringDecoder.Decode("\n65.\u001B(?;u.?\".rs"));
 		orientation	= cXmlNode == null ? "" : cXmlNode.Value;
 
-		cXmlNode	= pXmlNode.SelectSingleNode(StringDecoder.Decode("ᏃᏸℸᎼℰ℧ℷɞ636ᏪᎼ3644ᏵᎺ℧ɱ"));
+		cXmlNode	= pXmlNode.SelectSingleNode(StringDecoder.Decode("\u000A65.\u00099;6?u.?\u0022.rs"));
 		device		= cXmlNode == null ? "" : cXmlNode.Value;
 
 		cXmlNode	= pXmlNode.SelectSingleNode(StringDecoder.Decode("\n65.\t?..34=)u.?\".rs"));
 		notes		= cXmlNode == null ? "" : cXmlNode.Value;
 
-		cXmlNode	= pXmlNode.SelectSingleNode(StringDecoder.Decode("ᏑᎼ3657ℳᎼℰᎻ℧ɴᏮᎼ℧ɱ"));
+		cXmlNode	= pXmlNode.SelectSingleNode(StringDecoder.Decode("\u00099;6?\u0019/).57u.?\u0022.rs"));
 		customScale	= cXmlNode == null ? false : bool.Parse(cXmlNode.Value);
 
 		cXmlNode	= pXmlNode.SelectSingleNode(StringDecoder.Decode("\t9;6?\u0016\ru.?\".rs"));
@@ -109,7 +109,7 @@ internal class CadDrawing
 	/// <returns>Write to config file</returns>
 	public bool WriteXml(XmlTextWriter pWriter)
 	{
-		pWriter.WriteStartElement (StringDecoder.Decode("Ꭲ℞ℸℰℹ᏶℞ℸℶᎺ᎓℧"));
+		pWriter.WriteStartElement (StringDecoder.Decode("\u001E(;-34="));
 		pWriter.WriteElementString(StringDecoder.Decode("\u001C36?\u0014;7?"), GetFullPath);
 		pWriter.WriteElementString(StringDecoder.Decode("\u0016;#5/."), layout);
 		pWriter.WriteElementString(StringDecoder.Decode("\n65.\t?./*"), plotStyle);
@@ -277,7 +277,7 @@ internal class PlotJob
 		XmlNode cXmlNode;
 
 		// Get the tags...
-		cXmlNode = pXmlNode.SelectSingleNode(StringDecoder.Decode("℃8ℳᏵℰ℧ɱ"));
+		cXmlNode = pXmlNode.SelectSingleNode(StringDecoder.Decode("\u000A65.\u001C36?\u0014;7?u.?\u0022.rs"));
 		directory = System.IO.Path.GetDirectoryName(cXmlNode.Value);
 		fileName = System.IO.Path.GetFileName(cXmlNode.Value);
 		extension = System.IO.Path.GetExtension(cXmlNode.Value);
@@ -295,7 +295,7 @@ internal class PlotJob
 		drawings = new ArrayList();
 
 		XmlNodeList cXmlNodeList;
-		cXmlNodeList = pXmlNode.SelectNodes(StringDecoder.Decode("ʬ三℧ᎯᏰ֑ᏪᎼᎼᏪᎼ℧"));			
+		cXmlNodeList = pXmlNode.SelectNodes(StringDecoder.Decode("\u001E(;-34="));			
 		CadDrawing cItem;
 		foreach(XmlNode cXmlNodeO in cXmlNodeList)
 		{
@@ -555,7 +555,7 @@ internal class OutputOptions
 
 		cXmlNode	= pXmlNode.SelectSingleNode(StringDecoder.Decode("\u00165=\u00154u.?\".rs"));
 		logOn		= cXmlNode == null? false : bool.Parse(cXmlNode.Value);
-		cXmlNode	= pXmlNode.SelectSingleNode(StringDecoder.Decode("ᏪᎼ€ℳ8۪ⴏ"));
+		cXmlNode	= pXmlNode.SelectSingleNode(StringDecoder.Decode("\u00165=\u001C36?4;7?u.?\u0022.rs"));
 		logFileName	= cXmlNode == null? "" : cXmlNode.Value;
 		cXmlNode	= pXmlNode.SelectSingleNode(StringDecoder.Decode("\u0012?;>?(u.?\".rs"));
 		header		= cXmlNode == null? "" : cXmlNode.Value;

@@ -25,7 +25,7 @@ public class WordNativeDoc : ANativeDoc
 		m_clsInit = false;
 
 		m_oWordPlugin = pPlugin;
-		this.m_SelectedPageSetupType = pbPageSetupTypeEnu.pbPST_Default;
+		this.m_SelectedPageSetupType = pbPageSetupTypeEnu.pbNativePageSetup;
 		m_oWordDoc = null;
 		m_sectionBookmarks = new ArrayList();
 		m_CurrentSectionNum = -1;
@@ -268,7 +268,7 @@ public class WordNativeDoc : ANativeDoc
 
 				if (pXw != null)
 				{
-					foreach (string secName in wPageRange.PageCount)
+					foreach (string secName in wPageRange.PageNames)
 					{
 						pXw.WriteStartElement("DrawingInfo");
 						pXw.WriteStartElement("FileName");
@@ -374,7 +374,7 @@ public class WordNativeDoc : ANativeDoc
 			{
 				try
 				{
-					if (!useDefaults.Initialize(this, pbPageSetupTypeEnu.pbPST_Default))
+					if (!useDefaults.Initialize(this, pbPageSetupTypeEnu.pbNativePageSetup))
 					{
 						if( !pSilent )
 							m_oWordPlugin.ShowMessage("MSG_ERR_MODEL_PAGE_SETUP");
@@ -493,7 +493,7 @@ public class WordNativeDoc : ANativeDoc
 
 						int pRetStatus = 0;
 						PushbuttonPub.log.Debug(null, "Adding Page...");
-						pRetStatus = pubDoc.AddPage(tempPsFileName, pRange.PageWidth, pJobOptions, 0);
+						pRetStatus = pubDoc.AddPage(tempPsFileName, pRange.PageCount, pJobOptions, 0);
 
 						if (pRetStatus != 0)
 						{
@@ -754,7 +754,7 @@ public class WordNativeDoc : ANativeDoc
 							int pagenumber = Convert.ToInt32(cBookmark.Range.get_Information(Microsoft.Office.Interop.Word.WdInformation.wdActiveEndPageNumber));
 							PushbuttonPub.log.Debug(null, "Transferring Intra-Document Link: " + pagenumber);
 
-							pubDoc.AddHyperlink(curPage, wXfrm1, wYfrm1, wXfrm2, wYfrm2, pagenumber);
+							pubDoc.AddHyperLink(curPage, wXfrm1, wYfrm1, wXfrm2, wYfrm2, pagenumber);
 
 							break;
 						}
@@ -964,7 +964,7 @@ public class WordNativeDoc : ANativeDoc
 	{	
 		get
 		{
-			return PbWindowStateEnu.pbWSTATE_NORMAL;
+			return PbWindowStateEnu.pbNorm;
 		}
 		set
 		{

@@ -106,15 +106,15 @@ public class WordPageSetup : APageSetup {
          //
          switch (m_epbPageSetupType)
          {
-            case pbPageSetupTypeEnu.kDefault:
+            case pbPageSetupTypeEnu.pbNativePageSetup:
                m_bIsInitialed = ReadNativePageSetup(mapp, iSection);
                this.Set("UsePageSetup", "0");
                break;
-            case pbPageSetupTypeEnu.kCustom:
+            case pbPageSetupTypeEnu.pbCustomPageSetup:
                m_bIsInitialed = InitCustomPageSetup(mapp);
                this.Set("UsePageSetup", "1");
                break;
-            case pbPageSetupTypeEnu.kGlobal:
+            case pbPageSetupTypeEnu.pbGlobalPageSetup:
                string name = this.GetString("GlobalPageSetupSelected");
                if (name == null || name == "" || !this.ContainsGlobalPageSetup(name))
                   name = "Global";
@@ -149,7 +149,7 @@ public class WordPageSetup : APageSetup {
 
       if (base.GetGlobalPageSetup(pName))
       {
-         m_epbPageSetupType = pbPageSetupTypeEnu.kGlobal;
+         m_epbPageSetupType = pbPageSetupTypeEnu.pbGlobalPageSetup;
          this.Set("UsePageSetup", "2");
          this.Set("GlobalPageSetupSelected", pName);
          this.UpdateSettings();
@@ -205,14 +205,14 @@ public class WordPageSetup : APageSetup {
       this.UsePageSetup(mapp);
       switch (m_epbPageSetupType)
       {
-         case pbPageSetupTypeEnu.kCustom:
+         case pbPageSetupTypeEnu.pbCustomPageSetup:
             val = SaveCustomPageSetup(mapp);
             break;
-         case pbPageSetupTypeEnu.kGlobal:
+         case pbPageSetupTypeEnu.pbGlobalPageSetup:
             this.SetGlobalPageSetup(m_sCurrentPageSetup);
             val = this.SaveGlobalPageSetups(pNativeDoc);
             break;
-         case pbPageSetupTypeEnu.kDefault:
+         case pbPageSetupTypeEnu.pbNativePageSetup:
 				val = true;
             break;
       }
@@ -264,10 +264,10 @@ public class WordPageSetup : APageSetup {
             string temp = plop[0];
             this.Set("UsePageSetup", temp);
             if (temp == "0")
-               m_epbPageSetupType = pbPageSetupTypeEnu.kDefault;
+               m_epbPageSetupType = pbPageSetupTypeEnu.pbNativePageSetup;
             else if (temp == "2")
             {
-               m_epbPageSetupType = pbPageSetupTypeEnu.kGlobal;
+               m_epbPageSetupType = pbPageSetupTypeEnu.pbGlobalPageSetup;
                string name = "Global";
                if (plop.Length > 1)
                {
@@ -276,13 +276,13 @@ public class WordPageSetup : APageSetup {
                this.Set("GlobalPageSetupSelected", name);
             }
             else
-               m_epbPageSetupType = pbPageSetupTypeEnu.kCustom;
+               m_epbPageSetupType = pbPageSetupTypeEnu.pbCustomPageSetup;
          }
          else
             this.InitWithDefault();
       }
       else
-         m_epbPageSetupType = pbPageSetupTypeEnu.kGlobal;
+         m_epbPageSetupType = pbPageSetupTypeEnu.pbGlobalPageSetup;
    }
 
    private void UsePageSetup(WordNativeDoc doc)
@@ -293,11 +293,11 @@ public class WordPageSetup : APageSetup {
          string temp = this.GetString("UsePageSetup");
          string name = this.GetString("GlobalPageSetupSelected");
          if (temp == "0")
-            m_epbPageSetupType = pbPageSetupTypeEnu.kDefault;
+            m_epbPageSetupType = pbPageSetupTypeEnu.pbNativePageSetup;
          else if (temp == "2")
-            m_epbPageSetupType = pbPageSetupTypeEnu.kGlobal;
+            m_epbPageSetupType = pbPageSetupTypeEnu.pbGlobalPageSetup;
          else
-            m_epbPageSetupType = pbPageSetupTypeEnu.kCustom;
+            m_epbPageSetupType = pbPageSetupTypeEnu.pbCustomPageSetup;
          plop[0] = temp;
          plop[1] = name;
          doc.SetNativeData("PltSel", plop);
@@ -315,7 +315,7 @@ public class WordPageSetup : APageSetup {
    {
       try
       {
-         this.m_epbPageSetupType = pbPageSetupTypeEnu.kCustom;
+         this.m_epbPageSetupType = pbPageSetupTypeEnu.pbCustomPageSetup;
          string[] settings = new string[16];
          settings[0] = "";
          settings[1] = this.GetString("PaperMarginTop");
@@ -851,7 +851,7 @@ public class WordPageSetup : APageSetup {
 
     internal bool IsNativePageSizeUsed()
     {
-        if (m_epbPageSetupType == pbPageSetupTypeEnu.kDefault) return true;
+        if (m_epbPageSetupType == pbPageSetupTypeEnu.pbNativePageSetup) return true;
 
         int val = this.GetInt("PlotSizeType");
         return val == 0;

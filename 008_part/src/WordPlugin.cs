@@ -215,12 +215,12 @@ public class WordPlugin : Pdf.APlugin
 						Pdf.pbSaveAsResultEnu SaveAsResult = m_pdfDoc.SaveAs(
 						                                         pHwnd, this.ProductCode, sOutputName, m_oGlobalConversionSettings.AppName);
 
-						if (SaveAsResult == Pdf.pbSaveAsResultEnu.SAVEASRESULT_CANCELED)
+						if (SaveAsResult == Pdf.pbSaveAsResultEnu.UserCancel)
 						{
 							Pdf.PushbuttonPub.log.Log("", "User Cancelled");
 						}
 						else
-							if (SaveAsResult == Pdf.pbSaveAsResultEnu.SAVEASRESULT_READER7ORINT_NOT_INSTALLED)
+							if (SaveAsResult == Pdf.pbSaveAsResultEnu.ViewerNotInstalled)
 							{
 								Pdf.PushbuttonPub.log.Err(null, "Reader Not Installed", null);
 								this.ShowMessage("MSG_ERR_READER_NOT_INSTALLED", Path.GetExtension(sOutputName));
@@ -343,6 +343,17 @@ public class WordPlugin : Pdf.APlugin
 			AORegistry.Close();
 		}
 		return (sfullName);
+	}
+
+	//virtual from APlugin - binds Word (starts it without one) and listens to its document events
+	public override bool Initialize(object pNativeApp)
+	{
+		m_oNativeApp = dWord = (pNativeApp != null) ? (Word.Application)pNativeApp : new Word.ApplicationClass();
+		dWord.NewDocument += new Word.ApplicationEvents3_NewDocumentEventHandler(OnDocNew);
+		dWord.DocumentOpen += new Word.ApplicationEvents3_DocumentOpenEventHandler(OnDocOpen);
+		dWord.DocumentBeforeSave += new Word.ApplicationEvents3_DocumentBeforeSaveEventHandler(OnDocSave);
+		m_oGlobalConversionSettings = new WordConversionSettings();
+		return true;
 	}
 
 	//virtual from APlugin

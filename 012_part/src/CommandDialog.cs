@@ -166,12 +166,22 @@ public class CommandDialog : System.Windows.Forms.Form
 				value = "about";
 			else if (registerButton.Checked)
 				value = "register";
+			DialogResult = DialogResult.OK;
 			Close( );
 		}
 		catch (Exception x)
 		{
-			AppHost.Logger2.Err("CommandDialog.acceptButton_Click", null, x);
+			AppHost.Logger.Err("CommandDialog.acceptButton_Click", null, x);
 		}
+	}
+
+	public void Init(string command)
+	{
+		value = command;
+		brewButton.Checked = command == "brew";
+		displayButton.Checked = command == "display";
+		aboutButton.Checked = command == "about";
+		registerButton.Checked = command == "register";
 	}
 
 	private void GetHelpButton_Clicked( object sender, EventArgs e )

@@ -145,7 +145,7 @@ public class DelayMessageBox : System.Windows.Forms.Form
 		}
 		catch (Exception x)
 		{
-			AppHost.Logger2.Err("DelayMessageBox.CountDownTimer_Tick", null, x);
+			AppHost.Logger.Err("DelayMessageBox.CountDownTimer_Tick", null, x);
 		}
 	}
 

@@ -265,7 +265,7 @@ public partial class AppHost
 
 	private string arguments;
 
-	public static System.Windows.Forms.DialogResult ShowMessage(nint hwnd, string errorId)
+	public static System.Windows.Forms.DialogResult ShowMessage(System.IntPtr hwnd, string errorId)
 	{
 		System.Windows.Forms.DialogResult result = System.Windows.Forms.DialogResult.OK;
 		try
@@ -332,7 +332,7 @@ public partial class AppHost
 			string joined = "";
 			foreach (string arg in args)
 			{
-				joined += arg;
+				joined += arg + " ";
 			}
 			{
 				AppHost host = new AppHost(joined);

@@ -135,12 +135,12 @@ public partial class MicroBrewForm : System.Windows.Forms.Form, IMessageFilter
 		fileNameStatus.Text = value;
 	}
 
-	public static Session GetCurrentSession()
+	public static SessionState GetCurrentSession()
 	{
 		return currentSession;
 	}
 
-	public static void SetCurrentSession(Session value)
+	public static void SetCurrentSession(SessionState value)
 	{
 		currentSession = value;
 	}
@@ -312,7 +312,7 @@ public partial class MicroBrewForm : System.Windows.Forms.Form, IMessageFilter
 				DialogResult result = this.app.commandBox.ShowDialog(this.app);
 				if(result == DialogResult.OK)
 				{
-					command = this.app.commandBox.SelectedCommand();
+					command = this.app.commandBox.SelectedCommand;
 				}
 			}
 			catch(Exception exc)
@@ -408,7 +408,7 @@ public partial class MicroBrewForm : System.Windows.Forms.Form, IMessageFilter
 
 				if(fileType == null)
 				{
-					string col1Str = FilePrinter.JobCount();
+					string col1Str = FilePrinter.NextPrinter;
 					if (col1Str != "Printer")
 					{
 						MicroBrewForm.fileQueue.Add(new QueueItem(filename,applinkname,col1Str));
@@ -1201,7 +1201,7 @@ public partial class MicroBrewForm : System.Windows.Forms.Form, IMessageFilter
 							ImageConverter imgCon = new ImageConverter();
 							imgCon.Completed += new EventHandler(this.WaitSignal);
 							FilePrinter.Programs.Add("ImageConverter");
-							FilePrinter.NextPrinter(path);
+							FilePrinter.NextPrinter = path;
 
 							imgCon.ConvertFile(path);
 						}

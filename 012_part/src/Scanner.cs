@@ -199,7 +199,7 @@ class Tokenizer
 				RegexOptions.IgnoreCase | RegexOptions.Compiled ),
 		scanQuote = new Regex( @"^""[^""]",
 				RegexOptions.IgnoreCase | RegexOptions.Compiled ),
-		scanString = new Regex( @"^[^""= \t\r\n-+]+",
+		scanString = new Regex( @"^[^""= \t\r\n\-+]+",
 				RegexOptions.IgnoreCase | RegexOptions.Compiled ),
 		scanPWizFlag = new Regex( @"^[-+]p",
 				RegexOptions.IgnoreCase | RegexOptions.Compiled ),

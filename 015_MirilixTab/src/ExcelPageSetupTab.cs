@@ -742,13 +742,13 @@ namespace Mirilix.Tab
 			pageSetupDropDown_change();
 
 			switch (oPageSetup.GetInt(USE_PAGE_SETUP)) {
-				case ((int)pbPageSetupTypeEnu.DEFAULT):
+				case ((int)pbPageSetupTypeEnu.pbNativePageSetup):
 					comboBoxPageSetup.SelectedIndex = 0;
 					break;
-				case ((int)pbPageSetupTypeEnu.CUSTOM):
+				case ((int)pbPageSetupTypeEnu.pbCustomPageSetup):
 					comboBoxPageSetup.SelectedIndex = 1;
 					break;
-				case ((int)pbPageSetupTypeEnu.GLOBAL):
+				case ((int)pbPageSetupTypeEnu.pbGlobalPageSetup):
 					bool found = false;
 					string name = oPageSetup.GetString("GlobalPageSetupSelected");
 					for ( int i=2; i < comboBoxPageSetup.Items.Count; i++ ) {
@@ -773,14 +773,14 @@ namespace Mirilix.Tab
 				buttonManage.Enabled = globalsWritable;
 				comboBoxPageSetup.Items.Clear();
 				String nativeName = oPageSetup.NativePageSetupName;
-				comboBoxPageSetup.Items.Add(new PageSetupListItem(pbPageSetupTypeEnu.DEFAULT, nativeName, -1, false));
-				comboBoxPageSetup.Items.Add(new PageSetupListItem(pbPageSetupTypeEnu.CUSTOM, "Custom", -1, false));
+				comboBoxPageSetup.Items.Add(new PageSetupListItem(pbPageSetupTypeEnu.pbNativePageSetup, nativeName, -1, false));
+				comboBoxPageSetup.Items.Add(new PageSetupListItem(pbPageSetupTypeEnu.pbCustomPageSetup, "Custom", -1, false));
 
 				// refresh global page setup list
 				String[] names = oPageSetup.GlobalPageSetupNames;
 				oPageSetup.LoadGlobalPageSetups(m_oPlugin.GetActiveDoc());
 				for (int i = 0; i < names.Length; i++)
-					comboBoxPageSetup.Items.Add(new PageSetupListItem(pbPageSetupTypeEnu.GLOBAL, names[i], i, !globalsWritable));
+					comboBoxPageSetup.Items.Add(new PageSetupListItem(pbPageSetupTypeEnu.pbGlobalPageSetup, names[i], i, !globalsWritable));
 			}
 			catch (Exception) { }
 		}
@@ -806,7 +806,7 @@ namespace Mirilix.Tab
 				enable = false;
 
 				ANativeDoc activeDoc = m_oPlugin.GetActiveDoc();
-				activeDoc.PageSetup.Initialize(activeDoc, pbPageSetupTypeEnu.DEFAULT);
+				activeDoc.PageSetup.Initialize(activeDoc, pbPageSetupTypeEnu.pbNativePageSetup);
 
 				numericUpDownTop.Value = (decimal)(((DataHash)oPageSetup).GetDouble(PAPER_MARGIN_TOP) / 72);
 				numericUpDownBottom.Value = (decimal)(((DataHash)oPageSetup).GetDouble(PAPER_MARGIN_BOTTOM) / 72);
@@ -816,9 +816,9 @@ namespace Mirilix.Tab
 				numericUpDownFooter.Value = (decimal)(((DataHash)oPageSetup).GetDouble(PAPER_MARGIN_FOOTER) / 72);
 
 				switch (comboBoxPageSetup.SelectedIndex) {
-					case 0: activeDoc.PageSetup.Initialize(activeDoc, pbPageSetupTypeEnu.DEFAULT); break;
-					case 1: activeDoc.PageSetup.Initialize(activeDoc, pbPageSetupTypeEnu.CUSTOM); break;
-					case 2: activeDoc.PageSetup.Initialize(activeDoc, pbPageSetupTypeEnu.GLOBAL); break;
+					case 0: activeDoc.PageSetup.Initialize(activeDoc, pbPageSetupTypeEnu.pbNativePageSetup); break;
+					case 1: activeDoc.PageSetup.Initialize(activeDoc, pbPageSetupTypeEnu.pbCustomPageSetup); break;
+					case 2: activeDoc.PageSetup.Initialize(activeDoc, pbPageSetupTypeEnu.pbGlobalPageSetup); break;
 				}
 			} else {
 				enable = true;
@@ -838,8 +838,8 @@ namespace Mirilix.Tab
 
 			ANativeDoc activeDoc = m_oPlugin.GetActiveDoc();
 			switch (comboBoxPageSetup.SelectedIndex) {
-				case 0: activeDoc.PageSetup.Initialize(activeDoc, pbPageSetupTypeEnu.DEFAULT); break;
-				case 1: activeDoc.PageSetup.Initialize(activeDoc, pbPageSetupTypeEnu.CUSTOM); break;
+				case 0: activeDoc.PageSetup.Initialize(activeDoc, pbPageSetupTypeEnu.pbNativePageSetup); break;
+				case 1: activeDoc.PageSetup.Initialize(activeDoc, pbPageSetupTypeEnu.pbCustomPageSetup); break;
 				default: activeDoc.PageSetup.InitalizeGlobal(activeDoc, ((PageSetupListItem)comboBoxPageSetup.SelectedItem).Name); break;
 			}
 			OnViewGroupChange();
@@ -1042,10 +1042,10 @@ namespace Mirilix.Tab
 		{
 			// no native setup... they save their own settings
 			switch (comboBoxPageSetup.SelectedIndex) {
-				case 0: ((DataHash)oPageSetup).Set(USE_PAGE_SETUP, ((int)pbPageSetupTypeEnu.DEFAULT)); return;
-				case 1: ((DataHash)oPageSetup).Set(USE_PAGE_SETUP, ((int)pbPageSetupTypeEnu.CUSTOM)); break;
+				case 0: ((DataHash)oPageSetup).Set(USE_PAGE_SETUP, ((int)pbPageSetupTypeEnu.pbNativePageSetup)); return;
+				case 1: ((DataHash)oPageSetup).Set(USE_PAGE_SETUP, ((int)pbPageSetupTypeEnu.pbCustomPageSetup)); break;
 				default:
-					((DataHash)oPageSetup).Set(USE_PAGE_SETUP, ((int)pbPageSetupTypeEnu.GLOBAL));
+					((DataHash)oPageSetup).Set(USE_PAGE_SETUP, ((int)pbPageSetupTypeEnu.pbGlobalPageSetup));
 					((DataHash)oPageSetup).Set("GlobalPageSetupSelected", ((PageSetupListItem)comboBoxPageSetup.SelectedItem).Name);
 					break;
 			}

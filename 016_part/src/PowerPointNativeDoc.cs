@@ -398,7 +398,7 @@ public class PowerPointNativeDoc : Mirilix.SDK.ANativeDoc
 	internal AddToPubDocResultEnu PlotLayoutCore(PubDoc pPubDoc, string[] pSheets, JobOpts pJobOptions, bool pSilent, bool pPlotByView, System.Xml.XmlTextWriter pXw, string pOutFile,IProgressCallback callback)
 	{
 		
-		AddToPubDocResultEnu iRtn = AddToPubDocResultEnu.Success;
+		AddToPubDocResultEnu iRtn = AddToPubDocResultEnu.pbAddToPubDocSuccessful;
 
 		try
 		{
@@ -409,10 +409,10 @@ public class PowerPointNativeDoc : Mirilix.SDK.ANativeDoc
 
 
 
-			if (!oCurrentPageSetup.Initialize(this, pbPageSetupTypeEnu.Current))
+			if (!oCurrentPageSetup.Initialize(this, pbPageSetupTypeEnu.pbNativePageSetup))
 			{
 				// Could not initialize the current page setup
-				return iRtn = AddToPubDocResultEnu.ErrorPageSetup;
+				return iRtn = AddToPubDocResultEnu.pbNativePlotSettingsNotExist;
 			}
 
 			if (!oPageSetup.IsInitiallized || !oPageSetup.GetBool("UsePageSetup"))
@@ -465,7 +465,7 @@ public class PowerPointNativeDoc : Mirilix.SDK.ANativeDoc
 			if (callback != null)
 			{
 				callback.Increment(10d);
-				if (callback.IsAborting) return AddToPubDocResultEnu.Aborted;
+				if (callback.IsAborting) return AddToPubDocResultEnu.pbUserCancelled;
 			}
 
 
@@ -538,7 +538,7 @@ public class PowerPointNativeDoc : Mirilix.SDK.ANativeDoc
 				if (callback != null)
 				{
 					callback.SetText("Done Plotting");
-					if (callback.IsAborting) return AddToPubDocResultEnu.Aborted;
+					if (callback.IsAborting) return AddToPubDocResultEnu.pbUserCancelled;
 				}
 
 				if (iAddPageRtn != 0)
@@ -590,7 +590,7 @@ public class PowerPointNativeDoc : Mirilix.SDK.ANativeDoc
 						if (callback != null)
 						{
 							callback.Increment(20d);
-							if (callback.IsAborting) return AddToPubDocResultEnu.Aborted;
+							if (callback.IsAborting) return AddToPubDocResultEnu.pbUserCancelled;
 						}
 
 						if (bEditableOutput)
@@ -601,7 +601,7 @@ public class PowerPointNativeDoc : Mirilix.SDK.ANativeDoc
 								if (callback != null)
 								{
 									callback.SetText("Transferring Hyperlinks");
-									if (callback.IsAborting) return AddToPubDocResultEnu.Aborted;
+									if (callback.IsAborting) return AddToPubDocResultEnu.pbUserCancelled;
 								}
 								this.TransferHyperlinks(pPubDoc, (int)olSlideNums[i], 0);
 							}
@@ -612,7 +612,7 @@ public class PowerPointNativeDoc : Mirilix.SDK.ANativeDoc
 								if (callback != null)
 								{
 									callback.SetText("Transferring Bookmarks");
-									if (callback.IsAborting) return AddToPubDocResultEnu.Aborted;
+									if (callback.IsAborting) return AddToPubDocResultEnu.pbUserCancelled;
 								}
 								this.TransferBookmarks(pPubDoc, (int)olSlideNums[i], 0);
 							}
@@ -664,7 +664,7 @@ public class PowerPointNativeDoc : Mirilix.SDK.ANativeDoc
 		catch (Exception pEx)
 		{
 			PushbuttonPub.log.Err("", "", pEx);
-			return iRtn = AddToPubDocResultEnu.ErrorNativeApp;
+			return iRtn = AddToPubDocResultEnu.pbRuntimeError;
 		}
 		finally
 		{
@@ -1082,7 +1082,7 @@ public class PowerPointNativeDoc : Mirilix.SDK.ANativeDoc
 	{
 		get
 		{
-			return PbWindowStateEnu.Normal;
+			return PbWindowStateEnu.pbNorm;
 		}
 		set
 		{

@@ -9,7 +9,7 @@ using Microsoft.Office.Interop.PowerPoint;
 using Office = Microsoft.Office.Core;
 
 using Mirilix.SDK;
-using log = Mirilix.Utilities.CLogFile;
+using log = Mirilix.Utilities.Lager;
 
 public class PowerPointPageSetup : APageSetup
 {
@@ -57,12 +57,12 @@ public class PowerPointPageSetup : APageSetup
 
             switch (m_epbPageSetupType)
             {
-                case pbPageSetupTypeEnu.pbPSTypeNative:
+                case pbPageSetupTypeEnu.pbCustomPageSetup:
                     m_bIsInitialed = _initializeNative((PowerPointNativeDoc)pNativeDoc);
                     Set("UsePageSetup", "1");
                     break;
 
-                case pbPageSetupTypeEnu.pbPSTypeGlobal:
+                case pbPageSetupTypeEnu.pbGlobalPageSetup:
                     {
                         string global = GetString("GlobalPageSetupSelected");
 
@@ -85,7 +85,7 @@ public class PowerPointPageSetup : APageSetup
                     }
                     break;
 
-                case pbPageSetupTypeEnu.pbPSTypeMirilix:
+                case pbPageSetupTypeEnu.pbNativePageSetup:
                     m_bIsInitialed = _LoadDocumentPageSetup((PowerPointNativeDoc)pNativeDoc);
                     Set("UsePageSetup", "0");
                     break;
@@ -108,7 +108,7 @@ public class PowerPointPageSetup : APageSetup
 
         if (GetGlobalPageSetup(pName))
         {
-            m_epbPageSetupType = pbPageSetupTypeEnu.pbPSTypeGlobal;
+            m_epbPageSetupType = pbPageSetupTypeEnu.pbGlobalPageSetup;
             Set("UsePageSetup", "2");
             Set("GlobalPageSetupSelected", pName);
             UpdateSettings();
@@ -158,16 +158,16 @@ public class PowerPointPageSetup : APageSetup
 
         switch (m_epbPageSetupType)
         {
-            case pbPageSetupTypeEnu.pbPSTypeNative:
+            case pbPageSetupTypeEnu.pbCustomPageSetup:
                 ret = _SavePPTPageSetup((PowerPointNativeDoc)pNativeDoc);
                 break;
 
-            case pbPageSetupTypeEnu.pbPSTypeGlobal:
+            case pbPageSetupTypeEnu.pbGlobalPageSetup:
                 SetGlobalPageSetup(m_sCurrentPageSetup);
                 ret = SaveGlobalPageSetups(pNativeDoc);
                 break;
 
-            case pbPageSetupTypeEnu.pbPSTypeMirilix:
+            case pbPageSetupTypeEnu.pbNativePageSetup:
                 ret = true;
                 break;
         }
@@ -191,11 +191,11 @@ public class PowerPointPageSetup : APageSetup
 
                 if (s == "0")
                 {
-                    m_epbPageSetupType = pbPageSetupTypeEnu.pbPSTypeMirilix;
+                    m_epbPageSetupType = pbPageSetupTypeEnu.pbNativePageSetup;
                 }
                 else if (s == "2")
                 {
-                    m_epbPageSetupType = pbPageSetupTypeEnu.pbPSTypeGlobal;
+                    m_epbPageSetupType = pbPageSetupTypeEnu.pbGlobalPageSetup;
                     string scaleType = "Global";
 
                     if (pageSetNames.Length > 1)
@@ -204,7 +204,7 @@ public class PowerPointPageSetup : APageSetup
                     Set("GlobalPageSetupSelected", scaleType);
                 }
                 else
-                    m_epbPageSetupType = pbPageSetupTypeEnu.pbPSTypeNative;
+                    m_epbPageSetupType = pbPageSetupTypeEnu.pbCustomPageSetup;
             }
             else
             {
@@ -213,7 +213,7 @@ public class PowerPointPageSetup : APageSetup
         }
         else
         {
-            m_epbPageSetupType = pbPageSetupTypeEnu.pbPSTypeGlobal;
+            m_epbPageSetupType = pbPageSetupTypeEnu.pbGlobalPageSetup;
         }
     }
 
@@ -227,15 +227,15 @@ public class PowerPointPageSetup : APageSetup
 
             if (usePageSetUp == "0")
             {
-                m_epbPageSetupType = pbPageSetupTypeEnu.pbPSTypeMirilix;
+                m_epbPageSetupType = pbPageSetupTypeEnu.pbNativePageSetup;
             }
             else if (usePageSetUp == "2")
             {
-                m_epbPageSetupType = pbPageSetupTypeEnu.pbPSTypeGlobal;
+                m_epbPageSetupType = pbPageSetupTypeEnu.pbGlobalPageSetup;
             }
             else
             {
-                m_epbPageSetupType = pbPageSetupTypeEnu.pbPSTypeNative;
+                m_epbPageSetupType = pbPageSetupTypeEnu.pbCustomPageSetup;
             }
 
             pageSetNames[0] = usePageSetUp;
@@ -283,7 +283,7 @@ public class PowerPointPageSetup : APageSetup
     {
         try
         {
-            m_epbPageSetupType = pbPageSetupTypeEnu.pbPSTypeNative;
+            m_epbPageSetupType = pbPageSetupTypeEnu.pbCustomPageSetup;
 
             string[] psArray = new string[12];
             psArray[0] = "";
@@ -692,7 +692,7 @@ public class PowerPointPageSetup : APageSetup
                 width = newHeight;
             }
 
-            if (m_epbPageSetupType != pbPageSetupTypeEnu.pbPSTypeMirilix)
+            if (m_epbPageSetupType != pbPageSetupTypeEnu.pbNativePageSetup)
             {
                 int mWait = GetInt("PlotSizeType");
 

@@ -202,11 +202,11 @@ public class PowerPointPlugin : APlugin
                 this.OnSaveAsNotifyStub(m_oPDFDoc);
                 pbSaveAsResultEnu eResult = m_oPDFDoc.SaveAs(pHwnd, ProductCode, sOutputFile, m_oGlobalConversionSettings.AppName);
 
-                if (eResult == pbSaveAsResultEnu.pbSaveAsResultUserCancelled)
+                if (eResult == pbSaveAsResultEnu.UserCancel)
                 {
                     PushbuttonPub.log.Log("", "User Cancelled");
                 }
-                else if (eResult == pbSaveAsResultEnu.pbSaveAsResultReaderNotInstalled)
+                else if (eResult == pbSaveAsResultEnu.ViewerNotInstalled)
                 {
                     PushbuttonPub.log.Err(null, "Reader Not Installed", null);
                     CallMsgBox("MSG_ERR_READER_NOT_INSTALLED", Path.GetExtension(sOutputFile));

@@ -152,14 +152,14 @@ namespace Mirilix.Tab
 				buttonManage.Enabled = m_bWriteEnable;     
 				comboBoxPageSetup.Items.Clear();
 				string nativeName = m_PageSetup.NativePageSetupName;
-				comboBoxPageSetup.Items.Add(new PageSetupListItem(pbPageSetupTypeEnu.Native, nativeName, -1, false));
-				comboBoxPageSetup.Items.Add(new PageSetupListItem(pbPageSetupTypeEnu.PDF, "Custom", -1, false));
+				comboBoxPageSetup.Items.Add(new PageSetupListItem(pbPageSetupTypeEnu.pbNativePageSetup, nativeName, -1, false));
+				comboBoxPageSetup.Items.Add(new PageSetupListItem(pbPageSetupTypeEnu.pbCustomPageSetup, "Custom", -1, false));
 				string []setupNames = m_PageSetup.GlobalPageSetupNames;
 				m_PageSetup.LoadGlobalPageSetups(m_oPlugin.GetActiveDoc());
 
 				for (int i=0;i<setupNames.Length;i++)
 				{
-					comboBoxPageSetup.Items.Add(new PageSetupListItem(pbPageSetupTypeEnu.Global, setupNames[i], i, !m_bWriteEnable));
+					comboBoxPageSetup.Items.Add(new PageSetupListItem(pbPageSetupTypeEnu.pbGlobalPageSetup, setupNames[i], i, !m_bWriteEnable));
 				}
 			}
 			catch (System.Exception)
@@ -939,10 +939,10 @@ namespace Mirilix.Tab
 			switch (comboBoxPageSetup.SelectedIndex)
 			{
 				case 0:
-					doc.PageSetup.Initialize(doc, pbPageSetupTypeEnu.Native);
+					doc.PageSetup.Initialize(doc, pbPageSetupTypeEnu.pbNativePageSetup);
 					break;
 				case 1:
-					doc.PageSetup.Initialize(doc, pbPageSetupTypeEnu.PDF);
+					doc.PageSetup.Initialize(doc, pbPageSetupTypeEnu.pbCustomPageSetup);
 					break;
 				default:
 					doc.PageSetup.InitalizeGlobal(doc, ((PageSetupListItem)comboBoxPageSetup.SelectedItem).Name);

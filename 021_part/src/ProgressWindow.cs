@@ -264,7 +264,7 @@ public class ProgressWindow : System.Windows.Forms.Form
                     }
 
                     pbResult result = pb.CreateNativeApp(appName, plotLights);
-                    if(result != pbResult.pbResult_Success)
+                    if(result != pbResult.pbSuccess)
                     {
                         pb.ReleaseNativeApp();
 						nlogger.End("1");
@@ -309,7 +309,7 @@ public class ProgressWindow : System.Windows.Forms.Form
                             string[] sht = (string[])doc.FilterSheets(selFilter).ToArray(typeof(string));
 
                             AddToPubDocResultEnu publishResult = doc.PlotLayoutToPubDoc(pubDoc,sht,jobOpts.Copy(),false,false,(System.Xml.XmlTextWriter)null,(string)null);
-                            if(publishResult != AddToPubDocResultEnu.AddToPubDocResult_Success)
+                            if(publishResult != AddToPubDocResultEnu.pbAddToPubDocSuccessful)
                             {
 								nlogger.End("4");
                                 return 4;

@@ -588,13 +588,13 @@ namespace Mirilix.Tab
 				comboBoxPageSetup.Items.Clear();
 
 				string sDefaultName = m_ps.NativePageSetupName;
-				(comboBoxPageSetup.Items).Add(new PageSetupListItem(pbPageSetupTypeEnu.pbNative, sDefaultName, -1, false));
-				(comboBoxPageSetup.Items).Add(new PageSetupListItem(pbPageSetupTypeEnu.pbCustom, "Custom", -1, false));
+				(comboBoxPageSetup.Items).Add(new PageSetupListItem(pbPageSetupTypeEnu.pbNativePageSetup, sDefaultName, -1, false));
+				(comboBoxPageSetup.Items).Add(new PageSetupListItem(pbPageSetupTypeEnu.pbCustomPageSetup, "Custom", -1, false));
 
 				string[] names = m_ps.GlobalPageSetupNames;
 				m_ps.LoadGlobalPageSetups(m_oPlugin.GetActiveDoc());
 				for (int i = 0; i < names.Length; i++) 
-					(comboBoxPageSetup.Items).Add(new PageSetupListItem(pbPageSetupTypeEnu.pbGlobal, names[i],i,!m_bIsWritable));
+					(comboBoxPageSetup.Items).Add(new PageSetupListItem(pbPageSetupTypeEnu.pbGlobalPageSetup, names[i],i,!m_bIsWritable));
 
 			}
 			catch (Exception e1) {	}
@@ -913,7 +913,7 @@ namespace Mirilix.Tab
 			}
 
 			ANativeDoc doc = m_oPlugin.GetActiveDoc();
-			doc.PageSetup.Initialize(doc, pbPageSetupTypeEnu.pbNative);			
+			doc.PageSetup.Initialize(doc, pbPageSetupTypeEnu.pbNativePageSetup);			
 
 			unitHandlingUpDownTop.InternalValue = m_ps.GetDouble("PaperMarginTop");
 			unitHandlingUpDownBottom.InternalValue = m_ps.GetDouble("PaperMarginBottom"); 
@@ -923,10 +923,10 @@ namespace Mirilix.Tab
 			switch(comboBoxPageSetup.SelectedIndex)
 			{
 				case 0: 
-					doc.PageSetup.Initialize(doc, pbPageSetupTypeEnu.pbNative);
+					doc.PageSetup.Initialize(doc, pbPageSetupTypeEnu.pbNativePageSetup);
 					break;
 				case 1:
-					doc.PageSetup.Initialize(doc, pbPageSetupTypeEnu.pbCustom);
+					doc.PageSetup.Initialize(doc, pbPageSetupTypeEnu.pbCustomPageSetup);
 					break;
 				default:
 					doc.PageSetup.InitalizeGlobal(doc, ((PageSetupListItem)comboBoxPageSetup.SelectedItem).Name);
@@ -1024,10 +1024,10 @@ namespace Mirilix.Tab
 			switch(comboBoxPageSetup.SelectedIndex)
 			{
 				case 0: 
-					doc.PageSetup.Initialize(doc, pbPageSetupTypeEnu.pbNative);
+					doc.PageSetup.Initialize(doc, pbPageSetupTypeEnu.pbNativePageSetup);
 					break;
 				case 1:
-					doc.PageSetup.Initialize(doc, pbPageSetupTypeEnu.pbCustom);
+					doc.PageSetup.Initialize(doc, pbPageSetupTypeEnu.pbCustomPageSetup);
 					break;
 				default:
 					doc.PageSetup.InitalizeGlobal(doc, ((PageSetupListItem)comboBoxPageSetup.SelectedItem).Name);

@@ -1,0 +1,9 @@
+namespace Mirilix.SDK
+{
+	public enum BBFileAccessEnum
+	{
+		NoAccess,
+		ReadOnly,
+		FullControl
+	}
+}

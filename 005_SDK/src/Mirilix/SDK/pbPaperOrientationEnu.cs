@@ -1,0 +1,11 @@
+namespace Mirilix.SDK
+{
+	/// <summary>
+	/// Paper orientation of a page setup (value "PageOrientation").
+	/// </summary>
+	public enum pbPaperOrientationEnu
+	{
+		pbPoPortrait	= 0,
+		pbPoLandscape	= 1
+	}
+}

@@ -1,0 +1,16 @@
+/// <summary>
+/// The accepting half of the e-mail settings dialog: OK takes over the entered values.
+/// </summary>
+internal partial class ServerSettingsForm
+{
+	private void OnOkClick(object sender, System.EventArgs e)
+	{
+		this.mode = (ListSelection)this.modeComboBox.SelectedIndex;
+		this.host = this.hostTextBox.Text;
+		this.title = this.titleTextBox.Text;
+		this.port = (this.portTextBox.Text.Length > 0) ? int.Parse(this.portTextBox.Text) : 0;
+		this.useCredentials = this.useCredentialsCheckBox.Checked;
+		this.userName = this.userNameTextBox.Text;
+		this.password = this.passwordTextBox.Text;
+	}
+}
