@@ -59,6 +59,7 @@ namespace Mirilix.SDK.Batch
 			ANativeDoc doc					= null;
 			PubDoc pubDoc					= null;
 			int errors						= 0;
+			string failedFile				= null;
 
 			summary.Reset();
 			progress.ShowCommands(m_oCommands);
@@ -76,21 +77,33 @@ namespace Mirilix.SDK.Batch
 						break;
 					}
 
-					command.CommandState = BatchCommandState.CMD_PROCESSING;
-					progress.UpdateCommand(command);
-					try
+					if (command.FileName == failedFile)
 					{
-						Execute(command, settings, ref doc, ref pubDoc);
+						// the file's earlier step failed: skip the rest of its steps
+						command.CommandState = BatchCommandState.CMD_CANCEL;
+						command.ErrorMessage = "Warning: skipped";
 					}
-					catch (Exception ex)
+					else
 					{
-						PushbuttonPub.log.Err("Mirilix.SDK.Batch.BatchCommandManager.Run()", command.ToString(), ex);
-						command.CommandState = BatchCommandState.CMD_ERROR;
-						command.ErrorMessage = "Error: " + ex.Message;
+						command.CommandState = BatchCommandState.CMD_PROCESSING;
+						progress.UpdateCommand(command);
+						try
+						{
+							Execute(command, settings, ref doc, ref pubDoc);
+						}
+						catch (Exception ex)
+						{
+							PushbuttonPub.log.Err("Mirilix.SDK.Batch.BatchCommandManager.Run()", command.ToString(), ex);
+							command.CommandState = BatchCommandState.CMD_ERROR;
+							command.ErrorMessage = "Error: " + ex.Message;
+						}
 					}
 
 					if (command.CommandState == BatchCommandState.CMD_ERROR)
+					{
 						errors++;
+						failedFile = command.FileName;
+					}
 					progress.UpdateCommand(command);
 					m_oCommands.Dequeue();
 					progress.RemoveFirstCommand();
