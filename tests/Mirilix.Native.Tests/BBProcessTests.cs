@@ -19,7 +19,9 @@ public class BBProcessTests
     {
         using (Process sleep = Process.Start(new ProcessStartInfo("sleep", "60") { UseShellExecute = false }))
         {
-            BBProcess found = Array.Find(BBProcess.GetProcessesByName("SLEEP"), p => p.Id == sleep.Id);
+            BBProcess found = null;
+            for (int i = 0; i < 100 && found == null; i++, System.Threading.Thread.Sleep(50))   // until the child has exec'd
+                found = Array.Find(BBProcess.GetProcessesByName("SLEEP"), p => p.Id == sleep.Id);
 
             found.Kill();
 

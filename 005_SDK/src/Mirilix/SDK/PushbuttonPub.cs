@@ -5,6 +5,7 @@ using System.IO;
 using System.Reflection;
 using System.Windows.Forms;
 using Microsoft.Win32;
+using Mirilix.SDK.GUI;
 using Mirilix.Stubs;
 using Mirilix.Utilities;
 using Mirilix.Utilities.GUI;
@@ -12,7 +13,7 @@ using Mirilix.Utilities.GUI;
 namespace Mirilix.SDK
 {
 	/// <summary>
-	/// The SDK façade. Static part: the services every plug-in and tab shares (log, messages, help,
+	/// The SDK facade. Static part: the services every plug-in and tab shares (log, messages, help,
 	/// registration, version, the PDF printer's page size). Instance part: the binding to one native
 	/// application through the plug-in registered for it.
 	/// </summary>
@@ -381,62 +382,25 @@ namespace Mirilix.SDK
 		}
 
 		/// <summary>
-		/// Shows the installed tab of that caption alone, with OK and Cancel.
+		/// Shows the settings dialog with the installed tab of that caption alone.
 		/// </summary>
 		public void ShowSingleTab(int pHwnd, string pTabName)
 		{
-			APlugin plugin = m_oPub.Plugin;
-			if (plugin == null)
+			if (m_oPub.Plugin != null)
 			{
-				return;
+				SettingsDialog.ShowSettings(m_oPub.Plugin, pHwnd, pTabName);
 			}
-			foreach (ATabin tab in plugin.Tabs)
+		}
+
+		/// <summary>
+		/// Shows the settings dialog with all tabs installed for the plug-in's application.
+		/// </summary>
+		public void ShowSettings(int pHwnd)
+		{
+			if (m_oPub.Plugin != null)
 			{
-				if (tab.Caption == pTabName)
-				{
-					using (Form dlg = new Form())
-					{
-						Button ok = new Button();
-						Button cancel = new Button();
-						ok.Text = "OK";
-						cancel.Text = "Cancel";
-						ok.DialogResult = DialogResult.OK;
-						cancel.DialogResult = DialogResult.Cancel;
-						FlowLayoutPanel buttons = new FlowLayoutPanel();
-						buttons.FlowDirection = FlowDirection.RightToLeft;
-						buttons.Dock = DockStyle.Bottom;
-						buttons.Height = ok.Height + 12;
-						buttons.Controls.Add(cancel);
-						buttons.Controls.Add(ok);
-
-						dlg.Text = PushbuttonPub.APP_NAME + " - " + tab.Caption;
-						dlg.FormBorderStyle = FormBorderStyle.FixedDialog;
-						dlg.MinimizeBox = false;
-						dlg.MaximizeBox = false;
-						dlg.StartPosition = FormStartPosition.CenterParent;
-						dlg.AcceptButton = ok;
-						dlg.CancelButton = cancel;
-						dlg.ClientSize = new System.Drawing.Size(tab.Width, tab.Height + buttons.Height);
-						tab.Dock = DockStyle.Fill;
-						dlg.Controls.Add(tab);
-						dlg.Controls.Add(buttons);
-
-						tab.LoadSettings();
-						IWin32Window owner = pHwnd == 0 ? null : new WinWrapper(new IntPtr(pHwnd));
-						if (dlg.ShowDialog(owner) == DialogResult.OK)
-						{
-							tab.OnOk(this, EventArgs.Empty);
-						}
-						else
-						{
-							tab.OnCancel(this, EventArgs.Empty);
-						}
-						dlg.Controls.Remove(tab);
-					}
-					return;
-				}
+				SettingsDialog.ShowSettings(m_oPub.Plugin, pHwnd, null);
 			}
-			PushbuttonPub.log.Warn("PbGUI.ShowSingleTab", "No tab \"" + pTabName + "\" is installed");
 		}
 	}
 }

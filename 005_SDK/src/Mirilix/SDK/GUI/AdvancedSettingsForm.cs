@@ -10,6 +10,9 @@ namespace Mirilix.SDK.GUI
 	/// </summary>
 	public class AdvancedSettingsForm : Form
 	{
+		// the resolution entry stored as "-1" (the printer's own)
+		private const string	DEFAULT_RESOLUTION = "[Default]";
+
 		private DataHash		m_oSettings;
 		private CheckBox		checkBoxDraft;
 		private CheckBox		checkBoxLineMerge;
@@ -32,8 +35,14 @@ namespace Mirilix.SDK.GUI
 			checkBoxLineMerge.Checked		= m_oSettings.GetBool("LineMergeOn");
 			comboBoxBlendMode.SelectedIndex	= Math.Max(0, Math.Min(comboBoxBlendMode.Items.Count - 1, m_oSettings.GetInt("LineMergeBlendMode")));
 			numericAlpha.Value				= (decimal)Math.Max(0.0, Math.Min(1.0, m_oSettings.GetDouble("LineMergeAlpha")));
+			if (m_oSettings.Get("ImageResolutionList") is System.Collections.ArrayList)
+			{
+				comboBoxResolution.Items.Clear();
+				foreach (string res in (System.Collections.ArrayList)m_oSettings.Get("ImageResolutionList"))
+					comboBoxResolution.Items.Add(res);
+			}
 			string dpi						= m_oSettings.GetString("ImageResDPI");
-			comboBoxResolution.Text			= (dpi == null || dpi == "-1") ? "Auto" : dpi;
+			comboBoxResolution.Text			= (dpi == null || dpi == "-1") ? DEFAULT_RESOLUTION : dpi;
 			comboBoxCompression.SelectedIndex = Math.Max(0, Math.Min(comboBoxCompression.Items.Count - 1, m_oSettings.GetInt("ImageCompType")));
 			numericJpegQuality.Value		= Math.Max(0, Math.Min(100, m_oSettings.GetInt("ImageJpegQuality")));
 			checkBoxAliasText.Checked		= m_oSettings.GetBool("ImageAliasText");
@@ -84,7 +93,7 @@ namespace Mirilix.SDK.GUI
 			labelResolution.Location = new System.Drawing.Point(16, 144);
 			labelResolution.Size = new System.Drawing.Size(136, 20);
 			labelResolution.Text = "Image resolution:";
-			this.comboBoxResolution.Items.AddRange(new object[] { "72", "150", "300", "600", "1200", "Auto" });
+			this.comboBoxResolution.Items.AddRange(new object[] { "72", "150", "300", "600", "1200", DEFAULT_RESOLUTION });
 			this.comboBoxResolution.Location = new System.Drawing.Point(160, 140);
 			this.comboBoxResolution.Size = new System.Drawing.Size(150, 25);
 			labelCompression.Location = new System.Drawing.Point(16, 176);
@@ -137,7 +146,7 @@ namespace Mirilix.SDK.GUI
 			m_oSettings.SetString("LineMergeOn", checkBoxLineMerge.Checked);
 			m_oSettings.Set("LineMergeBlendMode", comboBoxBlendMode.SelectedIndex);
 			m_oSettings.Set("LineMergeAlpha", (double)numericAlpha.Value);
-			m_oSettings.SetString("ImageResDPI", comboBoxResolution.Text == "Auto" ? "-1" : comboBoxResolution.Text);
+			m_oSettings.SetString("ImageResDPI", comboBoxResolution.Text == DEFAULT_RESOLUTION ? "-1" : comboBoxResolution.Text);
 			m_oSettings.Set("ImageCompType", comboBoxCompression.SelectedIndex);
 			m_oSettings.Set("ImageJpegQuality", (int)numericJpegQuality.Value);
 			m_oSettings.SetString("ImageAliasText", checkBoxAliasText.Checked);

@@ -1,0 +1,119 @@
+using System;
+using System.Collections;
+using System.IO;
+using System.Windows.Forms;
+using System.Xml;
+using Microsoft.Win32;
+using Mirilix.SDK;
+using Mirilix.SDK.Batch;
+using Xunit;
+
+public class BatchTests : IDisposable
+{
+	const string APP = "SdkBatchTest";
+
+	// a native application whose documents are existing files, one page each
+	public class TestPlugin : APlugin
+	{
+		public TestPlugin(int pProductCode) : base(pProductCode)
+		{
+			TestSettings s = new TestSettings();
+			s.Initialize(APP + ".plugin");
+			m_oGlobalConversionSettings = s;
+		}
+
+		public override bool Initialize(object pNativeApp) { return true; }
+		public override ArrayList BatchSupportedWhatToPlot { get { return new ArrayList(new string[] { "All Pages" }); } }
+		public override string PageDescriptor { get { return "Page"; } }
+		protected override ANativeDoc CreateNativeDoc() { return new TestDoc(this); }
+	}
+
+	public class TestSettings : AConversionSettings
+	{
+	}
+
+	public class TestDoc : ANativeDoc
+	{
+		public TestDoc(APlugin pPlugin) : base(pPlugin) { }
+
+		public override bool OpenDoc(ref object pNativeApp, string pFileName) { return File.Exists(pFileName); }
+		public override bool CloseDoc(bool pSave) { return true; }
+		public override ArrayList FilterSheets(string pFilter) { return new ArrayList(new string[] { "1" }); }
+
+		public override AddToPubDocResultEnu PlotLayoutToPubDoc(PubDoc pDoc, string[] pSheets, JobOpts pJobOpts, bool pSilent,
+			bool pPlotByView, XmlTextWriter pXw, string pOutFile)
+		{
+			string ps = pDoc.GetTempPsFileName() + ".ps";
+			File.WriteAllText(ps, "%!PS\n/Helvetica findfont 24 scalefont setfont 72 700 moveto (Batch) show showpage\n");
+			pDoc.AddPage(ps, 1, pJobOpts, 0);
+			return AddToPubDocResultEnu.pbAddToPubDocSuccessful;
+		}
+	}
+
+	private readonly string m_Dir = Path.Combine(Path.GetTempPath(), "sdkbatch" + Guid.NewGuid().ToString("N"));
+
+	public BatchTests()
+	{
+		Directory.CreateDirectory(m_Dir);
+		RegistryKey plugin = Registry.LocalMachine.CreateSubKey(PushbuttonPub.REG_KEY_PLUGINS + "\\" + APP);
+		plugin.SetValue("Plugin", typeof(TestPlugin).FullName + ", " + typeof(TestPlugin).Assembly.Location);
+		plugin.Close();
+		RegistryKey batch = Registry.CurrentUser.CreateSubKey(TextConstants.Primary);
+		batch.SetValue("ShowBatchComplete", "0");
+		batch.Close();
+	}
+
+	public void Dispose()
+	{
+		Registry.LocalMachine.DeleteSubKeyTree(PushbuttonPub.REG_KEY_PLUGINS + "\\" + APP, false);
+		Registry.CurrentUser.DeleteSubKeyTree(TextConstants.Primary, false);
+		Directory.Delete(m_Dir, true);
+	}
+
+	[Fact]
+	public void BatchConvertsEachFileAndSkipsTheRestOfAFileThatFails()
+	{
+		PushbuttonPub pub = new PushbuttonPub();
+		Assert.Equal(pbResult.pbSuccess, pub.CreateNativeApp(APP, 0));
+		string good = Path.Combine(m_Dir, "good.txt");
+		File.WriteAllText(good, "x");
+
+		BatchCommandManager manager = new BatchCommandManager(pub);
+		manager.AddFile(Path.Combine(m_Dir, "missing.txt"));
+		manager.AddFile(good);
+		int errors = manager.Run(null);
+
+		Assert.Equal(1, errors);
+		Assert.True(File.Exists(Path.Combine(m_Dir, "good.pdf")));
+		Assert.False(File.Exists(Path.Combine(m_Dir, "missing.pdf")));
+	}
+
+	[Fact]
+	public void BatchOptionsShowTheStoredSettingsAndOkStoresTheChanges()
+	{
+		PushbuttonPub pub = new PushbuttonPub();
+		pub.CreateNativeApp(APP, 0);
+		BatchCommandManager manager = new BatchCommandManager(pub);
+		bool shownUnchecked = false;
+		Timer timer = new Timer();
+		timer.Interval = 100;
+		timer.Tick += delegate
+		{
+			Form form = Application.OpenForms["BatchOptionsForm"];
+			if (form == null)
+				return;
+			timer.Stop();
+			CheckBox showComplete = (CheckBox)form.Controls.Find("checkBoxShowComplete", true)[0];
+			shownUnchecked = !showComplete.Checked;
+			showComplete.Checked = true;
+			((Button)form.AcceptButton).PerformClick();
+		};
+		timer.Start();
+
+		Assert.True(manager.ShowOptions(null));
+		Assert.True(shownUnchecked);
+		RegistryKey batch = Registry.CurrentUser.OpenSubKey(TextConstants.Primary);
+		Assert.Equal("1", batch.GetValue("ShowBatchComplete"));
+		batch.Close();
+	}
+}
