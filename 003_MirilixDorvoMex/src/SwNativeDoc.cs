@@ -142,7 +142,7 @@ namespace Mirilix.DorvoMex
 					m_oSwDoc.Save3(1, ref lngError, ref lngWarn);
 				}
 
-				return ((SwPlugin)m_oPlugin).RemoveDoc(m_oSwDoc.GetTitle(), pSave);
+				return ((SwPlugin)m_oPlugin).CloseDoc(m_oSwDoc.GetTitle(), pSave);
 			}
 			catch (Exception e)
 			{
@@ -630,7 +630,7 @@ namespace Mirilix.DorvoMex
 		/// <param name="pubDoc"></param>
 		void AddFileProperties(PubDoc pubDoc) {
 			// Read the "EnableFileProperties" setting in the "SwFileProperties" section of the registry.
-			bool isActive = true;
+			bool isActive = false;
 			RegistryKey myRegKey;
 			try
 			{
@@ -1191,7 +1191,7 @@ namespace Mirilix.DorvoMex
 		/// <returns></returns>
 		public bool DestroyDoc() 
 		{
-			return ((SwPlugin)m_oPlugin).DestroyDoc(this);
+			return ((SwPlugin)m_oPlugin).PlugSwNativeDocDestroyed(this);
 		}
 
 		/// <summary>

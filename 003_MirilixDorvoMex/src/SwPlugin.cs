@@ -471,7 +471,7 @@ namespace Mirilix.DorvoMex {
 						}
 					}
 
-					Type swAppType = Type.GetTypeFromProgID("SldWorks.Application");
+					Type swAppType = typeof(SldWorksClass);	// the coclass of ProgID "SldWorks.Application"
 					m_oObject = Activator.CreateInstance(swAppType);
 					m_oSw = (ISldWorks) m_oObject;
 					m_oSwApp = (SldWorks) m_oSw;
@@ -480,6 +480,7 @@ namespace Mirilix.DorvoMex {
 				}
 				m_oGlobalConversionSettings = new SwConversionSettings();
 				this.LoadSettings();
+				AttachEventHandlers();
 
 				ModelDoc2 d = (ModelDoc2) m_oSw.GetFirstDocument();
 				while (d != null)
@@ -760,6 +761,7 @@ namespace Mirilix.DorvoMex {
 					}
 					m_oNativeDocs.Clear();
 					//----------------------------
+					DetachEventHandlers();
 					m_oSw = null;
 					m_oSwApp = null;
 				}

@@ -229,7 +229,7 @@ namespace Mirilix.Tab
 				
 				case BookmarkType.LinkToFile:
 				{
-					pPubDoc.AddLinkToFileBookmark(m_Title, TextColor, Style, m_Page, FileName);
+					pPubDoc.AddLinkToFileBookmark(m_Title, GetNodeCount(false), TextColor, Style, m_Page, FileName);
 					break;
 				}
 

@@ -29,7 +29,7 @@ namespace Mirilix.BelnoTia
                 // if we should uninstall, remove the buttons then return
                 if (Uninstall())
                 {
-                    RemoveAll(HostAppEnum.POWERPOINT);
+                    RemoveAll(HostAppEnum.hePowerPoint);
                     return;
                 }
 

@@ -103,7 +103,7 @@ public class PowerPointNativeDoc : Mirilix.SDK.ANativeDoc
 			{
 				foreach (Microsoft.Office.Interop.PowerPoint.Slide oSlide in m_oPPTDoc.Slides)
 				{
-					if( oSlide.Name == value)
+					if( "Slide " + oSlide.SlideIndex == value)
 					{
 						oSlide.Select();
 					}
@@ -634,12 +634,12 @@ public class PowerPointNativeDoc : Mirilix.SDK.ANativeDoc
 						// Issue warning about annots?
 						try
 						{
-							if (PptConversionSettings.ReadRegistry("ShowAnnotationWarning", "") == "" &&
+							if (PptConversionSettings.RegRead("ShowAnnotationWarning", "") == "" &&
 								pSilent == false)
 							{
 								if (((PowerPointPlugin)m_oPlugin).Msg("MSG_WARN_NOT_PROCESS_ANNOTATIONS") == DialogResult.No)
 								{
-									PptConversionSettings.WriteRegistry("ShowAnnotationWarning", "0");
+									PptConversionSettings.RegWrite("ShowAnnotationWarning", "0");
 								}
 							}
 						}

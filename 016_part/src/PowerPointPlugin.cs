@@ -17,7 +17,7 @@ using Microsoft.Office.Interop.PowerPoint;
 using System.Text;
 using Microsoft.Win32;
 
-public class PowerPointPlugin : APlugin
+public class PowerPointPlugin : APlugin, EApplication
 {
 	[DllImport("user32.dll", SetLastError = true)]
 	static extern int GetWindowThreadProcessId(IntPtr hWnd, ref int pProcessId);
@@ -73,6 +73,22 @@ public class PowerPointPlugin : APlugin
 	public Microsoft.Office.Interop.PowerPoint.Application App
 	{
 		get { return m_oPPT; }
+	}
+
+	public Microsoft.Office.Interop.PowerPoint.Application GetPPTApp()
+	{
+		return m_oPPT;
+	}
+
+	// while the plug-in opens a presentation itself, the open event leaves it alone
+	public void LaunchPPTVisible(bool pVisible)
+	{
+		m_bVisible = pVisible;
+	}
+
+	public DialogResult Msg(string sText)
+	{
+		return CallMsgBox(sText);
 	}
 
 	public override ArrayList BatchSupportedWhatToPlot

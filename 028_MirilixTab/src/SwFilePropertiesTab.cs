@@ -70,7 +70,7 @@ namespace Mirilix.Tab
 				RegistryKey key			= Microsoft.Win32.Registry.CurrentUser.CreateSubKey( "Software\\Mirilix Software\\Pushbutton PDF\\SwFileProperties" );
 				if( key != null )
 				{
-					m_bPropertyTab_Enabled				= Boolean.Parse( (string)key.GetValue( "EnableFileProperties", "" ) );				
+					m_bPropertyTab_Enabled				= Boolean.Parse( (string)key.GetValue( "EnableFileProperties", "False" ) );				
 					defaultTemplateLocation			= (string)key.GetValue( "DefaultTemplate", "" );
 					drawingTemplateLocation			= (string)key.GetValue( "DrawingTemplate", "" );
 					partTemplateLocation			= (string)key.GetValue( "PartTemplate", "" );

@@ -101,9 +101,9 @@ namespace Mirilix.SDK
 			AddBookmark(pTitle, pChildCount, pColor, pStyle, "/Action << /Subtype /URI /URI " + PdfString(pUrl) + " >>");
 		}
 
-		public void AddLinkToFileBookmark(string pTitle, int pColor, int pStyle, int pPage, string pFile)
+		public void AddLinkToFileBookmark(string pTitle, int pChildCount, int pColor, int pStyle, int pPage, string pFile)
 		{
-			AddBookmark(pTitle, 0, pColor, pStyle, "/Action /Launch /File " + PdfString(pFile));
+			AddBookmark(pTitle, pChildCount, pColor, pStyle, "/Action /Launch /File " + PdfString(pFile));
 		}
 
 		public void AddSnapshotViewBookmark(string pTitle, int pChildCount, int pColor, int pStyle, int pPage,

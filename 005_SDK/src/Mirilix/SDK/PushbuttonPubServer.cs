@@ -120,7 +120,7 @@ namespace Mirilix.SDK
 				catch(RemotingException){}	// raised when register the occupied channel
 
 				// Send PushbuttonPub object
-				PushbuttonPubServer appComm = (PushbuttonPubServer) Activator.GetObject(typeof(Mirilix.SDK.PushbuttonPubServer), url + "PushbuttonPubServer");
+				PushbuttonPubServer appComm = (PushbuttonPubServer) Activator.GetObject(typeof(Mirilix.SDK.PushbuttonPubServer), url + "/PushbuttonPubServer");
 				appComm.SharePub(pPub, appName);
 			} catch (Exception ex) {PushbuttonPub.log.Err("", null, ex);}
 		}

@@ -1,0 +1,145 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
+using Microsoft.Win32;
+using Mirilix.SDK;
+using Xunit;
+
+// The SDK façade (PushbuttonPub) and the batch exporter (021, PluginProcess.exe) with the Word plug-in (008).
+public class FacadeTests : IDisposable
+{
+	// registered by these tests only, so that they leave the "Word" registration of the installer alone
+	private const string APP = "FacadeTestWord";
+	private readonly string m_sDir;
+
+	public FacadeTests()
+	{
+		m_sDir = Path.Combine(Path.GetTempPath(), "facade-tests-" + Guid.NewGuid().ToString("N"));
+		Directory.CreateDirectory(m_sDir);
+		Environment.SetEnvironmentVariable("MIRILIX_PRINTER_DIR", Path.Combine(m_sDir, "printer"));
+		RegistryKey key = Registry.LocalMachine.CreateSubKey(PushbuttonPub.REG_KEY_PLUGINS + "\\" + APP);
+		key.SetValue("Plugin", "WordPlugin, Mirilix.BbWordPlus");
+		key.Close();
+	}
+
+	public void Dispose()
+	{
+		Registry.LocalMachine.DeleteSubKeyTree(PushbuttonPub.REG_KEY_PLUGINS + "\\" + APP, false);
+		try { Directory.Delete(m_sDir, true); } catch (Exception) { }
+	}
+
+	private string Write(string name, params string[] lines)
+	{
+		string file = Path.Combine(m_sDir, name);
+		File.WriteAllLines(file, lines);
+		return file;
+	}
+
+	// Runs PluginProcess.exe as its own process (as README says) and returns its exit code
+	private static int Export(params string[] args)
+	{
+		string exe = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "PluginProcess.exe");
+		ProcessStartInfo psi = new ProcessStartInfo("mono", "\"" + exe + "\" " + string.Join(" ", args.Select(a => "\"" + a + "\"")));
+		psi.UseShellExecute = false;
+		psi.EnvironmentVariables["MONO_IOMAP"] = "all";
+		using (Process p = Process.Start(psi))
+		{
+			Assert.True(p.WaitForExit(120000), "PluginProcess did not end");
+			return (sbyte)p.ExitCode;
+		}
+	}
+
+	[Fact]
+	public void Exporter_SavesEachInputAsThePdfOnItsNextLine()
+	{
+		string doc1 = Write("One.doc", "# First", "Text of the first document.");
+		string doc2 = Write("Two.doc", "# Second", "Page one.", "---", "Page two.");
+		string pdf1 = Path.Combine(m_sDir, "out1.pdf");
+		string pdf2 = Path.Combine(m_sDir, "out2.pdf");
+		string pairs = Write("pairs.txt", doc1, pdf1, doc2, pdf2);
+
+		Assert.Equal(0, Export(APP, "Microsoft Word", "204", pairs));
+
+		Assert.StartsWith("%PDF", File.ReadAllText(pdf1));
+		Assert.StartsWith("%PDF", File.ReadAllText(pdf2));
+	}
+
+	[Fact]
+	public void Exporter_BadArgumentsOrMissingPairsFile_ExitsMinusOne()
+	{
+		string pairs = Write("pairs.txt", "a.doc", "a.pdf");
+
+		Assert.Equal(-1, Export(APP, "Microsoft Word", "204"));
+		Assert.Equal(-1, Export(APP, "Microsoft Word", "lights", pairs));
+		Assert.Equal(-1, Export(APP, "Microsoft Word", "204", Path.Combine(m_sDir, "missing.txt")));
+	}
+
+	[Fact]
+	public void Exporter_UnknownApplication_ExitsOne()
+	{
+		string pairs = Write("pairs.txt", Write("One.doc", "Text."), Path.Combine(m_sDir, "one.pdf"));
+
+		Assert.Equal(1, Export("NoSuchApplication", "Nothing", "204", pairs));
+	}
+
+	[Fact]
+	public void Exporter_InputThatCannotBeOpened_ExitsTwo()
+	{
+		string pairs = Write("pairs.txt", Path.Combine(m_sDir, "missing.doc"), Path.Combine(m_sDir, "missing.pdf"));
+
+		Assert.Equal(2, Export(APP, "Microsoft Word", "204", pairs));
+	}
+
+	[Fact]
+	public void PluginLookup_ByAppNameInAnyCase_UnknownAppHasNone()
+	{
+		PushbuttonPub pub = new PushbuttonPub();
+
+		Assert.True(pub.IsPluginInstalled(APP.ToUpper()));
+		Assert.False(pub.IsPluginInstalled("NoSuchApplication"));
+		Assert.Equal(pbResult.pbNativeAppTypeUnknown, pub.CreateNativeApp("NoSuchApplication", 204));
+		Assert.Null(pub.Plugin);
+
+		Assert.Equal(pbResult.pbSuccess, pub.CreateNativeApp(APP.ToLower(), 204));
+		Assert.Equal("WordPlugin", pub.Plugin.GetType().Name);
+		Assert.Equal(204, pub.Plugin.ProductCode);
+		pub.Plugin.QuitApp();
+		pub.ReleaseNativeApp();
+		Assert.Null(pub.Plugin);
+	}
+
+	[Fact]
+	public void ShowRegister_WithNoRegistration_TellsTheUserAndRefuses()
+	{
+		List<string> messages = new List<string>();
+		Timer timer = new Timer();
+		timer.Interval = 200;
+		timer.Tick += delegate
+		{
+			foreach (Form f in new List<Form>(Application.OpenForms.Cast<Form>()))
+			{
+				FieldInfo text = f.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance);
+				messages.Add(text != null ? (string)text.GetValue(f) : f.Text);
+				f.Close();
+			}
+		};
+		timer.Start();
+		bool registered;
+		try
+		{
+			registered = PushbuttonPub.ShowRegister(0, 204);
+		}
+		finally
+		{
+			timer.Stop();
+		}
+
+		Assert.False(registered);
+		Assert.Single(messages);
+		Assert.StartsWith("This copy of Pushbutton PDF is not registered (product code 204).", messages[0]);
+	}
+}

@@ -1,0 +1,140 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Diagnostics;
+using System.IO;
+using System.Reflection;
+using System.Windows.Forms;
+using Xunit;
+
+// The Word add-in (018) and plug-in (008) in the stand-in Word, through the host runner (stubs/OfficeHost).
+public class WordTests : IDisposable
+{
+	private const string ADDIN = "Mirilix.BbWordPlus.BbWordPlusAddin, Mirilix.BbWordPlus";
+	private readonly string m_sDir;
+
+	public WordTests()
+	{
+		m_sDir = Path.Combine(Path.GetTempPath(), "office-tests-" + Guid.NewGuid().ToString("N"));
+		Directory.CreateDirectory(m_sDir);
+		Environment.SetEnvironmentVariable("MIRILIX_PRINTER_DIR", Path.Combine(m_sDir, "printer"));
+		Assert.Equal(0, Runner("--register", "Word", "WordPlugin, Mirilix.BbWordPlus"));
+	}
+
+	public void Dispose()
+	{
+		try { Directory.Delete(m_sDir, true); } catch (Exception) { }
+	}
+
+	private static int Runner(params string[] args)
+	{
+		MethodInfo main = Assembly.Load("OfficeHost").GetType("OfficeHost").GetMethod("Main", BindingFlags.NonPublic | BindingFlags.Static);
+		return (int)main.Invoke(null, new object[] { args });
+	}
+
+	private string Write(string name, params string[] lines)
+	{
+		string file = Path.Combine(m_sDir, name);
+		File.WriteAllLines(file, lines);
+		return file;
+	}
+
+	private static string Tool(string tool, string args)
+	{
+		ProcessStartInfo psi = new ProcessStartInfo(tool, args) { UseShellExecute = false, RedirectStandardOutput = true };
+		using (Process p = Process.Start(psi))
+		{
+			string output = p.StandardOutput.ReadToEnd();
+			p.WaitForExit();
+			return output;
+		}
+	}
+
+	[Fact]
+	public void Runner_ConvertsTheDocument_WithTextOutlineLinksAndProperties()
+	{
+		string doc = Write("Report.doc",
+			"%Title=Quarterly Report", "%Author=Ada Lovelace", "%Project=Apollo",
+			"[TOC]",
+			"# Introduction",
+			"Pump figures of the quarter.{#intro}",
+			"See [the station site](http://example.com/station).",
+			"---",
+			"## Flow",
+			"Back to the [introduction](#intro).");
+
+		Assert.Equal(0, Runner("Word", doc, ADDIN, "--convert"));
+
+		string pdf = Path.ChangeExtension(doc, ".pdf");
+		Assert.Contains("Pages:           2", Tool("pdfinfo", "\"" + pdf + "\""));
+		string info = Tool("pdfinfo", "-custom \"" + pdf + "\"");
+		Assert.Contains("Title:           Quarterly Report", info);
+		Assert.Contains("Author:          Ada Lovelace", info);
+		Assert.Contains("Project:         Apollo", info);
+		string page2 = Tool("pdftotext", "-f 2 -l 2 \"" + pdf + "\" -");
+		Assert.Contains("Back to the introduction.", page2);
+		string raw = File.ReadAllText(pdf, System.Text.Encoding.GetEncoding("ISO-8859-1"));
+		Assert.Contains("/URI(http://example.com/station)", raw.Replace(" (", "("));
+		Assert.Equal(2, System.Text.RegularExpressions.Regex.Matches(raw, @"/Subtype\s*/Link").Count);
+		Assert.Contains(@"\000F\000l\000o\000w\000 \0002", raw);  // outline entry of the TOC line "Flow<TAB>2"
+	}
+
+	[Fact]
+	public void PdfCommand_OnAProtectedDocument_ShowsTheProtectedMessage()
+	{
+		string doc = Write("Locked.doc", "%Protection=forms", "Form text.");
+		List<string> messages = new List<string>();
+		Timer timer = new Timer();
+		timer.Interval = 200;
+		timer.Tick += delegate
+		{
+			foreach (Form f in new List<Form>(Application.OpenForms.Cast<Form>()))
+			{
+				FieldInfo text = f.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance);
+				messages.Add(text != null ? (string)text.GetValue(f) : f.Text);
+				f.Close();
+			}
+		};
+		timer.Start();
+		try
+		{
+			Assert.Equal(0, Runner("Word", doc, ADDIN, "--press", "Mirilix PDF"));
+		}
+		finally
+		{
+			timer.Stop();
+		}
+
+		Assert.Equal(new[] { "This document is protected. Remove the protection (Tools, Unprotect Document) before converting it to PDF." }, messages);
+		Assert.False(File.Exists(Path.ChangeExtension(doc, ".pdf")));
+	}
+
+	private PageHandler Pages(params string[] lines)
+	{
+		WordPlugin plugin = new WordPlugin(204);
+		plugin.Initialize(null);
+		WordNativeDoc doc = (WordNativeDoc)plugin.OpenDoc(Write("Sections.doc", lines));
+		PageHandler pages = new PageHandler(doc);
+		pages.BuildSections();
+		return pages;
+	}
+
+	[Fact]
+	public void PageHandler_NamesPagesBySection_AfterContinuousAndOddPageStarts()
+	{
+		PageHandler pages = Pages("One", "---", "Two", "=== continuous", "Still two", "---", "Three", "=== odd", "Five");
+
+		Assert.Equal(new[] { "Page 1 Sec 1", "Page 2 Sec 1", "Page 3 Sec 2", "Page 5 Sec 3" }, pages.GetPageNames());
+	}
+
+	[Fact]
+	public void PageHandler_ParsesPageRanges()
+	{
+		PageHandler pages = Pages("One", "---", "Two", "=== next", "Three", "---", "Four");
+
+		Assert.Equal(new[] { "Page 2 Sec 1", "Page 3 Sec 2" }, pages.ParsePageRange("2-3"));
+		Assert.Equal(new[] { "Page 1 Sec 1", "Page 2 Sec 1", "Page 3 Sec 2" }, pages.ParsePageRange("p1s1-p3s2"));
+		Assert.Equal(new[] { "Page 4 Sec 2", "Page 1 Sec 1" }, pages.ParsePageRange("p4s2, 1"));
+		Assert.Null(pages.ParsePageRange("x"));
+	}
+}

@@ -1,0 +1,114 @@
+using System;
+using System.IO;
+using System.Reflection;
+using System.Windows.Forms;
+using Mirilix.Brewery.Stamp;
+using Mirilix.StampEditor;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+public class StampEditorTests
+{
+	static T Find<T>(Form f, string name) where T : Control
+	{
+		return (T)f.Controls.Find(name, true)[0];
+	}
+
+	// Runs pAction on the first other window that opens (a modal dialog or message box) once the UI loop runs
+	static void OnNextWindow(Form pOwner, Action<Form> pAction)
+	{
+		Timer t = new Timer();
+		t.Interval = 200;
+		t.Tick += delegate
+		{
+			foreach (Form f in Application.OpenForms)
+			{
+				if (f != pOwner && f.Visible)
+				{
+					t.Stop();
+					pAction(f);
+					return;
+				}
+			}
+		};
+		t.Start();
+	}
+
+	static FormStampAttributes Attributes(string unit, string width, string height)
+	{
+		FormStampAttributes f = new FormStampAttributes("New Stamp");
+		f.Show();
+		Find<RadioButton>(f, unit).Checked = true;
+		Find<TextBox>(f, "textBoxWidth").Text = width;
+		Find<TextBox>(f, "textBoxHeight").Text = height;
+		return f;
+	}
+
+	[Theory]
+	[InlineData("radioButtonPixels", "200", "100", 200, 100)]
+	[InlineData("radioButtonInches", "2", "1.5", 144, 108)]
+	[InlineData("radioButtonCm", "2.54", "5.08", 72, 144)]
+	public void StampAttributes_GivesTheSizeInPoints(string unit, string width, string height, double widthPts, double heightPts)
+	{
+		using (FormStampAttributes f = Attributes(unit, width, height))
+		{
+			Find<Button>(f, "buttonOk").PerformClick();
+			Assert.Equal(DialogResult.OK, f.DialogResult);
+			Assert.Equal(widthPts, f.StampWidth, 6);
+			Assert.Equal(heightPts, f.StampHeight, 6);
+		}
+	}
+
+	[Theory]
+	[InlineData("0")]
+	[InlineData("24.1")]
+	public void StampAttributes_ZeroOrOver24Inches_ShowsInvalidDimensions_AndStaysOpen(string width)
+	{
+		using (FormStampAttributes f = Attributes("radioButtonInches", width, "1"))
+		{
+			string message = null;
+			// Mono's message box keeps its text in a private field
+			OnNextWindow(f, delegate(Form box) { message = (string)box.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(box); box.Close(); });
+			Find<Button>(f, "buttonOk").PerformClick();
+			Assert.Equal(DialogResult.None, f.DialogResult);
+			Assert.Contains("24 inches", message);
+		}
+	}
+
+	[Fact]
+	public void NewStamp_SavedAsBrx_ReopensWithItsObjects()
+	{
+		string file = Path.Combine(Path.GetTempPath(), "stamp-" + Guid.NewGuid().ToString("N") + ".brx");
+		try
+		{
+			using (FormStampEditor editor = new FormStampEditor())
+			{
+				editor.Show();
+				OnNextWindow(editor, delegate(Form dialog) { Find<Button>(dialog, "buttonOk").PerformClick(); });
+				editor.Menu.MenuItems[0].MenuItems[0].PerformClick();			// File > New... with the default 300 x 100
+				Find<TextBox>(editor, "textBoxText").Text = "APPROVED";
+				Find<Button>(editor, "buttonAddText").PerformClick();
+				Assert.True(editor.SaveStamp(file));
+			}
+
+			using (FormStampEditor editor = new FormStampEditor())
+			{
+				Assert.True(editor.OpenStamp(file));
+				ListView history = Find<ListView>(editor, "listViewHistory");
+				HistoryItem row = (HistoryItem)Assert.Single(history.Items);
+				Assert.Equal(new[] { "1", "Text", "APPROVED" }, new[] { row.Text, row.SubItems[1].Text, row.SubItems[2].Text });
+			}
+
+			TSStamp stamp = TSStamp.Load(file);
+			Assert.Equal(Path.GetFileNameWithoutExtension(file), stamp.Name);
+			Assert.Equal(300, stamp.Width);
+			Assert.Equal(100, stamp.Height);
+			Assert.True(stamp.TransparentColorSet);
+		}
+		finally
+		{
+			File.Delete(file);
+		}
+	}
+}

@@ -1,0 +1,199 @@
+using System;
+using System.Collections;
+using System.Diagnostics;
+using System.IO;
+using System.Reflection;
+using System.Windows.Forms;
+using Xunit;
+
+// The Stapler (012): the command line, the main window's Staple, the settings it keeps, its script language and engine errors.
+public class StaplerTests
+{
+	static readonly string Dir = Path.Combine(Path.GetTempPath(), "stapler-tests");
+
+	public StaplerTests()
+	{
+		Directory.CreateDirectory(Dir);
+		AppHost.Logger = new Mirilix.Utilities.Lager();
+		AppConfig.AppSettings.SetParm("ErrorPopups", false);
+		AppConfig.AppSettings.SetParm("PromptForFileName", false);
+	}
+
+	internal static string Ps(string name, params string[] pages)
+	{
+		string path = Path.Combine(Dir, name);
+		string text = "%!PS\n/Helvetica findfont 20 scalefont setfont\n";
+		foreach (string page in pages)
+			text += "72 700 moveto (" + page + ") show showpage\n";
+		File.WriteAllText(path, text);
+		return path;
+	}
+
+	// The text of a PDF's pages, in order (Ghostscript's text device).
+	internal static string PdfText(string pdf)
+	{
+		var psi = new ProcessStartInfo("gs", "-q -dBATCH -dNOPAUSE -sDEVICE=txtwrite -sOutputFile=- \"" + pdf + "\"") { UseShellExecute = false, RedirectStandardOutput = true };
+		using (var p = Process.Start(psi))
+		{
+			string text = p.StandardOutput.ReadToEnd();
+			p.WaitForExit();
+			return string.Join(" ", text.Split(new[] { ' ', '\n', '\r' }, StringSplitOptions.RemoveEmptyEntries));
+		}
+	}
+
+	internal static object Field(object o, string name)
+	{
+		return o.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.Static).GetValue(o);
+	}
+
+	internal static object Call(object o, string name, params object[] args)
+	{
+		return o.GetType().GetMethod(name, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(o, args);
+	}
+
+	[Fact]
+	public void CommandLineScript_StaplesTheFilesIntoOnePdf_AndExits()
+	{
+		string a = Ps("cl-a.ps", "A1", "A2"), b = Ps("cl-b.ps", "B1"), output = Path.Combine(Dir, "cl-out.pdf");
+		File.Delete(output);
+		string[] args = { "file=\"" + a + "\"", "file=\"" + b + "\"", "defaultname=\"" + output + "\"", "brew", "exit" };
+
+		typeof(AppHost).GetMethod("Main", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, new object[] { args });
+
+		Assert.Equal("A1 A2 B1", PdfText(output));
+	}
+
+	[Fact]
+	public void Staple_WithBinding_JoinsTheQueuedFilesInOrderAtTheDestination()
+	{
+		string a = Ps("st-a.ps", "A1"), b = Ps("st-b.ps", "B1", "B2"), output = Path.Combine(Dir, "st-out.pdf");
+		File.Delete(output);
+		using (var form = new MicroBrewForm())
+		{
+			form.Initialize();
+			form.GetService().RunScript("file=\"" + a + "\" add");
+			form.GetService().RunScript("file=\"" + b + "\" add");
+			form.GetService().RunScript("defaultname=\"" + output + "\"");
+
+			Call(form, "BrewButton_Click", form, EventArgs.Empty);
+
+			Assert.Equal(2, MicroBrewForm.fileQueue.Count());
+			Assert.Equal("A1 B1 B2", PdfText(output));
+		}
+	}
+
+	[Fact]
+	public void StayOnTop_IsKeptForTheNextStart()
+	{
+		AppConfig.AppSettings.SetParm("StayOnTop", false);
+		using (var form = new MicroBrewForm())
+			((MenuItem)Field(form, "stayOnTopMenuItem")).PerformClick();
+
+		using (var next = new MicroBrewForm())
+		{
+			Call(next, "FormMicroBrew_Load", next, EventArgs.Empty);
+			Assert.True(next.TopMost);
+		}
+	}
+
+	[Theory]
+	[InlineData("file", Token.SCANFile, "file")]
+	[InlineData("TYPE", Token.SCANMimeType, "TYPE")]
+	[InlineData("defaultname", Token.SCANDefaultName, "defaultname")]
+	[InlineData("joboptions", Token.SCANSetJobOptions, "joboptions")]
+	[InlineData("applinkname", Token.SCANApplicationLinkName, "applinkname")]
+	[InlineData("script", Token.SCANScript, "script")]
+	[InlineData("command", Token.SCANCommand, "command")]
+	[InlineData("run", Token.SCANRun, "run")]
+	[InlineData("display", Token.SCANDisplay, "display")]
+	[InlineData("brew", Token.SCANBrew, "brew")]
+	[InlineData("register", Token.SCANRegister, "register")]
+	[InlineData("about", Token.SCANAbout, "about")]
+	[InlineData("clear", Token.SCANClear, "clear")]
+	[InlineData("values", Token.SCANValues, "values")]
+	[InlineData("reset", Token.SCANReset, "reset")]
+	[InlineData("add", Token.SCANAdd, "add")]
+	[InlineData("save", Token.SCANSave, "save")]
+	[InlineData("help", Token.SCANHelp, "help")]
+	[InlineData("?", Token.SCANHelp, "?")]
+	[InlineData("quit", Token.SCANExit, "quit")]
+	[InlineData("exit", Token.SCANExit, "exit")]
+	[InlineData("=", Token.SCANEquals, "=")]
+	[InlineData("+p", Token.SCANLongFlag, "+p")]
+	[InlineData("-d", Token.SCANShortSwitch, "-d")]
+	[InlineData("+f", Token.SCANShortFlag, "+f")]
+	[InlineData("-k", Token.SCANLongSwitch, "-k")]
+	[InlineData("+e", Token.SCANLongNotFlag, "+e")]
+	[InlineData("-v", Token.SCANShortNotFlag, "-v")]
+	[InlineData("\"C:\\a b=c.ps\"", Token.SCANLiteral, "C:\\a b=c.ps")]
+	[InlineData("\"\"", Token.SCANLiteral, "")]
+	[InlineData("a#b(1).ps", Token.SCANLiteral, "a#b(1).ps")]
+	[InlineData("\"open", Token.SCANError, "\"o")]
+	public void Tokenizer_ReadsEachKeywordFlagAndString(string input, int type, string text)
+	{
+		Token token = new Tokenizer(new StringReader(input)).NextToken();
+
+		Assert.Equal(type, token.TokenType);
+		Assert.Equal(text, token.Text);
+	}
+
+	class RecordingService : BrewService
+	{
+		public string Errors = "";
+		public override void ErrorLn(string s) { Errors += s + "\n"; }
+		public override void Error(string s) { Errors += s + "\n"; }
+		public override void Error(Exception e) { Errors += e.Message + "\n"; }
+		public override void WriteLn(string s) { }
+		public override void Write(string s) { }
+		public override void WarningLn(string s) { }
+		public override void clearScreen() { }
+		public override string showType(ICollection types) { return null; }
+		public override string[] showFile() { return null; }
+		public override string showAppLinkName() { return ""; }
+		public override string showDefaultName(ICollection types) { return null; }
+		public override string showJobOptions() { return null; }
+		public override string showScript() { return null; }
+		public override string showCommand() { return null; }
+		public override void showAbout() { }
+		public override void doExit() { }
+		public override void showRegister() { }
+		public override void typeChange(string t) { }
+		public override void outputFileChange(string f) { }
+		public override bool EchoEnabled { get; set; }
+		public override void addToList(string f, string a) { }
+		public override EnqueuedFileList getEnqueuedFiles() { return new EnqueuedFileList(); }
+	}
+
+	[Theory]
+	[InlineData("frobnicate", "Unknown command \"frobnicate\"")]
+	[InlineData("= pdf", "Unexpected \"=\"")]
+	[InlineData("file=\"x.ps", "Syntax error")]
+	[InlineData("add", "No file to add")]
+	[InlineData("brew", "Nothing to brew")]
+	[InlineData("type=tiff", "Unknown type \"tiff\"")]
+	[InlineData("command=print", "Unknown command \"print\"")]
+	[InlineData("script=\"/nonexistent/x.bbs\"", "Script \"/nonexistent/x.bbs\" not found")]
+	[InlineData("file=\"/nonexistent/x.ps\" brew", "File \"/nonexistent/x.ps\" not found")]
+	public void Engine_ReportsBadInput(string script, string error)
+	{
+		var service = new RecordingService();
+		service.ClearSettings();
+
+		service.RunScript(script);
+
+		Assert.Contains(error, service.Errors);
+	}
+
+	[Fact]
+	public void Engine_ReportsGhostScriptFailure()
+	{
+		string bad = Path.Combine(Dir, "bad.ps");
+		File.WriteAllText(bad, "%!PS\n1 0 div\n");
+		var service = new RecordingService();
+		service.ClearSettings();
+
+		service.RunScript("file=\"" + bad + "\" defaultname=\"" + Path.Combine(Dir, "bad-out.pdf") + "\" brew");
+
+		Assert.Contains("GhostScript could not create", service.Errors);
+	}
+}
