@@ -14,7 +14,7 @@ namespace Mirilix.Office.Library
 	/// <summary>
 	/// Base of the Office add-ins (Excel, PowerPoint, Word): the "Mirilix" toolbar and the "Mirilix Menu&lt;i&gt;" menu on
 	/// each of the host's main menu bars, with the product's command (convert the active document to PDF through the
-	/// plug-in the add-in bound with PushbuttonPub.SetNativeApp; the plug-in's settings and page setup tabs), and their removal.
+	/// plug-in the add-in bound with PushbuttonPub.SetNativeApp; the plug-in's settings dialog and its page setup tab), and their removal.
 	/// </summary>
 	public abstract class AddinShared
 	{
@@ -233,7 +233,7 @@ namespace Mirilix.Office.Library
 		private void OnSettings(CommandBarButton pCtrl, ref bool pCancelDefault)
 		{
 			if (m_oPushbuttonPub != null)
-				m_oPushbuttonPub.GUI.ShowSingleTab(Hwnd, "General Settings");
+				m_oPushbuttonPub.GUI.ShowSettings(Hwnd);
 		}
 
 		private void OnPageSetup(CommandBarButton pCtrl, ref bool pCancelDefault)

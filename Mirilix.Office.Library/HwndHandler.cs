@@ -1,5 +1,6 @@
 using System;
 using System.Runtime.InteropServices;
+using Excel = Microsoft.Office.Interop.Excel;
 using Word = Microsoft.Office.Interop.Word;
 
 namespace Mirilix.Office.Library
@@ -11,6 +12,21 @@ namespace Mirilix.Office.Library
 	{
 		[DllImport("user32.dll", CharSet = CharSet.Auto)]
 		private static extern IntPtr FindWindow(string lpClassName, string lpWindowName);
+
+		/// <summary>
+		/// Excel's main window (class "XLMAIN"), for Excel 2000 whose Hwnd holds only the low 16 bits; 0 if there is none.
+		/// </summary>
+		public static int GetHwndExcel(Excel.Application pExcelApp)
+		{
+			try
+			{
+				return FindWindow("XLMAIN", null).ToInt32();
+			}
+			catch (Exception)
+			{
+				return 0;
+			}
+		}
 
 		/// <summary>
 		/// Word's main window (class "OpusApp"): found by giving Word a unique caption for a moment; 0 if there is none.

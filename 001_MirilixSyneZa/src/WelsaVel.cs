@@ -54,7 +54,7 @@ namespace Mirilix.SyneZa
                 RemoveOld();
                 if (Uninstall())
                 {
-                    RemoveAll(HostAppEnum.Excel);
+                    RemoveAll(HostAppEnum.heExcel);
                     return;
                 }
                 CreateToolbar();

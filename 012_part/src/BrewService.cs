@@ -284,12 +284,31 @@ public abstract class BrewService
 			WriteLn(keyword.Text.ToLower() + "=" + ValueOf(keyword.TokenType));
 			return next;
 		}
-		next = NextToken(tokenizer);
+		// The value is the word right after "=" (keywords included, as in COMMAND=BREW);
+		// after a space only a quoted or plain string counts, else the user is asked.
 		string value = null;
-		if (next.TokenType == Token.SCANLiteral)
+		next = tokenizer.NextToken();
+		if (next.TokenType == Token.SCANSpace)
 		{
-			value = next.Text;
 			next = NextToken(tokenizer);
+			if (next.TokenType == Token.SCANLiteral)
+			{
+				value = next.Text;
+				next = NextToken(tokenizer);
+			}
+		}
+		else
+		{
+			while (next.TokenType != Token.SCANSpace && next.TokenType != Token.SCANEndOfFile
+				&& next.TokenType != Token.SCANEquals && next.TokenType != Token.SCANError)
+			{
+				value += next.Text;
+				next = tokenizer.NextToken();
+			}
+			if (next.TokenType == Token.SCANSpace)
+			{
+				next = NextToken(tokenizer);
+			}
 		}
 		switch (keyword.TokenType)
 		{
@@ -546,7 +565,7 @@ public abstract class BrewService
 		showRegister();
 		if (!Mirilix.SDK.PushbuttonPub.ShowRegister(0, ServiceSettings.Compiled))
 		{
-			ErrorLn("The Stapler is not registered.");
+			WarningLn("The Stapler is not registered.");
 		}
 	}
 	#endregion
@@ -674,7 +693,7 @@ public abstract class BrewService
 	}
 
 	// defaultname: a file, a folder (ending in a separator) or empty (next to the first input);
-	// a name without a folder goes to My Documents.
+	// a name without a folder goes to My Documents; the type gives the extension.
 	private string OutputName(string firstInput)
 	{
 		string ext = "." + type;
@@ -704,9 +723,9 @@ public abstract class BrewService
 		{
 			name = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.Personal), name);
 		}
-		if (Path.GetExtension(name) == "")
+		if (string.Compare(Path.GetExtension(name), ext, true) != 0)
 		{
-			name += ext;
+			name = Path.ChangeExtension(name, ext);
 		}
 		return name;
 	}

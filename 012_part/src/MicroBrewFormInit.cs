@@ -27,7 +27,7 @@ public partial class MicroBrewForm
 		firstTime = true;
 		lastActivity = DateTime.Now;
 		// Plots the drawing AutoCAD opened to the Mirilix PDF printer and quits (dragDropHelper, .dwg without the plug-in).
-		AcadScript = "-PLOT\nN\nModel\n\nMirilix PDF\nN\nY\nN\nQUIT\nY\n";
+		AcadScript = "-PLOT\nN\nModel\n\nMirilix PDF\nN\nN\nY\nQUIT\nY\n";
 
 		currentSession = SessionState.Running;
 		fileNameStatus = statusBarPanel1;

@@ -810,7 +810,7 @@ private MimeTypeDialog NewMimeDlg;
         }
         else if(name[0] != '.')
         {
-          break;
+          continue;
         }
         else
         {

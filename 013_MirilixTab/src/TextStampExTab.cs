@@ -36,7 +36,7 @@ public class TextStampExTab : ATabin
     { 
 		get 
         {
-			string s = "All " + m_oPlugin.PageDescriptor + "s";
+			string s = "All";
 			if(m_oStamp == null)
 				return null;
 			if(m_oStamp.Layout == s)
@@ -48,6 +48,13 @@ public class TextStampExTab : ATabin
     public override Point	PreviewHotSpot		{ get { return m_oHotSpot; } }
     public override Bitmap	PreviewBitmap		{ get { return m_oPreviewBitmap; } }
     public override bool	ScalePreviewBitmap	{ get { return true; } }
+
+    public TextStampExTab()
+    {
+        InitializeComponent();
+        Caption = "Text Stamps";
+        HelpContextID = 45;
+    }
 
 
     protected override void Dispose( bool disposing ) {
@@ -131,7 +138,7 @@ public class TextStampExTab : ATabin
         // 
         this.imgList.ColorDepth = System.Windows.Forms.ColorDepth.Depth24Bit;
         this.imgList.ImageSize = new System.Drawing.Size(16, 16);
-        this.imgList.ImageStream = ((System.Windows.Forms.ImageListStreamer)(resources.GetObject("imageList.ImageStream")));
+        this.imgList.ImageStream = ((System.Windows.Forms.ImageListStreamer)(resources.GetObject("imgList.ImageStream")));
         this.imgList.TransparentColor = System.Drawing.Color.Magenta;
         // 
         // TextStampExTab

@@ -520,9 +520,9 @@ namespace Mirilix.StampEditor
 		private RectangleF TextBounds(string pText, Font pFont, PointF pCenter)
 		{
 			using (Graphics g = panelStamp.CreateGraphics())
+			using (Font font = TSObject.PointFont(pFont))
 			{
-				g.PageUnit = GraphicsUnit.Point;
-				SizeF size = g.MeasureString(pText, pFont);
+				SizeF size = g.MeasureString(pText, font);
 				return new RectangleF(pCenter.X - size.Width / 2, pCenter.Y - size.Height / 2, size.Width, size.Height);
 			}
 		}
@@ -580,9 +580,9 @@ namespace Mirilix.StampEditor
 			HistoryItem item = SelectedItem;
 			if (item != null && item.InternalObject.TSType == TSObject.TYPE_TEXT)
 			{
-				textBoxText.Text = item.InternalObject.Description;
-				buttonColor.BackColor = item.InternalObject.Color;
 				m_oFont = item.InternalObject.Font;
+				buttonColor.BackColor = item.InternalObject.Color;
+				textBoxText.Text = item.InternalObject.Description;
 			}
 			panelStamp.Invalidate();
 		}

@@ -95,6 +95,14 @@ namespace Mirilix.Brewery.Stamp
 			set { m_oColor = value; }
 		}
 
+		//***
+		//*** The font sized in stamp points, which are the stamp's pixels
+		//***
+		public static Font PointFont(Font pFont)
+		{
+			return new Font(pFont.FontFamily, pFont.SizeInPoints, pFont.Style, GraphicsUnit.Pixel);
+		}
+
 		private Image LoadImage()
 		{
 			return Image.FromStream(new MemoryStream(m_aImage));
@@ -107,12 +115,13 @@ namespace Mirilix.Brewery.Stamp
 		{
 			if (m_sType == TYPE_TEXT)
 			{
+				using (Font font = PointFont(m_oFont))
 				using (Brush brush = new SolidBrush(m_oColor))
 				using (StringFormat format = new StringFormat())
 				{
 					format.Alignment = StringAlignment.Center;
 					format.LineAlignment = StringAlignment.Center;
-					g.DrawString(m_sDescription, m_oFont, brush, m_rBounds, format);
+					g.DrawString(m_sDescription, font, brush, m_rBounds, format);
 				}
 			}
 			else if (m_sType == TYPE_IMAGE)

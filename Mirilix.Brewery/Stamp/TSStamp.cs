@@ -99,7 +99,7 @@ namespace Mirilix.Brewery.Stamp
 		//***
 		public void Draw(Graphics g)
 		{
-			g.PageUnit = GraphicsUnit.Point;
+			g.ScaleTransform(g.DpiX / 72F, g.DpiY / 72F);
 			foreach (TSObject obj in m_oObjects)
 				obj.Draw(g, m_bTransparentColorSet, m_oTransparentColor);
 		}

@@ -602,9 +602,14 @@ namespace Microsoft.Office.Interop.Word
 			}
 		}
 
+		// the paragraphs, with their Start as the layout sets it
 		internal IList<Para> Paras
 		{
-			get { return m_oParas; }
+			get
+			{
+				List<Line> lines = Lines;
+				return m_oParas;
+			}
 		}
 
 		internal void Relayout()
@@ -702,11 +707,14 @@ namespace Microsoft.Office.Interop.Word
 			return Math.Min(section, m_oSections.Count);
 		}
 
-		// the Information Word gives on a range: about its active end (the end)
-		internal object Information(int pStart, int pEnd, WdInformation pType)
+		// the Information Word gives on a range: page and section of its end; the place of its start, or for the selection of
+		// its active end (the end)
+		internal object Information(int pStart, int pEnd, WdInformation pType, bool pSelection)
 		{
 			int pos = Math.Max(pStart, pEnd > pStart ? pEnd - 1 : pEnd);
 			Line line = LineAt(pos);
+			int at = pSelection ? pEnd : pStart;
+			Line atLine = LineAt(at);
 			switch (pType)
 			{
 				case WdInformation.wdActiveEndAdjustedPageNumber:
@@ -717,9 +725,9 @@ namespace Microsoft.Office.Interop.Word
 				case WdInformation.wdNumberOfPagesInDocument:
 					return PageCount;
 				case WdInformation.wdHorizontalPositionRelativeToPage:
-					return (float)(LEFT + Math.Max(0, pEnd - line.Start) * CHAR);
+					return (float)(LEFT + Math.Max(0, at - atLine.Start) * CHAR);
 				case WdInformation.wdVerticalPositionRelativeToPage:
-					return (float)(TOP - FONT + line.Row * LINE);
+					return (float)(TOP - FONT + atLine.Row * LINE);
 			}
 			return -1;
 		}
@@ -1035,7 +1043,7 @@ namespace Microsoft.Office.Interop.Word
 
 		public object get_Information(WdInformation Type)
 		{
-			return m_oDoc.Information(Start, End, Type);
+			return m_oDoc.Information(Start, End, Type, this is Selection);
 		}
 
 		public void Select()
@@ -1451,7 +1459,6 @@ namespace Microsoft.Office.Interop.Word
 		public IEnumerator GetEnumerator()
 		{
 			List<Paragraph> list = new List<Paragraph>();
-			string content = m_oDoc.Content;
 			foreach (_Document.Para p in m_oDoc.Paras)
 				if (p.Start + p.Length > m_nStart && p.Start < m_nEnd)
 					list.Add(new Paragraph(m_oDoc, p));

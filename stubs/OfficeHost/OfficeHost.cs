@@ -4,16 +4,16 @@
 // given and presses a control of the command bars (default: the add-in's "Convert to PDF" button, tag "Mirilix PDF").
 //
 //   OfficeHost <Word|Excel|PowerPoint> <document or -> "<add-in class>, <assembly name or file>" ... [--press <tag or caption>] [--list] [--convert]
-//   OfficeHost --register <Word|Excel|PowerPoint> "<plug-in class>, <assembly name or file>"
-// "-" starts the host without a document (the Excel stand-in opens none yet). Word documents and PowerPoint presentations
-// are the plain-text files the stand-ins read (stubs/Office/Word.cs, PowerPoint.cs).
+//   OfficeHost --register <Word|Excel|PowerPoint> "<plug-in class>, <assembly name or file>" [--tabs "<tab class>, <assembly>"...]
+// "-" starts the host without a document. Word documents, PowerPoint presentations and Excel workbooks are the plain-text
+// files the stand-ins read (stubs/Office/Word.cs, PowerPoint.cs, Excel.cs).
 //
 // --list     prints the command bars and their controls after connecting.
 // --convert  instead of pressing: the conversion the licence check (PushbuttonPub.ShowRegister, which refuses) guards in
 //            the plug-in's ConvertToPDF, run for the active document with the plug-in the add-in bound: all pages,
 //            PDF next to the document.
-// --register what the product's installer does: registers the SDK plug-in for the application
-//            (HKLM\Software\Mirilix Software\Pushbutton PDF\Plugins\<app>, value Plugin).
+// --register what the product's installer does: registers the SDK plug-in for the application and its settings tabs
+//            (HKLM\Software\Mirilix Software\Pushbutton PDF\Plugins\<app>, value Plugin, multi-string value Tabs).
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -35,17 +35,19 @@ internal static class OfficeHost
 	[STAThread]
 	private static int Main(string[] args)
 	{
-		if (args.Length == 3 && args[0] == "--register")
+		if (args.Length >= 3 && args[0] == "--register")
 		{
 			RegistryKey key = Registry.LocalMachine.CreateSubKey(PushbuttonPub.REG_KEY_PLUGINS + "\\" + args[1]);
 			key.SetValue("Plugin", args[2]);
+			if (args.Length > 4 && args[3] == "--tabs")
+				key.SetValue("Tabs", new List<string>(args).GetRange(4, args.Length - 4).ToArray(), RegistryValueKind.MultiString);
 			key.Close();
 			return 0;
 		}
 		if (args.Length < 3)
 		{
 			Console.Error.WriteLine("usage: OfficeHost <Word|Excel|PowerPoint> <document or -> \"<add-in class>, <assembly>\"... [--press <tag or caption>] [--list] [--convert]");
-			Console.Error.WriteLine("       OfficeHost --register <Word|Excel|PowerPoint> \"<plug-in class>, <assembly>\"");
+			Console.Error.WriteLine("       OfficeHost --register <Word|Excel|PowerPoint> \"<plug-in class>, <assembly>\" [--tabs \"<tab class>, <assembly>\"...]");
 			return 2;
 		}
 
@@ -115,6 +117,11 @@ internal static class OfficeHost
 		}
 		else if (pApp is PowerPoint.Application)
 			((PowerPoint.Application)pApp).Presentations.Open(pDocument, MsoTriState.msoFalse, MsoTriState.msoFalse, MsoTriState.msoTrue);
+		else if (pApp is Excel.Application)
+		{
+			object m = Missing.Value;
+			((Excel.Application)pApp).Workbooks.Open(pDocument, m, m, m, m, m, m, m, m, m, m, m, m, m, m);
+		}
 		else
 			throw new NotSupportedException("The stand-in host opens no documents: " + pDocument);
 	}

@@ -11,7 +11,8 @@
 //   Property=<name>;<value>             a custom property of the document
 //   Property@<configuration>=<name>;<value>   a custom property of one configuration
 //   Summary.<Title|Subject|Author|Keywords|Comment|SavedBy>=<value>   summary information
-//   Depends=<name>;<path>               a document the drawing references (GetDependencies2)
+//   Depends=<name>;<path>               a model the drawing references (GetDependencies2; path relative to the
+//                                       document's folder), opened hidden with the drawing
 //   Storage.<stream>=<base64>           third-party storage of add-ins (IGet3rdPartyStorage), written on save
 // PRINTING: PrintOut2 writes PostScript of the sheets through the printer stand-in (Mirilix.Stubs.PdfPrinter) on the
 // page size the printer was given: one page a sheet, the sheet's notes as text.
@@ -274,6 +275,17 @@ namespace Mirilix.Interop.sldworks
 				if (Configuration != null && Configuration != "")
 					doc.ShowConfiguration2(Configuration);
 				m_oDocs.Add(doc);
+				// the models a drawing references are loaded with it, hidden
+				string[] deps = (string[])doc.GetDependencies2(false, false, false);
+				for (int i = 1; i < deps.Length; i += 2)
+				{
+					if (File.Exists(deps[i]) && Find(deps[i]) == null)
+					{
+						Document model = Document.Load(this, deps[i]);
+						model.Visible = false;
+						m_oDocs.Add(model);
+					}
+				}
 				Activate(doc);
 				Events.Raise(DocumentLoadNotify2, doc.GetTitle(), doc.GetPathName());
 			}
@@ -295,6 +307,7 @@ namespace Mirilix.Interop.sldworks
 			doc.MakeNew(m_oDocs.Count + 1);
 			m_oDocs.Add(doc);
 			Activate(doc);
+			Events.Raise(DocumentLoadNotify2, doc.GetTitle(), "");
 			Events.Raise(FileNewNotify2, doc, doc.GetType(), TemplateName);
 			return doc;
 		}
@@ -427,7 +440,9 @@ namespace Mirilix.Interop.sldworks
 		public event DModelDocEvents_NotifyEventHandler DestroyNotify;
 		public event DModelDocEvents_NotifyEventHandler NewSelectionNotify;
 		public event DModelDocEvents_FileSaveNotifyEventHandler FileSaveNotify;
+#pragma warning disable 67	// raised by SolidWorks while the file loads, before anyone can listen
 		public event DModelDocEvents_NotifyEventHandler LoadFromStorageNotify;
+#pragma warning restore 67
 		public event DModelDocEvents_NotifyEventHandler SaveToStorageNotify;
 
 		private DModelDocEvents_ViewNewNotify2EventHandler m_oViewNew;
@@ -505,7 +520,10 @@ namespace Mirilix.Interop.sldworks
 						break;
 					case "Configuration": doc.m_oConfigs.Add(value.Trim()); break;
 					case "Property": doc.SetProperty(scope, parts[0], parts.Length > 1 ? parts[1] : ""); break;
-					case "Depends": doc.m_oDepends.Add(parts[0]); doc.m_oDepends.Add(parts.Length > 1 ? parts[1] : ""); break;
+					case "Depends":
+						doc.m_oDepends.Add(parts[0]);
+						doc.m_oDepends.Add(parts.Length > 1 ? Path.GetFullPath(Path.Combine(Path.GetDirectoryName(pPath), parts[1])) : "");
+						break;
 					default:
 						if (key.StartsWith("Summary."))
 							doc.m_oSummary[key.Substring(8)] = value;

@@ -9,6 +9,7 @@ using Xunit;
 using PowerPoint = Microsoft.Office.Interop.PowerPoint;
 
 // The PowerPoint add-in (011) and plug-in (016) in the stand-in PowerPoint.
+[Collection("Office")]
 public class PowerPointTests : IDisposable
 {
 	private readonly string m_sDir;

@@ -8,6 +8,7 @@ using Mirilix.Office.Uninstall;
 using Xunit;
 
 // The uninstall add-in (009) in the three stand-in hosts, with and without the menus and toolbar an add-in adds.
+[Collection("Office")]
 public class UninstallTests
 {
 	// what an Office add-in adds (AddinShared, with the host's main menu bars)

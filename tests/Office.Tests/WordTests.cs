@@ -8,6 +8,7 @@ using System.Windows.Forms;
 using Xunit;
 
 // The Word add-in (018) and plug-in (008) in the stand-in Word, through the host runner (stubs/OfficeHost).
+[Collection("Office")]
 public class WordTests : IDisposable
 {
 	private const string ADDIN = "Mirilix.BbWordPlus.BbWordPlusAddin, Mirilix.BbWordPlus";

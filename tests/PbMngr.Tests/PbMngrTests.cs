@@ -18,7 +18,10 @@ public class PbMngrTests : IDisposable
 	static PbMngrTests()
 	{
 		// HKLM of this test process is a scratch store (HKCU keys are unique per test and deleted afterwards)
-		Environment.SetEnvironmentVariable("MONO_REGISTRY_PATH", Path.Combine(Path.GetTempPath(), "pbmngr-hklm-" + Guid.NewGuid().ToString("N")));
+		string hklm = Path.Combine(Path.GetTempPath(), "pbmngr-hklm");
+		if (Directory.Exists(hklm))
+			Directory.Delete(hklm, true);
+		Environment.SetEnvironmentVariable("MONO_REGISTRY_PATH", hklm);
 		foreach (string f in new[] { "BbPdfSm.bmp", "BbPdfLg.bmp", "BbSetSm.bmp", "BbSetLg.bmp", "BbBatSm.bmp", "BbBatLg.bmp", "BbOLPSm.bmp", "BbOLPLg.bmp",
 			"PbPDF.mns", "PbPDF.mnu", "PbPDFLt.mns", "PbPDFLt.mnu", "pbpdflt.cui" })
 			Put(Path.Combine(Data, "Menus", f), "menu " + f);

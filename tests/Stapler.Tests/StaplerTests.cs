@@ -6,6 +6,8 @@ using System.Reflection;
 using System.Windows.Forms;
 using Xunit;
 
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
 // The Stapler (012): the command line, the main window's Staple, the settings it keeps, its script language and engine errors.
 public class StaplerTests
 {

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Diagnostics;
 using System.IO;
 using System.Reflection;
 using System.Windows.Forms;
@@ -8,19 +9,27 @@ using Mirilix.SDK;
 using Mirilix.SDK.GUI;
 using Mirilix.Tab;
 using Xunit;
+using Microsoft.Office.Core;
+using Excel = Microsoft.Office.Interop.Excel;
+using PowerPoint = Microsoft.Office.Interop.PowerPoint;
 using Word = Microsoft.Office.Interop.Word;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 // The settings dialog of the Word plug-in (008) in the stand-in Word with the tabs registered for Word
-// (019 General Settings, 029 Page Setup), and the units of 029's UnitHandlingUpDown.
+// (019 General Settings, 029 Page Setup), of the PowerPoint plug-in (016) with its Page Setup tab (020), of the
+// Excel plug-in (002) with its tabs (014 General Settings, 015 Page Setup),
+// and the units of 029's UnitHandlingUpDown.
 public class TabsTests : IDisposable
 {
-	private const string WORD_KEY = "Software\\Mirilix Software\\Pushbutton PDF\\Office\\Word";
-	private const string BREW_KEY = AConversionSettings.BREW_REG_ROOT + "Word.plugin";
+	private const string OFFICE_KEY = "Software\\Mirilix Software\\Pushbutton PDF\\Office\\";
 	private const string PAGESETUP_KEY = "Software\\Mirilix Software\\Pushbutton PDF\\PageSetup";
 
+	private const string ADDIN = "Mirilix.BbWordPlus.BbWordPlusAddin, Mirilix.BbWordPlus";
+
 	private readonly string m_sDir;
+	private readonly string m_sDoc;
+	private string m_sApp;
 	private readonly Dictionary<string, Dictionary<string, object>> m_oSaved = new Dictionary<string, Dictionary<string, object>>();
 	private readonly PushbuttonPub m_oPub = new PushbuttonPub();
 
@@ -29,33 +38,58 @@ public class TabsTests : IDisposable
 		m_sDir = Path.Combine(Path.GetTempPath(), "tabs-tests-" + Guid.NewGuid().ToString("N"));
 		Directory.CreateDirectory(m_sDir);
 		Environment.SetEnvironmentVariable("MIRILIX_PRINTER_DIR", Path.Combine(m_sDir, "printer"));
-		foreach (string key in new string[] { WORD_KEY, BREW_KEY, BREW_KEY + "\\JobOptions", PAGESETUP_KEY })
-			m_oSaved[key] = Snapshot(key);
+		// the HKCU values the settings are stored in, restored afterwards; no viewer opens the PDFs
+		m_oSaved[PAGESETUP_KEY] = Snapshot(PAGESETUP_KEY);
+		foreach (string app in new string[] { "Word", "Excel", "PowerPoint" })
+		{
+			string brew = AConversionSettings.BREW_REG_ROOT + app + ".plugin";
+			foreach (string key in new string[] { OFFICE_KEY + app, brew, brew + "\\JobOptions" })
+				m_oSaved[key] = Snapshot(key);
+			Registry.CurrentUser.CreateSubKey(brew).SetValue("OpenInViewer", "0");
+		}
 		Registry.CurrentUser.CreateSubKey(PAGESETUP_KEY).SetValue("ConfigFolder", m_sDir);
+		m_sDoc = Path.Combine(m_sDir, "Letter.doc");
+	}
 
-		// what the installer registers for Word
-		RegistryKey app = Registry.LocalMachine.CreateSubKey(PushbuttonPub.REG_KEY_PLUGINS + "\\Word");
-		app.SetValue("Plugin", "WordPlugin, Mirilix.BbWordPlus");
-		app.SetValue("Tabs", new string[] {
-			"Mirilix.Tab.WordConversionSettingsTab, Mirilix.Tab.WordConversionSettings",
-			"Mirilix.Tab.WordPageSetupTab, Mirilix.Tab.WordPageSetup" }, RegistryValueKind.MultiString);
-		app.Close();
+	// what the installer registers for the application, then the application bound as its add-in binds it
+	private void Bind(string pApp, object pNativeApp, string pPlugin, params string[] pTabs)
+	{
+		List<string> args = new List<string>(new string[] { "--register", pApp, pPlugin, "--tabs" });
+		args.AddRange(pTabs);
+		Assert.Equal(0, Runner(args.ToArray()));
+		m_sApp = pApp;
+		Assert.Equal(pbResult.pbSuccess, m_oPub.SetNativeApp(pApp, pNativeApp, 204));
+	}
 
-		string doc = Path.Combine(m_sDir, "Letter.doc");
-		File.WriteAllLines(doc, new string[] { "%Paper=Letter", "# Letter", "Dear reader." });
+	// the stand-in Word with a Letter document
+	private void StartWord()
+	{
 		Word.Application word = new Word.ApplicationClass();
-		object file = doc, missing = Missing.Value;
+		Bind("Word", word, "WordPlugin, Mirilix.BbWordPlus",
+			"Mirilix.Tab.WordConversionSettingsTab, Mirilix.Tab.WordConversionSettings",
+			"Mirilix.Tab.WordPageSetupTab, Mirilix.Tab.WordPageSetup");
+		File.WriteAllLines(m_sDoc, new string[] { "%Paper=Letter", "# Letter", "Dear reader." });
+		object file = m_sDoc, missing = Missing.Value;
 		word.Documents.Open(ref file, ref missing, ref missing, ref missing, ref missing, ref missing, ref missing, ref missing,
 			ref missing, ref missing, ref missing, ref missing, ref missing, ref missing, ref missing);
-		Assert.Equal(pbResult.pbSuccess, m_oPub.SetNativeApp("Word", word, 204));
 	}
 
 	public void Dispose()
 	{
 		m_oPub.ReleaseNativeApp();
+		if (m_sApp != null)
+			using (RegistryKey app = Registry.LocalMachine.OpenSubKey(PushbuttonPub.REG_KEY_PLUGINS + "\\" + m_sApp, true))
+				app.DeleteValue("Tabs", false);
 		foreach (KeyValuePair<string, Dictionary<string, object>> saved in m_oSaved)
 			Restore(saved.Key, saved.Value);
 		try { Directory.Delete(m_sDir, true); } catch (Exception) { }
+	}
+
+	// the host runner (stubs/OfficeHost)
+	private static int Runner(params string[] args)
+	{
+		MethodInfo main = Assembly.Load("OfficeHost").GetType("OfficeHost").GetMethod("Main", BindingFlags.NonPublic | BindingFlags.Static);
+		return (int)main.Invoke(null, new object[] { args });
 	}
 
 	private static Dictionary<string, object> Snapshot(string pKey)
@@ -119,8 +153,8 @@ public class TabsTests : IDisposable
 		return timer;
 	}
 
-	// the settings dialog with the tab of that caption: pEdit changes it, then OK or Cancel
-	private TTab Settings<TTab>(string pTab, Action<TTab> pEdit, bool pOk) where TTab : ATabin
+	// the settings dialog pOpen opens: pEdit changes the tab, then OK or Cancel
+	private static TTab Settings<TTab>(Action pOpen, Action<TTab> pEdit, bool pOk) where TTab : ATabin
 	{
 		TTab tab = null;
 		Exception failed = null;
@@ -138,45 +172,87 @@ public class TabsTests : IDisposable
 				dlg.Close();
 			}
 		});
-		bool shown = SettingsDialog.ShowSettings(m_oPub.Plugin, 0, pTab);
+		pOpen();
 		timer.Dispose();
-		Assert.True(shown);
 		if (failed != null)
 			throw new Exception("In the dialog", failed);
+		Assert.NotNull(tab);
 		return tab;
+	}
+
+	// the conversion the add-in's PDF command runs behind the licence check (as stubs/OfficeHost --convert): page sizes of the PDF
+	private string ConvertAndGetPageSizes()
+	{
+		ANativeDoc doc = m_oPub.Plugin.GetActiveDoc();
+		string pdf = Path.Combine(m_sDir, "Out.pdf");
+		PubDoc pubDoc = new PubDoc();
+		string[] pages = (string[])doc.FilterSheets("All " + m_oPub.Plugin.PageDescriptor + "s").ToArray(typeof(string));
+		Assert.Equal(AddToPubDocResultEnu.pbAddToPubDocSuccessful,
+			doc.PlotLayoutToPubDoc(pubDoc, pages, m_oPub.Plugin.GlobalConversionSettings.GetJobOptsCopy(), false, false, null, pdf));
+		Assert.Equal(pbSaveAsResultEnu.SaveAsSuccessful, pubDoc.SaveAs(0, 204, pdf, m_oPub.Plugin.GlobalConversionSettings.AppName));
+		ProcessStartInfo psi = new ProcessStartInfo("pdfinfo", "-f 1 -l 9 \"" + pdf + "\"") { UseShellExecute = false, RedirectStandardOutput = true };
+		using (Process p = Process.Start(psi))
+			return p.StandardOutput.ReadToEnd();
+	}
+
+	// the add-in's Settings command in the stand-in Word with the document
+	private void SettingsCommand()
+	{
+		Assert.Equal(0, Runner("Word", m_sDoc, ADDIN, "--press", "Settings"));
+	}
+
+	// the add-ins' Page Setup command, on the plug-in bound here
+	private void PageSetupCommand()
+	{
+		m_oPub.GUI.ShowSingleTab(0, "Page Setup");
 	}
 
 	[Fact]
 	public void GeneralSettings_OkStoresForTheNextConversion_CancelLeavesThem()
 	{
-		Settings<WordConversionSettingsTab>("General Settings", delegate(WordConversionSettingsTab tab)
+		StartWord();
+		Settings<WordConversionSettingsTab>(SettingsCommand, delegate(WordConversionSettingsTab tab)
 		{
-			Field<CheckBox>(tab, "checkBoxViewResultsInPDFReader").Checked = false;
+			TabControl pages = (TabControl)tab.Parent.Parent;
+			Assert.Equal(new string[] { "General Settings", "Page Setup" }, new string[] { pages.TabPages[0].Text, pages.TabPages[1].Text });
+			Field<CheckBox>(tab, "checkBoxViewResultsInPDFReader").Checked = true;
 			Field<RadioButton>(tab, "radioButtonPlotCurrent").Checked = true;
 			Field<ComboBox>(tab, "comboBoxRasterImageQuality").Text = "150";
 		}, true);
 
 		WordConversionSettings stored = new WordConversionSettings();
-		Assert.False(stored.GetBool("OpenInViewer"));
+		Assert.True(stored.GetBool("OpenInViewer"));
 		Assert.Equal(0, stored.GetInt("WhatToPlot"));
 		Assert.Equal(150, stored.GetInt("ImageResDPI"));
 
-		Settings<WordConversionSettingsTab>("General Settings", delegate(WordConversionSettingsTab tab)
+		// the plug-in of this session: "Advanced..." writes into its settings, Cancel restores them
+		AConversionSettings settings = m_oPub.Plugin.GlobalConversionSettings;
+		string dpi = settings.GetString("ImageResDPI");
+		Settings<WordConversionSettingsTab>(delegate { m_oPub.GUI.ShowSettings(0); }, delegate(WordConversionSettingsTab tab)
 		{
-			Assert.False(Field<CheckBox>(tab, "checkBoxViewResultsInPDFReader").Checked);
-			Field<CheckBox>(tab, "checkBoxViewResultsInPDFReader").Checked = true;
-			Field<RadioButton>(tab, "radioButtonPlotAll").Checked = true;
+			WhenShown<AdvancedSettingsForm>(delegate(AdvancedSettingsForm advanced)
+			{
+				Field<ComboBox>(advanced, "comboBoxResolution").Text = "600";
+				Field<Button>(advanced, "buttonOK").PerformClick();
+			});
+			Field<Button>(tab, "buttonAdvanced").PerformClick();
+			Assert.Equal("600", settings.GetString("ImageResDPI"));
 		}, false);
+		Assert.Equal(dpi, settings.GetString("ImageResDPI"));
 
-		Assert.False(m_oPub.Plugin.GlobalConversionSettings.GetBool("OpenInViewer"));
-		Assert.Equal(0, m_oPub.Plugin.GlobalConversionSettings.GetInt("WhatToPlot"));
-		Assert.False(new WordConversionSettings().GetBool("OpenInViewer"));
+		// reopened: what OK stored
+		Settings<WordConversionSettingsTab>(SettingsCommand, delegate(WordConversionSettingsTab tab)
+		{
+			Assert.True(Field<CheckBox>(tab, "checkBoxViewResultsInPDFReader").Checked);
+			Assert.Equal("150", Field<ComboBox>(tab, "comboBoxRasterImageQuality").Text);
+		}, false);
 	}
 
 	[Fact]
 	public void PageSetup_CustomMarginsAndPaper_AreKeptWithTheDocument()
 	{
-		Settings<WordPageSetupTab>("Page Setup", delegate(WordPageSetupTab tab)
+		StartWord();
+		Settings<WordPageSetupTab>(PageSetupCommand, delegate(WordPageSetupTab tab)
 		{
 			Field<ComboBox>(tab, "comboBoxPageSetup").SelectedIndex = 1;	// Custom
 			Field<UnitHandlingUpDown>(tab, "unitHandlingUpDownTop").Text = "2 in";
@@ -189,8 +265,9 @@ public class TabsTests : IDisposable
 		Assert.Equal(144.0, ps.GetDouble("PaperMarginTop"));
 		Assert.Equal("A4", ps.GetString("MediaName"));
 		Assert.Equal((int)pbPaperOrientationEnu.pbPoLandscape, ps.GetInt("PageOrientation"));
+		Assert.Contains("size:  841.89 x 595.28", ConvertAndGetPageSizes());	// A4 landscape, the document is Letter
 
-		Settings<WordPageSetupTab>("Page Setup", delegate(WordPageSetupTab tab)
+		Settings<WordPageSetupTab>(PageSetupCommand, delegate(WordPageSetupTab tab)
 		{
 			Assert.Equal("Custom", Field<ComboBox>(tab, "comboBoxPageSetup").Text);
 			Assert.Equal(144.0, Field<UnitHandlingUpDown>(tab, "unitHandlingUpDownTop").InternalValue);
@@ -202,7 +279,8 @@ public class TabsTests : IDisposable
 	[Fact]
 	public void PageSetup_NamedGlobalSetup_IsSavedAndReadBack()
 	{
-		Settings<WordPageSetupTab>("Page Setup", delegate(WordPageSetupTab tab)
+		StartWord();
+		Settings<WordPageSetupTab>(PageSetupCommand, delegate(WordPageSetupTab tab)
 		{
 			WhenShown<PageSetupManagementForm>(delegate(PageSetupManagementForm manage)
 			{
@@ -214,15 +292,81 @@ public class TabsTests : IDisposable
 			ComboBox setups = Field<ComboBox>(tab, "comboBoxPageSetup");
 			setups.SelectedIndex = setups.FindStringExact("Wide");
 			Field<UnitHandlingUpDown>(tab, "unitHandlingUpDownLeft").Text = "1.5 cm";
+			ComboBox paper = Field<ComboBox>(tab, "comboBoxPaperSize");
+			paper.SelectedIndex = paper.FindStringExact("Legal");
+			Field<RadioButton>(tab, "radioButtonPortrait").Checked = true;
 		}, true);
 
 		Assert.Contains("Wide", File.ReadAllText(Path.Combine(m_sDir, "Word.plugin.xml")));
+		Assert.Contains("size:  612 x 1008", ConvertAndGetPageSizes());
 
-		Settings<WordPageSetupTab>("Page Setup", delegate(WordPageSetupTab tab)
+		Settings<WordPageSetupTab>(PageSetupCommand, delegate(WordPageSetupTab tab)
 		{
 			Assert.Equal("Wide", Field<ComboBox>(tab, "comboBoxPageSetup").Text);
 			Assert.Equal(1.5 * 72 / 2.54, Field<UnitHandlingUpDown>(tab, "unitHandlingUpDownLeft").InternalValue, 6);
+			Assert.Equal("Legal", Field<ComboBox>(tab, "comboBoxPaperSize").Text);
 		}, false);
+	}
+
+	[Fact]
+	public void PowerPointPageSetup_OkIsAppliedAndKept_CancelRestores()
+	{
+		PowerPoint.Application app = new PowerPoint.ApplicationClass();
+		Bind("PowerPoint", app, "PowerPointPlugin, Mirilix.BelnoTia", "Mirilix.Tab.PPTPageSetupTab, Mirilix.Tab.PPTPageSetup");
+		string deck = Path.Combine(m_sDir, "Deck.ppt");
+		File.WriteAllLines(deck, new string[] { "# One", "Hello" });
+		app.Presentations.Open(deck, MsoTriState.msoFalse, MsoTriState.msoFalse, MsoTriState.msoTrue);
+
+		Settings<PPTPageSetupTab>(PageSetupCommand, delegate(PPTPageSetupTab tab)
+		{
+			Field<ComboBox>(tab, "comboBoxPageSetup").SelectedIndex = 1;	// Custom
+			ComboBox paper = Field<ComboBox>(tab, "comboBoxPaperSize");
+			paper.SelectedIndex = paper.FindStringExact("Legal");
+			Field<RadioButton>(tab, "radioButtonPortrait").Checked = true;
+		}, true);
+		Assert.Contains("size:  1008 x 612", ConvertAndGetPageSizes());	// Legal (not the slides' Letter), turned the slides' way
+
+		Settings<PPTPageSetupTab>(PageSetupCommand, delegate(PPTPageSetupTab tab)
+		{
+			ComboBox paper = Field<ComboBox>(tab, "comboBoxPaperSize");
+			Assert.Equal("Legal", paper.Text);
+			paper.SelectedIndex = paper.FindStringExact("A3");
+		}, false);
+		Assert.Equal("Legal", m_oPub.Plugin.GetActiveDoc().PageSetup.GetString("MediaName"));
+	}
+
+	[Fact]
+	public void ExcelSettings_OkIsAppliedToTheNextPdf_CancelLeavesThem()
+	{
+		Excel.Application app = new Excel.ApplicationClass();
+		Bind("Excel", app, "ExcelPlugin, Mirilix.SyneZa",
+			"Mirilix.Tab.ExcelConversionSettingsTab, Mirilix.Tab.ExcelConversionSettings",
+			"Mirilix.Tab.ExcelPageSetupTab, Mirilix.Tab.ExcelPageSetup");
+		string book = Path.Combine(m_sDir, "Sales.xls");
+		File.WriteAllLines(book, new string[] { "[North]", "North 12", "[South]", "South 7" });
+		object m = Type.Missing;
+		app.Workbooks.Open(book, m, m, m, m, m, m, m, m, m, m, m, m, m, m);
+
+		Settings<ExcelPageSetupTab>(delegate { m_oPub.GUI.ShowSettings(0); }, delegate(ExcelPageSetupTab tab)
+		{
+			ExcelConversionSettingsTab general = Find<ExcelConversionSettingsTab>(tab.FindForm());
+			Field<RadioButton>(general, "radioButtonEntireWorkbook").Checked = true;
+			Field<ComboBox>(tab, "comboBoxPageSetup").SelectedIndex = 1;	// Custom
+			ComboBox paper = Field<ComboBox>(tab, "comboBoxPaperSize");
+			paper.SelectedIndex = paper.FindStringExact("A4");
+			Field<RadioButton>(tab, "radioButtonLandscape").Checked = true;
+		}, true);
+		string pdf = ConvertAndGetPageSizes();
+		Assert.Contains("Pages:           2", pdf);
+		Assert.Contains("size:  841.89 x 595.28", pdf);
+		Assert.Equal(1, new ExcelConversionSettings().GetInt("WhatToPlot"));
+
+		Settings<ExcelPageSetupTab>(delegate { m_oPub.GUI.ShowSettings(0); }, delegate(ExcelPageSetupTab tab)
+		{
+			Assert.True(Field<RadioButton>(tab, "radioButtonLandscape").Checked);
+			Field<RadioButton>(tab, "radioButtonPortrait").Checked = true;
+		}, false);
+		Assert.Contains("size:  841.89 x 595.28", ConvertAndGetPageSizes());
 	}
 
 	[Fact]

@@ -24,6 +24,8 @@ namespace Mirilix.SDK
 			m_sAppName	= pAppName;
 			string path	= BREW_REG_ROOT + pAppName;
 			Set("BrewRegPath", path);
+			// the image resolutions the conversion tabs offer; "[Default]" is stored as "-1"
+			Set("ImageResolutionList", new System.Collections.ArrayList(new string[] { "72", "100", "150", "300", "450", "600", "750", "[Default]" }));
 			m_oJobOpts	= new JobOpts(path + "\\JobOptions");
 		}
 

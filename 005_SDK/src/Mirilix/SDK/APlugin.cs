@@ -89,7 +89,6 @@ namespace Mirilix.SDK
 							Type tabType = PushbuttonPub.LoadRegisteredType(sTab);
 							ATabin tab = (ATabin)Activator.CreateInstance(tabType);
 							tab.Init(this, new ResourceManager(tabType.FullName, tabType.Assembly));
-							tab.LoadSettings();
 							m_oTabs.Add(tab);
 						}
 						catch (Exception ex)

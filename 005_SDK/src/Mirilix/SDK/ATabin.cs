@@ -16,7 +16,7 @@ namespace Mirilix.SDK
 	{
 		protected APlugin m_oPlugin;
 		protected ResourceManager m_ResourceManager;
-		protected static Units m_oUnits;
+		protected static Units m_oUnits = new Units();
 
 		private string m_sCaption = "";
 		private int m_nHelpContextID;

@@ -10,7 +10,7 @@ namespace Mirilix.SDK
 	/// the typed getters; UpdateSettings keeps the current values as the saved state and
 	/// RestoreSettings goes back to it.
 	/// </summary>
-	public class DataHash
+	public class DataHash : MarshalByRefObject
 	{
 		protected Hashtable m_oData;
 		protected Hashtable m_oSaved;

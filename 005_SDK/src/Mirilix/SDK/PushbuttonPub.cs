@@ -327,11 +327,13 @@ namespace Mirilix.SDK
 		/// </summary>
 		public static ArrayList GetPrinterForms()
 		{
+			// a form's ID is its Windows paper code (DMPAPER_*), DMPAPER_USER for forms the driver does not know
+			string[] known = { "Letter", "1", "Legal", "5", "Tabloid", "3", "A4", "9", "A3", "8", "A5", "11" };
 			ArrayList forms = new ArrayList();
-			int id = 0;
 			foreach (string[] form in PdfPrinter.GetForms())
 			{
-				forms.Add(new Media(id++, form[0], double.Parse(form[1], NFI) / 72d, double.Parse(form[2], NFI) / 72d, true));
+				int id = Array.IndexOf(known, form[0]);
+				forms.Add(new Media(id >= 0 && id % 2 == 0 ? int.Parse(known[id + 1]) : 256, form[0], double.Parse(form[1], NFI) / 72d, double.Parse(form[2], NFI) / 72d, true));
 			}
 			return forms;
 		}

@@ -27,14 +27,18 @@ namespace Mirilix.SDK.GUI
 			int width = 0, height = 0;
 			foreach (ATabin tab in m_oTabs)
 			{
-				width	= Math.Max(width, tab.Width);
-				height	= Math.Max(height, tab.Height);
+				// the tabs are laid out from the top left corner and give no size of their own
+				foreach (Control c in tab.Controls)
+				{
+					width	= Math.Max(width, c.Right + 8);
+					height	= Math.Max(height, c.Bottom + 8);
+				}
 				TabPage page = new TabPage(tab.Caption);
 				tab.Dock = DockStyle.Fill;
 				page.Controls.Add(tab);
 				tabControl.TabPages.Add(page);
 			}
-			ClientSize = new System.Drawing.Size(width + 24, height + 80);
+			ClientSize = new System.Drawing.Size(Math.Max(width + 20, 300), height + 80);
 			Text = m_oTabs.Count == 1 ? PushbuttonPub.APP_NAME + " - " + ((ATabin)m_oTabs[0]).Caption : PushbuttonPub.APP_NAME + " Settings";
 		}
 

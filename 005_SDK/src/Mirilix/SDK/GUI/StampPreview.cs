@@ -1,14 +1,15 @@
 using System;
 using System.Drawing;
 using System.Drawing.Drawing2D;
+using System.Drawing.Imaging;
 using System.Windows.Forms;
 
 namespace Mirilix.SDK.GUI
 {
 	/// <summary>
-	/// Shows a stamp as it will be put on the page: its outline and name at the stamp's size
-	/// (points, drawn at ScaleFactor percent), turned by Rotation. PreviewBitmap is that picture,
-	/// HotSpot its lower left corner.
+	/// Shows a stamp as it will be put on the page: the objects of its template (or, without one,
+	/// its outline and name) at the stamp's size (points, drawn at ScaleFactor percent), at its
+	/// opacity, turned by Rotation. PreviewBitmap is that picture, HotSpot its lower left corner.
 	/// </summary>
 	public class StampPreview : UserControl
 	{
@@ -105,14 +106,35 @@ namespace Mirilix.SDK.GUI
 					g.RotateTransform(-m_fRotation);
 					int alpha = Math.Max(0, Math.Min(255, m_nOpacity * 255 / 100));
 					Rectangle r = new Rectangle(-w / 2, -h / 2, w - 1, h - 1);
-					using (Pen pen = new Pen(Color.FromArgb(alpha, Color.Red), 2))
-						g.DrawRectangle(pen, r);
-					using (Brush brush = new SolidBrush(Color.FromArgb(alpha, Color.Red)))
-					using (StringFormat sf = new StringFormat())
+					if (m_oStamp != null && m_oStamp.Template != null)
 					{
-						sf.Alignment = StringAlignment.Center;
-						sf.LineAlignment = StringAlignment.Center;
-						g.DrawString(m_sName, Font, brush, r, sf);
+						// the stamp's own objects, at the opacity chosen
+						using (Bitmap stamp = new Bitmap(w, h))
+						using (ImageAttributes attributes = new ImageAttributes())
+						{
+							stamp.SetResolution(72, 72);
+							using (Graphics sg = Graphics.FromImage(stamp))
+							{
+								sg.ScaleTransform((float)scale, (float)scale);
+								m_oStamp.Template.Draw(sg);
+							}
+							ColorMatrix cm = new ColorMatrix();
+							cm.Matrix33 = alpha / 255f;
+							attributes.SetColorMatrix(cm);
+							g.DrawImage(stamp, new Rectangle(-w / 2, -h / 2, w, h), 0, 0, w, h, GraphicsUnit.Pixel, attributes);
+						}
+					}
+					else
+					{
+						using (Pen pen = new Pen(Color.FromArgb(alpha, Color.Red), 2))
+							g.DrawRectangle(pen, r);
+						using (Brush brush = new SolidBrush(Color.FromArgb(alpha, Color.Red)))
+						using (StringFormat sf = new StringFormat())
+						{
+							sf.Alignment = StringAlignment.Center;
+							sf.LineAlignment = StringAlignment.Center;
+							g.DrawString(m_sName, Font, brush, r, sf);
+						}
 					}
 				}
 			}

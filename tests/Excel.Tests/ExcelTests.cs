@@ -1,0 +1,210 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Reflection;
+using Microsoft.Win32;
+using Mirilix.SDK;
+using Xunit;
+using Excel = Microsoft.Office.Interop.Excel;
+
+// The Excel add-in (001), its plug-in (ExcelPlugin/ExcelDocument) and ExcelPageSetup (002) in the stand-in Excel.
+[Collection("Excel")]
+public class ExcelTests : IDisposable
+{
+	private const string PAGESETUP_KEY = "Software\\Mirilix Software\\Pushbutton PDF\\PageSetup";
+
+	private readonly string m_sDir;
+	private readonly object m_oOldConfigFolder;
+
+	public ExcelTests()
+	{
+		m_sDir = Path.Combine(Path.GetTempPath(), "excel-tests-" + Guid.NewGuid().ToString("N"));
+		Directory.CreateDirectory(m_sDir);
+		Environment.SetEnvironmentVariable("MIRILIX_PRINTER_DIR", Path.Combine(m_sDir, "printer"));
+		// the global page setups (Excel.plugin.xml) go to a folder of the test's own
+		using (RegistryKey key = Registry.CurrentUser.CreateSubKey(PAGESETUP_KEY))
+		{
+			m_oOldConfigFolder = key.GetValue("ConfigFolder");
+			key.SetValue("ConfigFolder", m_sDir);
+		}
+	}
+
+	public void Dispose()
+	{
+		using (RegistryKey key = Registry.CurrentUser.CreateSubKey(PAGESETUP_KEY))
+		{
+			if (m_oOldConfigFolder != null)
+				key.SetValue("ConfigFolder", m_oOldConfigFolder);
+			else
+				key.DeleteValue("ConfigFolder", false);
+		}
+		try { Directory.Delete(m_sDir, true); } catch (Exception) { }
+	}
+
+	private string Write(string name, params string[] lines)
+	{
+		string file = Path.Combine(m_sDir, name);
+		File.WriteAllLines(file, lines);
+		return file;
+	}
+
+	private static string Tool(string tool, string args)
+	{
+		ProcessStartInfo psi = new ProcessStartInfo(tool, args) { UseShellExecute = false, RedirectStandardOutput = true };
+		using (Process p = Process.Start(psi))
+		{
+			string output = p.StandardOutput.ReadToEnd();
+			p.WaitForExit();
+			return output;
+		}
+	}
+
+	private static MethodInfo Host
+	{
+		get { return Assembly.Load("OfficeHost").GetType("OfficeHost").GetMethod("Main", BindingFlags.NonPublic | BindingFlags.Static); }
+	}
+
+	// Excel started, the plug-in bound to it as the add-in binds it, then the workbook opened
+	private static ExcelDocument Open(string pFile)
+	{
+		Excel.Application app = new Excel.ApplicationClass();
+		ExcelPlugin plugin = new ExcelPlugin(204);
+		plugin.Initialize(app);
+		object m = Type.Missing;
+		app.Workbooks.Open(pFile, m, m, m, m, m, m, m, m, m, m, m, m, m, m);
+		return (ExcelDocument)plugin.GetActiveDoc();
+	}
+
+	// what ConvertToPDF does behind the licence check, with the conversion settings' WhatToPlot
+	private string Convert(ExcelDocument pDoc, int pWhatToPlot)
+	{
+		string pdf = Path.ChangeExtension(pDoc.FullName, ".pdf");
+		ExcelPlugin plugin = (ExcelPlugin)pDoc.Plugin;
+		plugin.GlobalConversionSettings.Set("WhatToPlot", pWhatToPlot);
+		PubDoc pubDoc = new PubDoc();
+		Assert.Equal(AddToPubDocResultEnu.pbAddToPubDocSuccessful, plugin.PlotWhatToPlot(pDoc, pubDoc, plugin.GlobalConversionSettings.GetJobOptsCopy(), null, pdf, null));
+		Assert.Equal(pbSaveAsResultEnu.SaveAsSuccessful, pubDoc.SaveAs(0, 204, pdf, plugin.GlobalConversionSettings.AppName));
+		return pdf;
+	}
+
+	private string Rows(int pCount)
+	{
+		string[] lines = new string[pCount + 1];
+		lines[0] = "[Data]";
+		for (int i = 1; i <= pCount; i++)
+			lines[i] = "Row " + i + "\t" + i * 10;
+		return Write("Rows.xls", lines);
+	}
+
+	[Fact]
+	public void Runner_ConvertsTheWorkbook_SheetNamesAsOutline_TitleFromTheProperties()
+	{
+		Assert.Equal(0, Host.Invoke(null, new object[] { new[] { "--register", "Excel", "ExcelPlugin, Mirilix.SyneZa" } }));
+		string book = Write("Sales.xls", "%Title=Sales 2005", "[North]", "Region\tUnits", "North\t12", "[South]", "South\t7");
+
+		Assert.Equal(0, Host.Invoke(null, new object[] { new[] { "Excel", book, "Mirilix.SyneZa.WelsaVel, Mirilix.SyneZa", "--convert" } }));
+
+		string pdf = Path.ChangeExtension(book, ".pdf");
+		Assert.Contains("Title:           Sales 2005", Tool("pdfinfo", "\"" + pdf + "\""));
+		Assert.Contains("Units", Tool("pdftotext", "-f 1 -l 1 \"" + pdf + "\" -"));    // one sheet a page
+		Assert.Contains("South", Tool("pdftotext", "-f 2 -l 2 \"" + pdf + "\" -"));
+		string raw = File.ReadAllText(pdf, System.Text.Encoding.GetEncoding("ISO-8859-1"));
+		Assert.Contains(@"\000S\000o\000u\000t\000h", raw);
+	}
+
+	[Theory]
+	[InlineData(0, "North 1|South 2", "East")]     // Active Sheet(s): the selected sheets
+	[InlineData(1, "North 1|South 2|East 3", "")]  // Entire Workbook
+	[InlineData(2, "South 2", "North|Head")]       // Selection: the cells selected on the active sheet
+	public void WhatToPlot_PlotsTheChosenSheets(int pWhatToPlot, string pIn, string pOut)
+	{
+		ExcelDocument doc = Open(Write("Regions.xls", "%ActiveSheet=South", "%SelectedSheets=North,South",
+			"[North]", "North 1", "[South]", "%Selection=A2:A2", "Head", "South 2", "[East]", "East 3"));
+
+		string text = Tool("pdftotext", "\"" + Convert(doc, pWhatToPlot) + "\" -");
+
+		foreach (string s in pIn.Split('|'))
+			Assert.Contains(s, text);
+		foreach (string s in pOut.Split(new[] { '|' }, StringSplitOptions.RemoveEmptyEntries))
+			Assert.DoesNotContain(s, text);
+	}
+
+	[Fact]
+	public void BatchExporter_ConvertsTwoWorkbooksInOneRun()
+	{
+		Assert.Equal(0, Host.Invoke(null, new object[] { new[] { "--register", "Excel", "ExcelPlugin, Mirilix.SyneZa" } }));
+		string a = Write("A.xls", "[One]", "Alpha"), b = Write("B.xls", "[Two]", "Beta", "[Three]", "Gamma");
+		string list = Write("list.txt", a, Path.Combine(m_sDir, "A.pdf"), b, Path.Combine(m_sDir, "B.pdf"));
+
+		ProcessStartInfo psi = new ProcessStartInfo("mono", "\"" + Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "PluginProcess.exe") + "\" Excel Excel 204 \"" + list + "\"");
+		psi.UseShellExecute = false;
+		psi.EnvironmentVariables["MIRILIX_PRINTER_DIR"] = Path.Combine(m_sDir, "printer");
+		psi.EnvironmentVariables["MONO_IOMAP"] = "all";
+		using (Process p = Process.Start(psi))
+		{
+			Assert.True(p.WaitForExit(120000));
+			Assert.Equal(0, p.ExitCode);
+		}
+
+		Assert.Contains("Alpha", Tool("pdftotext", "\"" + Path.Combine(m_sDir, "A.pdf") + "\" -"));
+		string text = Tool("pdftotext", "\"" + Path.Combine(m_sDir, "B.pdf") + "\" -");
+		Assert.Contains("Beta", text);
+		Assert.Contains("Gamma", text);
+	}
+
+	// the sheet's own paper size and orientation (Excel's paper number) give the page: A4 turned
+	[Fact]
+	public void NativePageSetup_MapsTheSheetsPaperSize()
+	{
+		ExcelDocument doc = Open(Write("A4.xls", "[Data]", "%PaperSize=9", "%Orientation=2", "Cell"));
+
+		Assert.Contains("841.89 x 595.28 pts", Tool("pdfinfo", "\"" + Convert(doc, 1) + "\""));
+	}
+
+	// a custom setup is kept in the workbook; it sets paper, orientation and margins for the print, then the sheet's own paper comes back
+	[Fact]
+	public void CustomPageSetup_IsReadBackFromTheWorkbook_AndApplied()
+	{
+		string file = Rows(30);
+		ExcelDocument doc = Open(file);
+		Assert.True(doc.PageSetup.Initialize(doc, pbPageSetupTypeEnu.pbCustomPageSetup));
+		doc.PageSetup.Set("PlotSizeType", "1");
+		doc.PageSetup.Set("MediaName", "Legal");
+		doc.PageSetup.Set("PageOrientation", "2");
+		doc.PageSetup.Set("PaperMarginTop", "300");
+		doc.PageSetup.Set("PaperMarginBottom", "72");
+		Assert.True(doc.PageSetup.Update(doc, "Custom"));
+		doc.GetWorkbook().Save();
+
+		ExcelDocument reopened = Open(file);
+		Assert.Equal(pbPageSetupTypeEnu.pbCustomPageSetup, reopened.PageSetup.PageSetupType);
+		Assert.Equal("Legal", reopened.PageSetup.GetString("MediaName"));
+		string info = Tool("pdfinfo", "\"" + Convert(reopened, 1) + "\"");
+
+		Assert.Contains("1008 x 612 pts", info);
+		Assert.Contains("Pages:           2", info);     // 20 rows a page between the margins
+		Excel.PageSetup sheet = ((Excel.Worksheet)reopened.GetWorkbook().Sheets["Data"]).PageSetup;
+		Assert.Equal(Excel.XlPageOrientation.xlPortrait, sheet.Orientation);
+		Assert.Equal(300, sheet.TopMargin);
+	}
+
+	// a global setup is kept in Excel.plugin.xml; the workbook only names it
+	[Fact]
+	public void GlobalPageSetup_IsReadBackFromTheGlobalFile()
+	{
+		string file = Rows(1);
+		ExcelDocument doc = Open(file);
+		Assert.True(doc.PageSetup.InitalizeGlobal(doc, "Global"));
+		doc.PageSetup.Set("PlotSizeType", "1");
+		doc.PageSetup.Set("MediaName", "A5");
+		Assert.True(doc.PageSetup.Update(doc, "Global"));
+		doc.GetWorkbook().Save();
+
+		ExcelDocument reopened = Open(file);
+
+		Assert.Equal(pbPageSetupTypeEnu.pbGlobalPageSetup, reopened.PageSetup.PageSetupType);
+		Assert.Equal("A5", reopened.PageSetup.GetString("MediaName"));
+		Assert.True(File.Exists(Path.Combine(m_sDir, "Excel.plugin.xml")));
+		Assert.Contains("419.53 x 595.28 pts", Tool("pdfinfo", "\"" + Convert(reopened, 1) + "\""));
+	}
+}

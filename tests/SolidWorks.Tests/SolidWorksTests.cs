@@ -1,0 +1,266 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Reflection;
+using System.Windows.Forms;
+using Microsoft.Win32;
+using Mirilix;
+using Mirilix.DorvoMex;
+using Mirilix.Interop.sldworks;
+using Mirilix.SDK;
+using Mirilix.Tab;
+using Xunit;
+
+// The SolidWorks plug-in (003) and its tabs (026-028) in the stand-in SolidWorks, bound as the add-in binds it.
+[Collection("SolidWorks")]
+public class SolidWorksTests : IDisposable
+{
+	private const string SW_KEY = @"Software\Mirilix Software\Pushbutton PDF\SolidWorks";
+	private const string PROPS_KEY = @"Software\Mirilix Software\Pushbutton PDF\SwFileProperties";
+
+	private readonly string m_sDir;
+	private readonly string m_sDrawing;
+	private readonly string m_sTemplate;
+	private static readonly MethodInfo s_oHostMain = Assembly.Load("SwHost").GetType("SwHost").GetMethod("Main", BindingFlags.NonPublic | BindingFlags.Static);
+
+	public SolidWorksTests()
+	{
+		m_sDir = Path.Combine(Path.GetTempPath(), "sw-tests-" + Guid.NewGuid().ToString("N"));
+		Directory.CreateDirectory(m_sDir);
+		Environment.SetEnvironmentVariable("MIRILIX_PRINTER_DIR", Path.Combine(m_sDir, "printer"));
+		Registry.CurrentUser.DeleteSubKeyTree(SW_KEY, false);
+		Registry.CurrentUser.DeleteSubKeyTree(PROPS_KEY, false);
+		SetValue(SW_KEY, "WhatToPlot", "1");
+		SetValue(AConversionSettings.BREW_REG_ROOT + "SolidWorks.plugin", "OpenInViewer", "0");
+		Assert.Equal(0, Host("--register"));
+
+		m_sDrawing = Write("Bracket.slddrw", "Type=Drawing", "Sheet=Front;0.420;0.297", "Sheet=Details;0.297;0.210",
+			"Note@Front=FRONT VIEW", "Note@Details=DETAIL A", "Configuration=Default", "Configuration=Long",
+			"Property=PartNo;BR-1001", "Property=_PID_HLINKS;x", "Property@Default=Length;80", "Summary.Title=Bracket",
+			"Depends=Bracket;Bracket.sldprt");
+		Write("Bracket.sldprt", "Type=Part", "Configuration=Default", "Property=Description;Pump bracket");
+		m_sTemplate = Write("Props.xml", "<FileProperties>",
+			"<Property Prompt=\"Drawn by\" Name=\"DrawnBy\" Type=\"Text\" Default=\"-Current User-\" CurrentUser=\"True\" Required=\"True\" />",
+			"<Property Prompt=\"Part number\" Name=\"PartNo\" Type=\"Text\" />",
+			"<Separator />",
+			"<Property Prompt=\"Approved\" Name=\"Approved\" Type=\"YesOrNo\" Default=\"No\" />",
+			"</FileProperties>");
+	}
+
+	public void Dispose()
+	{
+		try { Directory.Delete(m_sDir, true); } catch (Exception) { }
+	}
+
+	private string Write(string name, params string[] lines)
+	{
+		string file = Path.Combine(m_sDir, name);
+		File.WriteAllLines(file, lines);
+		return file;
+	}
+
+	private static void SetValue(string key, string name, string value)
+	{
+		RegistryKey k = Registry.CurrentUser.CreateSubKey(key);
+		k.SetValue(name, value);
+		k.Close();
+	}
+
+	private static int Host(params string[] args)
+	{
+		return (int)s_oHostMain.Invoke(null, new object[] { args });
+	}
+
+	private static string Tool(string tool, string args)
+	{
+		ProcessStartInfo psi = new ProcessStartInfo(tool, args) { UseShellExecute = false, RedirectStandardOutput = true };
+		using (Process p = Process.Start(psi))
+		{
+			string output = p.StandardOutput.ReadToEnd();
+			p.WaitForExit();
+			return output;
+		}
+	}
+
+	// SolidWorks started, the plug-in bound as the add-in binds it, then the drawing opened
+	private PushbuttonPub Open(out SwNativeDoc pDoc)
+	{
+		SldWorksClass app = new SldWorksClass();
+		PushbuttonPub pub = new PushbuttonPub();
+		Assert.Equal(pbResult.pbSuccess, pub.SetNativeApp("SolidWorks", app, 204));
+		int err = 0, warn = 0;
+		app.OpenDoc6(m_sDrawing, 3, 0, "", ref err, ref warn);
+		pDoc = (SwNativeDoc)pub.Plugin.GetActiveDoc();
+		return pub;
+	}
+
+	private static void Save(PushbuttonPub pPub, SwNativeDoc pDoc)
+	{
+		int err = 0, warn = 0;
+		Assert.True(pDoc.SwDoc.Save3(1, ref err, ref warn));
+		pPub.ReleaseNativeApp();
+	}
+
+	// clicks the button of that name in the first open form of type T, once, when the dialog waits for the user
+	private static void ClickWhenShown<T>(string pButton, Action<T> pCheck) where T : Form
+	{
+		EventHandler idle = null;
+		idle = delegate
+		{
+			foreach (Form f in Application.OpenForms)
+			{
+				if (f is T && f.Visible)
+				{
+					Application.Idle -= idle;
+					if (pCheck != null)
+						pCheck((T)f);
+					((Button)f.Controls.Find(pButton, true)[0]).PerformClick();
+					return;
+				}
+			}
+		};
+		Application.Idle += idle;
+	}
+
+	[Fact]
+	public void Drawing_TwoSheetsBecomeTwoPages_WithTheFilePropertiesTabsValues()
+	{
+		SetValue(PROPS_KEY, "EnableFileProperties", "True");
+		SetValue(PROPS_KEY, "EnableGlobalSettings", "True");
+		SetValue(PROPS_KEY, "DefaultTemplate", m_sTemplate);
+		SetValue(SW_KEY, "TransferFileProperties", "0");
+		SwNativeDoc doc;
+		PushbuttonPub pub = Open(out doc);
+		SwFilePropertiesTab tab = new SwFilePropertiesTab();
+		tab.Init(pub.Plugin, null);
+		tab.LoadSettings();
+		tab.OnOk(null, EventArgs.Empty);
+		Save(pub, doc);
+
+		Assert.Equal(0, Host(m_sDrawing, "--convert"));
+
+		string pdf = Path.ChangeExtension(m_sDrawing, ".pdf");
+		Assert.Contains("Pages:           2", Tool("pdfinfo", "\"" + pdf + "\""));
+		string info = Tool("pdfinfo", "-custom \"" + pdf + "\"");
+		Assert.Contains("DrawnBy:         " + Environment.UserName, info);	// "-Current User-" through GetUserName
+		Assert.Contains("Approved:        No", info);
+		Assert.Contains("PartNo:          BR-1001", info);
+		Assert.Contains("FRONT VIEW", Tool("pdftotext", "-f 1 -l 1 \"" + pdf + "\" -"));
+		Assert.Contains("DETAIL A", Tool("pdftotext", "-f 2 -l 2 \"" + pdf + "\" -"));
+	}
+
+	[Fact]
+	public void FileAttachment_ModelChosenInTheDialog_IsEmbeddedInItsSheetsPage()
+	{
+		SetValue(SW_KEY, "FileAttachMode", "1");
+		SwNativeDoc doc;
+		PushbuttonPub pub = Open(out doc);
+		SwFileAttachTab tab = new SwFileAttachTab();
+		tab.Init(pub.Plugin, null);
+		tab.LoadSettings();
+		using (Form host = new Form())
+		{
+			host.Controls.Add(tab);
+			host.Show();
+			string model = null;
+			ClickWhenShown<SwFileAttachForm>("buttonOK", delegate(SwFileAttachForm f)
+			{
+				ComboBox models = (ComboBox)f.Controls.Find("comboBoxModel", true)[0];
+				ComboBox configurations = (ComboBox)f.Controls.Find("comboBoxConfiguration", true)[0];
+				models.Text = models.Items[0].ToString();	// the user picks the first model listed, and its configuration
+				configurations.Text = configurations.Items[0].ToString();
+				model = models.Text;
+			});
+			((Button)tab.Controls.Find("buttonAdd", true)[0]).PerformClick();
+			Assert.Equal("Bracket", model);	// the drawing's model, listed by the dialog
+		}
+		tab.OnOk(null, EventArgs.Empty);
+		Save(pub, doc);
+
+		Assert.Equal(0, Host(m_sDrawing, "--convert"));
+
+		string pdf = Path.ChangeExtension(m_sDrawing, ".pdf");
+		Assert.Contains("Bracket - Default.sldprt", Tool("pdfdetach", "-list \"" + pdf + "\""));
+		Assert.True(File.Exists(Path.Combine(m_sDir, "Bracket - Default.sldprt")));
+	}
+
+	[Fact]
+	public void BatchExporter_ConvertsTheDrawing_AllSheets()
+	{
+		SetValue(SW_KEY, "WhatToPlot", "0");
+		string pdf = Path.Combine(m_sDir, "batch.pdf");
+		string info = Write("info.txt", m_sDrawing, pdf);
+		string exe = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "PluginProcess.exe");
+		ProcessStartInfo psi = new ProcessStartInfo("mono", "\"" + exe + "\" SolidWorks SolidWorks 204 \"" + info + "\"") { UseShellExecute = false };
+		psi.EnvironmentVariables["MONO_IOMAP"] = "all";
+		using (Process p = Process.Start(psi))
+		{
+			p.WaitForExit();
+			Assert.Equal(0, p.ExitCode);
+		}
+		Assert.Contains("Pages:           2", Tool("pdfinfo", "\"" + pdf + "\""));
+	}
+
+	[Fact]
+	public void SheetFilters_CurrentAllAndByName_UnknownSheetIsNotPlotted()
+	{
+		SwNativeDoc doc;
+		PushbuttonPub pub = Open(out doc);
+		doc.CurrentSheetName = "Details";
+
+		Assert.Equal(new object[] { "Details" }, doc.FilterSheets(SwPlugin.CURRENT_SHEET).ToArray());
+		Assert.Equal(new object[] { "Front", "Details" }, doc.FilterSheets(SwPlugin.ALL_SHEETS).ToArray());
+		Assert.Equal(new object[] { "Front" }, doc.FilterSheets("Front").ToArray());
+		Assert.Equal(AddToPubDocResultEnu.pbLayoutNotExist,
+			doc.PlotLayoutToPubDoc(new PubDoc(), new[] { "Back" }, new JobOpts(), true, false, null, null));
+		pub.ReleaseNativeApp();
+	}
+
+	[Fact]
+	public void FileProperties_TransferredOnlyWhenATabSaysSo_ConfigurationFirst_NoHyperlinkProperty()
+	{
+		SetValue(SW_KEY, "TransferFileProperties", "0");
+		string pdf = Path.ChangeExtension(m_sDrawing, ".pdf");
+		Assert.Equal(0, Host(m_sDrawing, "--convert"));
+		Assert.DoesNotContain("PartNo", Tool("pdfinfo", "-custom \"" + pdf + "\""));	// no EnableFileProperties value
+
+		SetValue(SW_KEY, "TransferFileProperties", "1");
+		Assert.Equal(0, Host(m_sDrawing, "--convert"));
+		string info = Tool("pdfinfo", "-custom \"" + pdf + "\"");
+		Assert.Contains("PartNo:          BR-1001", info);
+		Assert.Contains("Length:          80", info);	// the active configuration's
+		Assert.DoesNotContain("_PID_HLINKS", info);
+	}
+
+	[Fact]
+	public void NewDocument_ShowsTheFilePropertiesTab_WhenSetToShowOnNew()
+	{
+		SetValue(PROPS_KEY, "EnableFileProperties", "True");
+		SetValue(PROPS_KEY, "EnableGlobalSettings", "True");
+		SetValue(PROPS_KEY, "ShowOnNew", "True");
+		SetValue(PROPS_KEY, "DefaultTemplate", m_sTemplate);
+		SwNativeDoc doc;
+		PushbuttonPub pub = Open(out doc);
+		string shown = null;
+		EventHandler idle = null;
+		idle = delegate
+		{
+			foreach (Form f in Application.OpenForms)
+			{
+				if (f.Modal && f.Visible)
+				{
+					Application.Idle -= idle;
+					shown = f.Text;
+					f.DialogResult = DialogResult.Cancel;
+					return;
+				}
+			}
+		};
+		Application.Idle += idle;
+
+		((SldWorksClass)pub.Plugin.NativeApp).NewDocument("Draw.slddrw", 0, 0, 0);
+
+		Assert.Equal(PushbuttonPub.APP_NAME + " - File Properties", shown);
+		pub.ReleaseNativeApp();
+	}
+}

@@ -1,0 +1,147 @@
+using System;
+using System.IO;
+using System.Threading;
+using System.Windows.Forms;
+using Microsoft.Win32;
+using Xunit;
+
+// The Stapler's other ways in (012, issue 15): dropped files by type, print-job messages, the Print Customizer.
+public class DropTests
+{
+	public DropTests()
+	{
+		new StaplerTests();
+	}
+
+	static MicroBrewForm ShownForm()
+	{
+		var form = new MicroBrewForm();
+		form.Initialize();
+		form.Show();
+		((CheckBox)StaplerTests.Field(form, "checkBox1")).Checked = true;
+		return form;
+	}
+
+	[Theory]
+	[InlineData(".ps", "GhostScript")]
+	[InlineData(".PDF", "GhostScript")]
+	[InlineData(".jpg", "ImageConverter")]
+	[InlineData(".doc", "Word")]
+	[InlineData(".xls", "Excel")]
+	[InlineData(".ppt", "PowerPoint")]
+	[InlineData(".dwf", "DwfConverter")]
+	[InlineData(".mxB", null)]
+	public void ExtCheck_PicksTheConverterOfTheExtension(string extension, string converter)
+	{
+		using (var form = new MicroBrewForm())
+			Assert.Equal(converter, StaplerTests.Call(form, "ExtCheck", extension));
+	}
+
+	[Fact]
+	public void DroppedDwfAndPostScript_AreQueuedByTheWorker()
+	{
+		string printDwf = Path.Combine(Path.GetDirectoryName(new Uri(typeof(DropTests).Assembly.CodeBase).LocalPath), "PrintDWF.exe");
+		Registry.LocalMachine.CreateSubKey(@"Software\Mirilix Software\Pushbutton PDF\AutoCAD\DWF").SetValue("BBDWFPrint", printDwf);
+		string dwf = Path.Combine(Path.GetTempPath(), "stapler-tests", "plan.dwf");
+		File.WriteAllText(dwf, "(DWF V00.55)");
+		string ps = StaplerTests.Ps("drop-b.ps", "B1");
+		using (var form = ShownForm())
+		{
+			StaplerTests.Call(form, "addDragDropNames", (object)new[] { dwf, ps });
+			for (int i = 0; i < 300 && MicroBrewForm.fileQueue.Count() < 2; i++) { Application.DoEvents(); Thread.Sleep(100); }
+
+			Assert.Equal(2, MicroBrewForm.fileQueue.Count());
+			Assert.EndsWith("plan_1_0.ps", MicroBrewForm.fileQueue.FileNameOf(0));
+			Assert.Equal("GhostScript", MicroBrewForm.fileQueue.ApplinknameOf(1));
+		}
+	}
+
+	[Fact]
+	public void UnknownType_ShowsThePrintErrorAndAbortStopsTheRest()
+	{
+		AppConfig.AppSettings.SetParm("UnknownExtentionError", true);
+		string unknown = Path.Combine(Path.GetTempPath(), "stapler-tests", "notes.zzunknown");
+		File.WriteAllText(unknown, "x");
+		string ps = StaplerTests.Ps("after-abort.ps", "C1");
+		using (var form = ShownForm())
+		{
+			var dialog = (UnknownMimeTypeErrorDialog)StaplerTests.Field(form, "extErrorForm");
+			var timer = new System.Windows.Forms.Timer { Interval = 300 };
+			timer.Tick += (s, e) => { if (dialog.Visible) { timer.Stop(); dialog.DialogResult = DialogResult.Abort; } };
+			timer.Start();
+
+			StaplerTests.Call(form, "dragDropHelper", (object)new[] { unknown, ps });
+
+			Assert.Contains(".zzunknown", dialog.GetErrorText());
+			Assert.Equal(0, MicroBrewForm.fileQueue.Count());
+		}
+	}
+
+	[Fact]
+	public void PrintJobMessage_QueuesTheJobUnderItsTitle()
+	{
+		Directory.CreateDirectory(MicroBrewForm.tempFolder);
+		File.WriteAllText(Path.Combine(MicroBrewForm.tempFolder, "temp7.mxB"), "%!PS-Adobe-3.0\n%%Title: (Quarterly Report)\nshowpage\n");
+		using (var form = ShownForm())
+		{
+			Message message = Message.Create(MicroBrewForm.nativeHandle, 1025 + 7, IntPtr.Zero, IntPtr.Zero);
+
+			Assert.True(form.PreFilterMessage(ref message));
+
+			Assert.Equal(1, MicroBrewForm.fileQueue.Count());
+			Assert.EndsWith("temp7.mxB", MicroBrewForm.fileQueue.FileNameOf(0));
+			Assert.Equal("Quarterly Report", MicroBrewForm.fileQueue.ApplinknameOf(0));
+		}
+	}
+
+	[Fact]
+	public void PrintCustomizerAssociation_IsAppliedAndThenRestored()
+	{
+		const string custom = @"SOFTWARE\Mirilix Software\Brewery\V45\CLASSES_ROOT";
+		Registry.CurrentUser.CreateSubKey(@"software\classes\.zzq").SetValue("", "OriginalZzq");
+		using (var first = new MimeConfigurationDialog())
+		{
+			var item = new FileTypeItem { TypeName = "StaplerZzq" };
+			item.AddCommand("print");
+			item.Command.setFullPrimaryProgramName("/usr/bin/zzqprint");
+			item.AddExtension(".zzq");
+			((MimeTypeListView)StaplerTests.Field(first, "CustomMimeTypes")).AddEntry(item);
+		}
+		Assert.Equal("StaplerZzq", Registry.CurrentUser.OpenSubKey(custom + @"\.zzq").GetValue(""));
+
+		using (var printForm = new MimeConfigurationDialog())
+		{
+			Assert.True(printForm.ApplyAssociation(".zzq"));
+			Assert.Equal("StaplerZzq", Registry.CurrentUser.OpenSubKey(@"software\classes\.zzq").GetValue(""));
+			Assert.Equal("\"/usr/bin/zzqprint\" \"%1\"", Registry.CurrentUser.OpenSubKey(@"software\classes\StaplerZzq\shell\print\command").GetValue(""));
+
+			printForm.DeleteAssociation(".zzq");
+		}
+		Assert.Equal("OriginalZzq", Registry.CurrentUser.OpenSubKey(@"software\classes\.zzq").GetValue(""));
+		Assert.Null(Registry.CurrentUser.OpenSubKey(@"software\classes\StaplerZzq"));
+		Registry.CurrentUser.DeleteSubKeyTree(custom + @"\StaplerZzq");
+		Registry.CurrentUser.DeleteSubKeyTree(custom + @"\.zzq");
+	}
+
+	[Fact]
+	public void ShellPrint_MakesTheMirilixPrinterDefault_ThenRestoresTheOldOne()
+	{
+		const string nt = @"Software\Microsoft\Windows NT\CurrentVersion\";
+		Registry.CurrentUser.CreateSubKey(nt + "Devices").SetValue("Mirilix PDF", "winspool,MIRILIX:");
+		Registry.CurrentUser.CreateSubKey(nt + "Windows").SetValue("Device", "Office Laser,winspool,Ne01:");
+		AppConfig.RegistrySettings2.SetParm("StartWaitTime", "1");
+		Registry.ClassesRoot.CreateSubKey(".zzp").SetValue("", "ZzpFile");
+		Registry.ClassesRoot.CreateSubKey(@"ZzpFile\shell\print\command").SetValue("", "\"/bin/true\" \"%1\"");
+		string file = Path.Combine(Path.GetTempPath(), "stapler-tests", "sheet.zzp");
+		File.WriteAllText(file, "x");
+
+		Assert.Null(FilePrinter.Print(file));
+
+		Assert.Equal("Mirilix PDF,winspool,MIRILIX:", Registry.CurrentUser.OpenSubKey(nt + "Windows").GetValue("Device"));
+		for (int i = 0; i < 100 && (string)Registry.CurrentUser.OpenSubKey(nt + "Windows").GetValue("Device") != "Office Laser,winspool,Ne01:"; i++)
+			Thread.Sleep(100);
+		Assert.Equal("Office Laser,winspool,Ne01:", Registry.CurrentUser.OpenSubKey(nt + "Windows").GetValue("Device"));
+		Registry.ClassesRoot.DeleteSubKeyTree(".zzp");
+		Registry.ClassesRoot.DeleteSubKeyTree("ZzpFile");
+	}
+}
