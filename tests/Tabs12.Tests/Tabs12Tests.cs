@@ -29,7 +29,7 @@ public class Tabs12Tests : IDisposable
 	private readonly Dictionary<string, Dictionary<string, object>> m_oSaved = new Dictionary<string, Dictionary<string, object>>();
 	private readonly PushbuttonPub m_oPub = new PushbuttonPub();
 	private readonly List<string> m_oMessages = new List<string>();
-	private readonly Timer m_oMessageCatcher = new Timer();
+	private Timer m_oMessageCatcher;
 
 	public Tabs12Tests()
 	{
@@ -62,7 +62,8 @@ public class Tabs12Tests : IDisposable
 
 	public void Dispose()
 	{
-		m_oMessageCatcher.Stop();
+		if (m_oMessageCatcher != null)
+			m_oMessageCatcher.Stop();
 		m_oPub.ReleaseNativeApp();
 		foreach (KeyValuePair<string, Dictionary<string, object>> saved in m_oSaved)
 			Restore(saved.Key, saved.Value);
@@ -139,8 +140,9 @@ public class Tabs12Tests : IDisposable
 	private void Settings<TTab>(string pTab, Action<TTab> pEdit) where TTab : ATabin
 	{
 		Exception failed = null;
-		if (!m_oMessageCatcher.Enabled)
+		if (m_oMessageCatcher == null)
 		{
+			m_oMessageCatcher = new Timer();
 			// the message boxes the dialogs show: their text noted, then closed
 			m_oMessageCatcher.Interval = 50;
 			m_oMessageCatcher.Tick += delegate
