@@ -9,18 +9,14 @@ using Excel = Microsoft.Office.Interop.Excel;
 
 // The Excel add-in (001), its plug-in (ExcelPlugin/ExcelDocument) and ExcelPageSetup (002) in the stand-in Excel.
 [Collection("Excel")]
-public class ExcelTests : IDisposable
+public class ExcelTests : ScratchFolder
 {
 	private const string PAGESETUP_KEY = "Software\\Mirilix Software\\Pushbutton PDF\\PageSetup";
 
-	private readonly string m_sDir;
 	private readonly object m_oOldConfigFolder;
 
 	public ExcelTests()
 	{
-		m_sDir = Path.Combine(Path.GetTempPath(), "excel-tests-" + Guid.NewGuid().ToString("N"));
-		Directory.CreateDirectory(m_sDir);
-		Environment.SetEnvironmentVariable("MIRILIX_PRINTER_DIR", Path.Combine(m_sDir, "printer"));
 		// the global page setups (Excel.plugin.xml) go to a folder of the test's own
 		using (RegistryKey key = Registry.CurrentUser.CreateSubKey(PAGESETUP_KEY))
 		{
@@ -29,7 +25,7 @@ public class ExcelTests : IDisposable
 		}
 	}
 
-	public void Dispose()
+	public override void Dispose()
 	{
 		using (RegistryKey key = Registry.CurrentUser.CreateSubKey(PAGESETUP_KEY))
 		{
@@ -38,25 +34,7 @@ public class ExcelTests : IDisposable
 			else
 				key.DeleteValue("ConfigFolder", false);
 		}
-		try { Directory.Delete(m_sDir, true); } catch (Exception) { }
-	}
-
-	private string Write(string name, params string[] lines)
-	{
-		string file = Path.Combine(m_sDir, name);
-		File.WriteAllLines(file, lines);
-		return file;
-	}
-
-	private static string Tool(string tool, string args)
-	{
-		ProcessStartInfo psi = new ProcessStartInfo(tool, args) { UseShellExecute = false, RedirectStandardOutput = true };
-		using (Process p = Process.Start(psi))
-		{
-			string output = p.StandardOutput.ReadToEnd();
-			p.WaitForExit();
-			return output;
-		}
+		base.Dispose();
 	}
 
 	private static MethodInfo Host

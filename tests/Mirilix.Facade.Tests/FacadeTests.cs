@@ -10,33 +10,22 @@ using Mirilix.SDK;
 using Xunit;
 
 // The SDK façade (PushbuttonPub) and the batch exporter (021, PluginProcess.exe) with the Word plug-in (008).
-public class FacadeTests : IDisposable
+public class FacadeTests : ScratchFolder
 {
 	// registered by these tests only, so that they leave the "Word" registration of the installer alone
 	private const string APP = "FacadeTestWord";
-	private readonly string m_sDir;
 
 	public FacadeTests()
 	{
-		m_sDir = Path.Combine(Path.GetTempPath(), "facade-tests-" + Guid.NewGuid().ToString("N"));
-		Directory.CreateDirectory(m_sDir);
-		Environment.SetEnvironmentVariable("MIRILIX_PRINTER_DIR", Path.Combine(m_sDir, "printer"));
 		RegistryKey key = Registry.LocalMachine.CreateSubKey(PushbuttonPub.REG_KEY_PLUGINS + "\\" + APP);
 		key.SetValue("Plugin", "WordPlugin, Mirilix.BbWordPlus");
 		key.Close();
 	}
 
-	public void Dispose()
+	public override void Dispose()
 	{
 		Registry.LocalMachine.DeleteSubKeyTree(PushbuttonPub.REG_KEY_PLUGINS + "\\" + APP, false);
-		try { Directory.Delete(m_sDir, true); } catch (Exception) { }
-	}
-
-	private string Write(string name, params string[] lines)
-	{
-		string file = Path.Combine(m_sDir, name);
-		File.WriteAllLines(file, lines);
-		return file;
+		base.Dispose();
 	}
 
 	// Runs PluginProcess.exe as its own process (as README says) and returns its exit code

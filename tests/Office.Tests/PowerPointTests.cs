@@ -10,40 +10,8 @@ using PowerPoint = Microsoft.Office.Interop.PowerPoint;
 
 // The PowerPoint add-in (011) and plug-in (016) in the stand-in PowerPoint.
 [Collection("Office")]
-public class PowerPointTests : IDisposable
+public class PowerPointTests : ScratchFolder
 {
-	private readonly string m_sDir;
-
-	public PowerPointTests()
-	{
-		m_sDir = Path.Combine(Path.GetTempPath(), "office-tests-" + Guid.NewGuid().ToString("N"));
-		Directory.CreateDirectory(m_sDir);
-		Environment.SetEnvironmentVariable("MIRILIX_PRINTER_DIR", Path.Combine(m_sDir, "printer"));
-	}
-
-	public void Dispose()
-	{
-		try { Directory.Delete(m_sDir, true); } catch (Exception) { }
-	}
-
-	private string Write(string name, params string[] lines)
-	{
-		string file = Path.Combine(m_sDir, name);
-		File.WriteAllLines(file, lines);
-		return file;
-	}
-
-	private static string Tool(string tool, string args)
-	{
-		ProcessStartInfo psi = new ProcessStartInfo(tool, args) { UseShellExecute = false, RedirectStandardOutput = true };
-		using (Process p = Process.Start(psi))
-		{
-			string output = p.StandardOutput.ReadToEnd();
-			p.WaitForExit();
-			return output;
-		}
-	}
-
 	// PowerPoint started, the plug-in bound to it as the add-in binds it, then the presentation opened
 	private static PowerPointNativeDoc Open(string pFile)
 	{

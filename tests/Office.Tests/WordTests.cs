@@ -9,46 +9,19 @@ using Xunit;
 
 // The Word add-in (018) and plug-in (008) in the stand-in Word, through the host runner (stubs/OfficeHost).
 [Collection("Office")]
-public class WordTests : IDisposable
+public class WordTests : ScratchFolder
 {
 	private const string ADDIN = "Mirilix.BbWordPlus.BbWordPlusAddin, Mirilix.BbWordPlus";
-	private readonly string m_sDir;
 
 	public WordTests()
 	{
-		m_sDir = Path.Combine(Path.GetTempPath(), "office-tests-" + Guid.NewGuid().ToString("N"));
-		Directory.CreateDirectory(m_sDir);
-		Environment.SetEnvironmentVariable("MIRILIX_PRINTER_DIR", Path.Combine(m_sDir, "printer"));
 		Assert.Equal(0, Runner("--register", "Word", "WordPlugin, Mirilix.BbWordPlus"));
-	}
-
-	public void Dispose()
-	{
-		try { Directory.Delete(m_sDir, true); } catch (Exception) { }
 	}
 
 	private static int Runner(params string[] args)
 	{
 		MethodInfo main = Assembly.Load("OfficeHost").GetType("OfficeHost").GetMethod("Main", BindingFlags.NonPublic | BindingFlags.Static);
 		return (int)main.Invoke(null, new object[] { args });
-	}
-
-	private string Write(string name, params string[] lines)
-	{
-		string file = Path.Combine(m_sDir, name);
-		File.WriteAllLines(file, lines);
-		return file;
-	}
-
-	private static string Tool(string tool, string args)
-	{
-		ProcessStartInfo psi = new ProcessStartInfo(tool, args) { UseShellExecute = false, RedirectStandardOutput = true };
-		using (Process p = Process.Start(psi))
-		{
-			string output = p.StandardOutput.ReadToEnd();
-			p.WaitForExit();
-			return output;
-		}
 	}
 
 	[Fact]

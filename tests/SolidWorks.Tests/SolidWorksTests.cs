@@ -13,21 +13,17 @@ using Xunit;
 
 // The SolidWorks plug-in (003) and its tabs (026-028) in the stand-in SolidWorks, bound as the add-in binds it.
 [Collection("SolidWorks")]
-public class SolidWorksTests : IDisposable
+public class SolidWorksTests : ScratchFolder
 {
 	private const string SW_KEY = @"Software\Mirilix Software\Pushbutton PDF\SolidWorks";
 	private const string PROPS_KEY = @"Software\Mirilix Software\Pushbutton PDF\SwFileProperties";
 
-	private readonly string m_sDir;
 	private readonly string m_sDrawing;
 	private readonly string m_sTemplate;
 	private static readonly MethodInfo s_oHostMain = Assembly.Load("SwHost").GetType("SwHost").GetMethod("Main", BindingFlags.NonPublic | BindingFlags.Static);
 
 	public SolidWorksTests()
 	{
-		m_sDir = Path.Combine(Path.GetTempPath(), "sw-tests-" + Guid.NewGuid().ToString("N"));
-		Directory.CreateDirectory(m_sDir);
-		Environment.SetEnvironmentVariable("MIRILIX_PRINTER_DIR", Path.Combine(m_sDir, "printer"));
 		Registry.CurrentUser.DeleteSubKeyTree(SW_KEY, false);
 		Registry.CurrentUser.DeleteSubKeyTree(PROPS_KEY, false);
 		SetValue(SW_KEY, "WhatToPlot", "1");
@@ -47,18 +43,6 @@ public class SolidWorksTests : IDisposable
 			"</FileProperties>");
 	}
 
-	public void Dispose()
-	{
-		try { Directory.Delete(m_sDir, true); } catch (Exception) { }
-	}
-
-	private string Write(string name, params string[] lines)
-	{
-		string file = Path.Combine(m_sDir, name);
-		File.WriteAllLines(file, lines);
-		return file;
-	}
-
 	private static void SetValue(string key, string name, string value)
 	{
 		RegistryKey k = Registry.CurrentUser.CreateSubKey(key);
@@ -69,17 +53,6 @@ public class SolidWorksTests : IDisposable
 	private static int Host(params string[] args)
 	{
 		return (int)s_oHostMain.Invoke(null, new object[] { args });
-	}
-
-	private static string Tool(string tool, string args)
-	{
-		ProcessStartInfo psi = new ProcessStartInfo(tool, args) { UseShellExecute = false, RedirectStandardOutput = true };
-		using (Process p = Process.Start(psi))
-		{
-			string output = p.StandardOutput.ReadToEnd();
-			p.WaitForExit();
-			return output;
-		}
 	}
 
 	// SolidWorks started, the plug-in bound as the add-in binds it, then the drawing opened
