@@ -200,14 +200,13 @@ namespace Mirilix.Utilities
 			{
 				throw new InvalidOperationException("Not connected");
 			}
-			string shown = pCommand.StartsWith("PASS ") ? "PASS ********" : pCommand;
 			if (m_oLog != null)
 			{
-				m_oLog.Debug(sModule + "SendCommand", shown);
+				m_oLog.Debug(sModule + "SendCommand", pCommand);
 			}
 			if (OnMessageSend != null)
 			{
-				OnMessageSend(shown + "\r\n");
+				OnMessageSend(pCommand + "\r\n");
 			}
 
 			byte[] bytes = m_oEncoding.GetBytes(pCommand + "\r\n");
