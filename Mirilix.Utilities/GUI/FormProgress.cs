@@ -6,7 +6,7 @@ using System.Windows.Forms;
 namespace Mirilix.Utilities.GUI
 {
 	/// <summary>
-	/// Modal progress dialog: ProgressShow runs the work on a worker thread, passing the dialog
+	/// Modal progress dialog: ProgressShow runs the work once the dialog shows, passing the dialog
 	/// as its IProgressCallback, and returns when the work has called End().
 	/// </summary>
 	public class FormProgress : Form, IProgressCallback
@@ -101,10 +101,9 @@ namespace Mirilix.Utilities.GUI
 		protected override void OnShown(EventArgs e)
 		{
 			base.OnShown(e);
-			Thread worker = new Thread(delegate() { m_oWork(this); });
-			worker.IsBackground = true;
-			worker.SetApartmentState(ApartmentState.STA);
-			worker.Start();
+			// the work runs on the dialog's thread, pumping it through Application.DoEvents as the callers do
+			// (Mono's Windows Forms is not safe for DoEvents from a second thread)
+			BeginInvoke(new MethodInvoker(delegate { m_oWork(this); }));
 		}
 
 		// The window only closes when the work has ended; closing it earlier asks the work to stop

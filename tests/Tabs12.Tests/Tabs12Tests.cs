@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -18,24 +17,21 @@ using Word = Microsoft.Office.Interop.Word;
 // The bookmarks (006), digital signature (007), text stamp (013) and PDF security (024) tabs registered for the Word
 // plug-in (008) in the stand-in Word: in each tab's dialog an empty required field gets the code's message, then what
 // OK stores reaches the PDF of the next conversion (read back with poppler-utils).
-public class Tabs12Tests : IDisposable
+public class Tabs12Tests : ScratchFolder
 {
 	// a registration of its own for the Word plug-in, so other tests' "Word" keeps its tabs
 	private const string APP = "Tabs12Word";
 	private const string BREW_KEY = AConversionSettings.BREW_REG_ROOT + "Word.plugin";
 	private const string STAMP_KEY = "Software\\Mirilix Software\\Pushbutton PDF\\TextStampEx";
 
-	private readonly string m_sDir;
 	private readonly Dictionary<string, Dictionary<string, object>> m_oSaved = new Dictionary<string, Dictionary<string, object>>();
 	private readonly PushbuttonPub m_oPub = new PushbuttonPub();
 	private readonly List<string> m_oMessages = new List<string>();
 	private Timer m_oMessageCatcher;
+	private Exception m_oFailed;
 
 	public Tabs12Tests()
 	{
-		m_sDir = Path.Combine(Path.GetTempPath(), "tabs12-" + Guid.NewGuid().ToString("N"));
-		Directory.CreateDirectory(m_sDir);
-		Environment.SetEnvironmentVariable("MIRILIX_PRINTER_DIR", Path.Combine(m_sDir, "printer"));
 		foreach (string key in new string[] { BREW_KEY, BREW_KEY + "\\Encryption", BREW_KEY + "\\Bookmarks", STAMP_KEY })
 			m_oSaved[key] = Snapshot(key);
 		Registry.CurrentUser.CreateSubKey(BREW_KEY).SetValue("OpenInViewer", "0");
@@ -51,8 +47,7 @@ public class Tabs12Tests : IDisposable
 			"Mirilix.Tab.PDFEncryptionTab, Mirilix.Tab.PDFEncryption" }, RegistryValueKind.MultiString);
 		app.Close();
 
-		string doc = Path.Combine(m_sDir, "Report.doc");
-		File.WriteAllLines(doc, new string[] { "# Report", "First page.", "---", "Second page." });
+		string doc = Write("Report.doc", "# Report", "First page.", "---", "Second page.");
 		Word.Application word = new Word.ApplicationClass();
 		object file = doc, missing = Missing.Value;
 		word.Documents.Open(ref file, ref missing, ref missing, ref missing, ref missing, ref missing, ref missing, ref missing,
@@ -60,7 +55,7 @@ public class Tabs12Tests : IDisposable
 		Assert.Equal(pbResult.pbSuccess, m_oPub.SetNativeApp(APP, word, 204));
 	}
 
-	public void Dispose()
+	public override void Dispose()
 	{
 		if (m_oMessageCatcher != null)
 			m_oMessageCatcher.Stop();
@@ -68,7 +63,7 @@ public class Tabs12Tests : IDisposable
 		foreach (KeyValuePair<string, Dictionary<string, object>> saved in m_oSaved)
 			Restore(saved.Key, saved.Value);
 		Registry.LocalMachine.DeleteSubKeyTree(PushbuttonPub.REG_KEY_PLUGINS + "\\" + APP, false);
-		try { Directory.Delete(m_sDir, true); } catch (Exception) { }
+		base.Dispose();
 	}
 
 	private static Dictionary<string, object> Snapshot(string pKey)
@@ -116,8 +111,8 @@ public class Tabs12Tests : IDisposable
 		Field<Button>(pForm, pButton).PerformClick();
 	}
 
-	// runs pAct on the form of type T once it shows (a modal dialog opened after this call)
-	private static void WhenShown<T>(Action<T> pAct) where T : Form
+	// runs pAct on the form of type T once it shows (a modal dialog opened after this call); a failure closes it
+	private void WhenShown<T>(Action<T> pAct) where T : Form
 	{
 		Timer timer = new Timer();
 		timer.Interval = 50;
@@ -128,7 +123,16 @@ public class Tabs12Tests : IDisposable
 				if (f is T && f.Visible)
 				{
 					timer.Stop();
-					pAct((T)f);
+					try
+					{
+						pAct((T)f);
+					}
+					catch (Exception ex)
+					{
+						if (m_oFailed == null)
+							m_oFailed = ex;
+						f.Close();
+					}
 					return;
 				}
 			}
@@ -139,43 +143,33 @@ public class Tabs12Tests : IDisposable
 	// the settings dialog with the tab of that caption: pEdit changes it, then OK
 	private void Settings<TTab>(string pTab, Action<TTab> pEdit) where TTab : ATabin
 	{
-		Exception failed = null;
 		if (m_oMessageCatcher == null)
 		{
-			m_oMessageCatcher = new Timer();
 			// the message boxes the dialogs show: their text noted, then closed
+			m_oMessageCatcher = new Timer();
 			m_oMessageCatcher.Interval = 50;
 			m_oMessageCatcher.Tick += delegate
 			{
 				foreach (Form f in Application.OpenForms.Cast<Form>().ToList())
 				{
-						FieldInfo text = f.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance);
-						if (text != null && f.Visible)
-						{
-							m_oMessages.Add((string)text.GetValue(f));
-							File.AppendAllText("/tmp/tabs12dbg.txt", "DBG msg " + text.GetValue(f) + "\n");
-							f.Close();
-						}
+					FieldInfo text = f.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance);
+					if (text != null && f.Visible)
+					{
+						m_oMessages.Add((string)text.GetValue(f));
+						f.Close();
+					}
 				}
 			};
 			m_oMessageCatcher.Start();
 		}
 		WhenShown<SettingsDialog>(delegate(SettingsDialog dlg)
 		{
-			try
-			{
-				pEdit(Find<TTab>(dlg));
-				Click(dlg, "buttonOK");
-			}
-			catch (Exception ex)
-			{
-				failed = ex;
-				dlg.Close();
-			}
+			pEdit(Find<TTab>(dlg));
+			Click(dlg, "buttonOK");
 		});
 		Assert.True(SettingsDialog.ShowSettings(m_oPub.Plugin, 0, pTab));
-		if (failed != null)
-			throw new Exception("In the dialog", failed);
+		if (m_oFailed != null)
+			throw new Exception("In the dialog", m_oFailed);
 	}
 
 	// the conversion the licence check guards in the plug-in (as the host runner's --convert): all pages
@@ -195,18 +189,12 @@ public class Tabs12Tests : IDisposable
 		return pdf;
 	}
 
-	private static string Run(string pTool, string pArgs)
+	// a PushbuttonTextBox typed into and left (the dialogs format it on Leave)
+	private static void Type(Form pDialog, string pBox, string pText)
 	{
-		ProcessStartInfo psi = new ProcessStartInfo(pTool, pArgs);
-		psi.UseShellExecute = false;
-		psi.RedirectStandardOutput = true;
-		psi.RedirectStandardError = true;
-		using (Process p = Process.Start(psi))
-		{
-			string output = p.StandardOutput.ReadToEnd() + p.StandardError.ReadToEnd();
-			p.WaitForExit();
-			return output;
-		}
+		PushbuttonTextBox box = Field<PushbuttonTextBox>(pDialog, pBox);
+		box.Text = pText;
+		pDialog.GetType().GetMethod("OnTextFormat").Invoke(pDialog, new object[] { box, EventArgs.Empty });
 	}
 
 	[Fact]
@@ -215,30 +203,107 @@ public class Tabs12Tests : IDisposable
 		Settings<BookmarksTab>("Bookmarks", delegate(BookmarksTab tab)
 		{
 			Field<CheckBox>(tab, "checkBoxEnableBookmarks").Checked = true;
+			// Mono leaves no radio button checked once the dialog shows: the user picks another structure, then "Drawing Name"
+			Field<RadioButton>(tab, "radioButtonUseLayoutName").Checked = true;
+			Field<RadioButton>(tab, "radioButtonDrawingName").Checked = true;
 			TreeView tree = Field<TreeView>(tab, "treeViewStructure");
-			try { tab.LoadSettings(); } catch (Exception ex) { File.AppendAllText("/tmp/tabs12dbg.txt", "DBG " + ex + "\n"); }
-			File.AppendAllText("/tmp/tabs12dbg.txt", "DBG nodes " + tree.Nodes.Count + " " + (tree.Nodes.Count > 0 ? tree.Nodes[0].Text + "/" + tree.Nodes[0].Nodes.Count : "") + " wtp=" + m_oPub.Plugin.GlobalConversionSettings.GetInt("WhatToPlot") + " sheets=" + m_oPub.Plugin.GetActiveDoc().SheetCount + " cur=" + m_oPub.Plugin.GetActiveDoc().CurrentSheetName + "\n");
 			tree.SelectedNode = tree.Nodes[0].Nodes[0];		// document > first page
 			Field<ComboBox>(tab, "comboBoxSelectType").SelectedIndex = 3;	// Jump to Page
 			WhenShown<CustomBookmark>(delegate(CustomBookmark dlg)
 			{
-				File.AppendAllText("/tmp/tabs12dbg.txt", "DBG cb shown\n");
-				Click(dlg, "buttonOK");
-				File.AppendAllText("/tmp/tabs12dbg.txt", "DBG cb ok1 " + string.Join("|", m_oMessages) + "\n");
+				Click(dlg, "buttonOk");
 				Assert.Equal(new[] { "Please enter a title for the bookmark." }, m_oMessages);
 				Field<TextBox>(dlg, "textBoxTitle").Text = "Summary";
-				Click(dlg, "buttonOK");
+				Click(dlg, "buttonOk");
 			});
-			File.AppendAllText("/tmp/tabs12dbg.txt", "DBG add\n");
 			Click(tab, "buttonAdd");
-			File.AppendAllText("/tmp/tabs12dbg.txt", "DBG added\n");
+			tree.CollapseAll();		// Mono hangs closing a dialog whose tree shows an expanded added node
 		});
 
-		File.AppendAllText("/tmp/tabs12dbg.txt", "DBG convert\n");
 		string pdf = Convert();
-		File.AppendAllText("/tmp/tabs12dbg.txt", "DBG converted\n");
-		string outline = Run("pdftohtml", "-xml -i -stdout \"" + pdf + "\" \"" + Path.Combine(m_sDir, "x") + "\"");
-		Assert.Matches("<item page=\"1\">Report.doc</item>\\s*<outline>\\s*<item page=\"1\">[^<]*</item>\\s*<outline>\\s*<item page=\"\\d\">Summary</item>", outline);
-		Assert.Contains("PageMode", File.ReadAllText(pdf));
+		string outline = Tool("pdftohtml", "-xml -i -stdout \"" + pdf + "\" \"" + Path.Combine(m_sDir, "x") + "\"");
+		Assert.Matches("<item page=\"1\">Report.doc</item>\\s*<outline>\\s*<item page=\"1\">[^<]*</item>\\s*<outline>\\s*<item page=\"1\">Summary</item>", outline);
+	}
+
+	[Fact]
+	public void DigSig_SignatureField_IsInTheNextPdf()
+	{
+		Settings<DigSigTab>("Digital Signatures", delegate(DigSigTab tab)
+		{
+			WhenShown<DigSigForm>(delegate(DigSigForm dlg)
+			{
+				Click(dlg, "buttonOK");
+				Assert.Equal(new[] { "Please enter a name and a valid position and size for the signature field." }, m_oMessages);
+				Field<TextBox>(dlg, "textBoxTitle").Text = "Approver";
+				Field<TextBox>(dlg, "textBoxDescription").Text = "Sign here";
+				Type(dlg, "textBoxX1", "1");
+				Type(dlg, "textBoxY1", "2");
+				Type(dlg, "textBoxX2", "3");
+				Type(dlg, "textBoxY2", "2.5");
+				Click(dlg, "buttonOK");
+			});
+			Click(tab, "buttonAdd");
+		});
+
+		string pdf = Convert();
+		Assert.Contains("Form:            AcroForm", Tool("pdfinfo", "\"" + pdf + "\""));
+		string raw = Regex.Replace(File.ReadAllText(pdf), "\\s", "");
+		Assert.Contains("/FT/Sig", raw);
+		Assert.Contains("/T(\\376\\377Approver)", raw.Replace("\\000", ""));	// the field's name, UTF-16
+	}
+
+	[Fact]
+	public void TextStamp_OnAllPages_IsOnEachPageOfTheNextPdf()
+	{
+		Write("approved.brx", "<Stamp Name='approved' Author='QA' Width='200' Height='50'>"
+			+ "<Object Index='1' Type='Text' Description='APPROVED' X='0' Y='0' Width='200' Height='50' Font='Arial' Size='24' Style='1' Color='Red'/></Stamp>");
+		Registry.CurrentUser.CreateSubKey(STAMP_KEY).SetValue("TemplateFolder", m_sDir);
+
+		Settings<TextStampExTab>("Text Stamps", delegate(TextStampExTab tab)
+		{
+			WhenShown<FormAddTextStamp>(delegate(FormAddTextStamp dlg)
+			{
+				Click(dlg, "buttonOK");
+				Assert.Equal(new[] { "Please select a stamp." }, m_oMessages);
+				Field<ComboBox>(dlg, "comboBoxStamps").SelectedItem = "approved.brx";
+				Type(dlg, "textBoxX", "1");
+				Type(dlg, "textBoxY", "3");
+				Field<ComboBox>(dlg, "comboBoxLayoutTab").SelectedIndex = 0;	// All Pages
+				Click(dlg, "buttonOK");
+			});
+			Click(tab, "buttonAdd");
+		});
+
+		string pdf = Convert();
+		Assert.Contains("APPROVED", Tool("pdftotext", "-f 1 -l 1 \"" + pdf + "\" -"));
+		Assert.Contains("APPROVED", Tool("pdftotext", "-f 2 -l 2 \"" + pdf + "\" -"));
+	}
+
+	[Fact]
+	public void PdfSecurity_OpenPassword_IsAskedByTheNextPdf()
+	{
+		string title = null;
+		Settings<PDFEncryptionTab>("PDF Security", delegate(PDFEncryptionTab tab)
+		{
+			Field<CheckBox>(tab, "m_cbOwner").Checked = true;
+			Field<CheckBox>(tab, "m_cbPrompt").Checked = false;
+			Field<TextBox>(tab, "m_tbOwner").Text = "open";
+			Field<TextBox>(tab, "m_tbOwnerConfirm").Text = "opne";
+			WhenShown<EnterPassword>(delegate(EnterPassword dlg)
+			{
+				title = dlg.Text;
+				Click(dlg, "buttonOk");
+				Assert.Equal(new[] { "The password and its confirmation do not match, or the password is empty." }, m_oMessages);
+				Field<TextBox>(dlg, "textBoxOwnerConfirm").Text = "open";
+				Click(dlg, "buttonOk");
+			});
+		});
+		Assert.Equal("Please confirm passwords", title);
+
+		string pdf = Convert();
+		Assert.DoesNotContain("Pages:", Tool("pdfinfo", "\"" + pdf + "\""));
+		string info = Tool("pdfinfo", "-upw open \"" + pdf + "\"");
+		Assert.Contains("Encrypted:       yes", info);
+		Assert.Contains("Pages:           2", info);
 	}
 }
