@@ -13,6 +13,7 @@ using Microsoft.Office.Core;
 using Excel = Microsoft.Office.Interop.Excel;
 using PowerPoint = Microsoft.Office.Interop.PowerPoint;
 using Word = Microsoft.Office.Interop.Word;
+using static FormTestHelpers;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
@@ -20,14 +21,13 @@ using Word = Microsoft.Office.Interop.Word;
 // (019 General Settings, 029 Page Setup), of the PowerPoint plug-in (016) with its Page Setup tab (020), of the
 // Excel plug-in (002) with its tabs (014 General Settings, 015 Page Setup),
 // and the units of 029's UnitHandlingUpDown.
-public class TabsTests : IDisposable
+public class TabsTests : ScratchFolder
 {
 	private const string OFFICE_KEY = "Software\\Mirilix Software\\Pushbutton PDF\\Office\\";
 	private const string PAGESETUP_KEY = "Software\\Mirilix Software\\Pushbutton PDF\\PageSetup";
 
 	private const string ADDIN = "Mirilix.BbWordPlus.BbWordPlusAddin, Mirilix.BbWordPlus";
 
-	private readonly string m_sDir;
 	private readonly string m_sDoc;
 	private string m_sApp;
 	private readonly Dictionary<string, Dictionary<string, object>> m_oSaved = new Dictionary<string, Dictionary<string, object>>();
@@ -35,9 +35,6 @@ public class TabsTests : IDisposable
 
 	public TabsTests()
 	{
-		m_sDir = Path.Combine(Path.GetTempPath(), "tabs-tests-" + Guid.NewGuid().ToString("N"));
-		Directory.CreateDirectory(m_sDir);
-		Environment.SetEnvironmentVariable("MIRILIX_PRINTER_DIR", Path.Combine(m_sDir, "printer"));
 		// the HKCU values the settings are stored in, restored afterwards; no viewer opens the PDFs
 		m_oSaved[PAGESETUP_KEY] = Snapshot(PAGESETUP_KEY);
 		foreach (string app in new string[] { "Word", "Excel", "PowerPoint" })
@@ -74,7 +71,7 @@ public class TabsTests : IDisposable
 			ref missing, ref missing, ref missing, ref missing, ref missing, ref missing, ref missing);
 	}
 
-	public void Dispose()
+	public override void Dispose()
 	{
 		m_oPub.ReleaseNativeApp();
 		if (m_sApp != null)
@@ -82,7 +79,7 @@ public class TabsTests : IDisposable
 				app.DeleteValue("Tabs", false);
 		foreach (KeyValuePair<string, Dictionary<string, object>> saved in m_oSaved)
 			Restore(saved.Key, saved.Value);
-		try { Directory.Delete(m_sDir, true); } catch (Exception) { }
+		base.Dispose();
 	}
 
 	// the host runner (stubs/OfficeHost)
@@ -90,46 +87,6 @@ public class TabsTests : IDisposable
 	{
 		MethodInfo main = Assembly.Load("OfficeHost").GetType("OfficeHost").GetMethod("Main", BindingFlags.NonPublic | BindingFlags.Static);
 		return (int)main.Invoke(null, new object[] { args });
-	}
-
-	private static Dictionary<string, object> Snapshot(string pKey)
-	{
-		Dictionary<string, object> values = new Dictionary<string, object>();
-		RegistryKey key = Registry.CurrentUser.OpenSubKey(pKey);
-		if (key != null)
-		{
-			foreach (string name in key.GetValueNames())
-				values[name] = key.GetValue(name);
-			key.Close();
-		}
-		return values;
-	}
-
-	private static void Restore(string pKey, Dictionary<string, object> pValues)
-	{
-		RegistryKey key = Registry.CurrentUser.CreateSubKey(pKey);
-		foreach (string name in key.GetValueNames())
-			if (!pValues.ContainsKey(name))
-				key.DeleteValue(name);
-		foreach (KeyValuePair<string, object> value in pValues)
-			key.SetValue(value.Key, value.Value);
-		key.Close();
-	}
-
-	private static T Field<T>(object pObject, string pName)
-	{
-		return (T)pObject.GetType().GetField(pName, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(pObject);
-	}
-
-	private static T Find<T>(Control pParent) where T : Control
-	{
-		foreach (Control c in pParent.Controls)
-		{
-			T found = c as T ?? Find<T>(c);
-			if (found != null)
-				return found;
-		}
-		return null;
 	}
 
 	// runs pAct on the form of type T once it shows (a modal dialog opened after this call)

@@ -11,6 +11,7 @@ using Mirilix.SDK.GUI;
 using Mirilix.Tab;
 using Xunit;
 using Word = Microsoft.Office.Interop.Word;
+using static FormTestHelpers;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
@@ -64,46 +65,6 @@ public class Tabs12Tests : ScratchFolder
 			Restore(saved.Key, saved.Value);
 		Registry.LocalMachine.DeleteSubKeyTree(PushbuttonPub.REG_KEY_PLUGINS + "\\" + APP, false);
 		base.Dispose();
-	}
-
-	private static Dictionary<string, object> Snapshot(string pKey)
-	{
-		Dictionary<string, object> values = new Dictionary<string, object>();
-		RegistryKey key = Registry.CurrentUser.OpenSubKey(pKey);
-		if (key != null)
-		{
-			foreach (string name in key.GetValueNames())
-				values[name] = key.GetValue(name);
-			key.Close();
-		}
-		return values;
-	}
-
-	private static void Restore(string pKey, Dictionary<string, object> pValues)
-	{
-		RegistryKey key = Registry.CurrentUser.CreateSubKey(pKey);
-		foreach (string name in key.GetValueNames())
-			if (!pValues.ContainsKey(name))
-				key.DeleteValue(name);
-		foreach (KeyValuePair<string, object> value in pValues)
-			key.SetValue(value.Key, value.Value);
-		key.Close();
-	}
-
-	private static T Field<T>(object pObject, string pName)
-	{
-		return (T)pObject.GetType().GetField(pName, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(pObject);
-	}
-
-	private static T Find<T>(Control pParent) where T : Control
-	{
-		foreach (Control c in pParent.Controls)
-		{
-			T found = c as T ?? Find<T>(c);
-			if (found != null)
-				return found;
-		}
-		return null;
 	}
 
 	private static void Click(object pForm, string pButton)
