@@ -130,6 +130,10 @@ public class DropTests
 		Registry.CurrentUser.CreateSubKey(nt + "Devices").SetValue("Mirilix PDF", "winspool,MIRILIX:");
 		Registry.CurrentUser.CreateSubKey(nt + "Windows").SetValue("Device", "Office Laser,winspool,Ne01:");
 		AppConfig.RegistrySettings2.SetParm("StartWaitTime", "1");
+		// a print of another test may still have the old default to put back: let it finish first
+		System.Reflection.FieldInfo pending = typeof(FilePrinter).GetField("waitForDefaultRestore", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static);
+		for (int i = 0; i < 150 && (bool)pending.GetValue(null); i++)
+			Thread.Sleep(100);
 		Registry.ClassesRoot.CreateSubKey(".zzp").SetValue("", "ZzpFile");
 		Registry.ClassesRoot.CreateSubKey(@"ZzpFile\shell\print\command").SetValue("", "\"/bin/true\" \"%1\"");
 		string file = Path.Combine(Path.GetTempPath(), "stapler-tests", "sheet.zzp");
