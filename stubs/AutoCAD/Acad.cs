@@ -1,8 +1,9 @@
 // Stand-in for AutoCAD (acad.exe), started by 012's Stapler for a dropped .dwg when no AutoCAD plug-in is installed:
 // `acad "<drawing>" /b "<script>"` (the program comes from HKCR\.dwg -> <ProgID>\shell\open\command). It runs the
 // script's commands: -PLOT answered line by line (detailed? / layout / page setup / output device / write to file? /
-// save page setup? / proceed?) plots the drawing on the Mirilix PDF printer stand-in, writing <printer folder>/<drawing>.ps
-// (a page naming the drawing and layout: the drawing itself is not rendered); QUIT ends. Exit code 0, 2 if the
+// save page setup? / proceed?) plots the drawing on the Mirilix PDF printer stand-in as a job titled <drawing> (a page
+// naming the drawing and layout: the drawing itself is not rendered), which the printer's port hands to the open
+// Stapler or else leaves as <printer folder>/<drawing>.ps; QUIT ends. Exit code 0, 2 if the
 // drawing or script is missing.
 using System;
 using System.Collections.Generic;
@@ -41,8 +42,10 @@ public static class Acad
 			bool proceed = !answers[6].StartsWith("N", StringComparison.OrdinalIgnoreCase);
 			if (proceed && answers[3] == PdfPrinter.Name)
 			{
-				string ps = Path.Combine(PdfPrinter.Folder, Path.GetFileNameWithoutExtension(drawing) + ".ps");
+				string ps = Path.GetTempFileName();
 				PdfPrinter.WritePostScript(ps, new List<string[]> { new string[] { Path.GetFileName(drawing), layout } });
+				PdfPrinter.PrintFile(ps, Path.GetFileNameWithoutExtension(drawing));
+				File.Delete(ps);
 			}
 		}
 		return 0;

@@ -1,10 +1,12 @@
 // Stand-in for the product's PDF printer driver.
 // The printer is a folder (MIRILIX_PRINTER_DIR, else ~/.mirilix-printer) holding page.txt (size of the next page)
 // and forms.txt (paper forms); the native winspool/gdi32 stand-in (stubs/native) reads and writes the same files.
+// Under Mono, System.Drawing prints through libcups: the printer points it at the native stand-in's CUPS functions.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
+using System.Runtime.InteropServices;
 using System.Text;
 
 namespace Mirilix.Stubs
@@ -14,6 +16,38 @@ namespace Mirilix.Stubs
 		public const string Name = "Mirilix PDF";
 
 		private static readonly CultureInfo Inv = CultureInfo.InvariantCulture;
+
+		// Installing the printer's driver for Mono: System.Drawing's "libcups" is mapped to libmirilix-native.so.
+		static PdfPrinter()
+		{
+			if (Type.GetType("Mono.Runtime") == null)
+			{
+				return;
+			}
+			try
+			{
+				string native = Path.Combine(Path.GetDirectoryName(new Uri(typeof(PdfPrinter).Assembly.CodeBase).LocalPath), "libmirilix-native.so");
+				mono_dllmap_insert(mono_image_loaded(typeof(System.Drawing.Printing.PrintDocument).Assembly.GetName().Name), "libcups", null, native, null);
+			}
+			catch (Exception)
+			{
+			}
+		}
+
+		[DllImport("libcups")]
+		private static extern int cupsPrintFile(string printer, string file, string title, int numOptions, IntPtr options);
+
+		// Prints a PostScript file on the printer; its port hands the job on (see stubs/native).
+		public static bool PrintFile(string psPath, string title)
+		{
+			return cupsPrintFile(Name, psPath, title, 0, IntPtr.Zero) > 0;
+		}
+
+		[DllImport("__Internal")]
+		private static extern IntPtr mono_image_loaded(string name);
+
+		[DllImport("__Internal")]
+		private static extern void mono_dllmap_insert(IntPtr image, string dll, string func, string targetDll, string targetFunc);
 
 		public static string Folder
 		{
@@ -87,6 +121,11 @@ namespace Mirilix.Stubs
 		{
 			DeleteForm(name);
 			File.AppendAllText(FormsFile, string.Format(Inv, "{0}\t{1}\t{2}\n", name, widthPt, heightPt));
+			if (Type.GetType("Mono.Runtime") != null)
+			{
+				// Mono keeps a printer's papers from its first use; listing the printers again reloads them.
+				System.Drawing.Printing.PrinterSettings.InstalledPrinters.GetEnumerator();
+			}
 		}
 
 		public static void DeleteForm(string name)

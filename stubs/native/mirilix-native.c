@@ -2,11 +2,14 @@
    on Linux: the assemblies' .config files map those DLL names here (dllmap). Only the functions called are here, each
    doing the work on this OS: processes from /proc and kill(2), the user's name from the password database, no
    windows on the desktop, and the stand-in PDF printer (stubs/PdfPrinter: page.txt and forms.txt in
-   $MIRILIX_PRINTER_DIR, else ~/.mirilix-printer) whose device-context pages are written as PostScript. */
+   $MIRILIX_PRINTER_DIR, else ~/.mirilix-printer) whose device-context pages are written as PostScript. The same
+   printer answers Mono's System.Drawing through the libcups functions at the end, with its port to the Stapler. */
 #define _GNU_SOURCE
 #include <ctype.h>
 #include <dirent.h>
+#include <dlfcn.h>
 #include <errno.h>
+#include <fcntl.h>
 #include <locale.h>
 #include <malloc.h>
 #include <pwd.h>
@@ -17,6 +20,7 @@
 #include <string.h>
 #include <sys/stat.h>
 #include <sys/syscall.h>
+#include <sys/wait.h>
 #include <unistd.h>
 
 #define EXPORT __attribute__((visibility("default")))
@@ -614,4 +618,258 @@ EXPORT int DrawTextW(DC *dc, const WCHAR *text, int count, const int32_t *rect, 
 			fprintf(dc->ps, "\\%03o", text[i] < 256 ? text[i] : '?');
 	fputs(") show grestore\n", dc->ps);
 	return size;
+}
+
+/* ---- libcups: Mono's System.Drawing prints through it (PdfPrinter maps "libcups" here). Its one destination is the
+   Mirilix PDF printer; the forms file is its PPD; a printed file goes to the printer's port. ---- */
+
+typedef struct { char *name, *value; } cups_option_t;
+typedef struct { char *name, *instance; int is_default, num_options; cups_option_t *options; } cups_dest_t;
+typedef struct { unsigned char marked; char choice[41], text[81]; char *code; void *option; } ppd_choice_t;
+typedef struct { unsigned char conflicted; char keyword[41], defchoice[41], text[81]; int ui, section; float order; int num_choices; ppd_choice_t *choices; } ppd_option_t;
+typedef struct { int marked; char name[41]; float width, length, left, bottom, right, top; } ppd_size_t;
+typedef struct {
+	int language_level, color_device, variable_sizes, accurate_screens, contone_only, landscape, model_number, manual_copies, throughput, colorspace;
+	char *patches;
+	int num_emulations;
+	void *emulations;
+	char *jcl_begin, *jcl_ps, *jcl_end, *lang_encoding, *lang_version, *modelname, *ttrasterizer, *manufacturer, *product, *nickname, *shortnickname;
+	int num_groups;
+	void *groups;
+	int num_sizes;
+	ppd_size_t *sizes;
+	ppd_option_t page_size; /* past the fields Mono reads */
+} ppd_file_t;
+
+EXPORT const char *cupsGetDefault(void)
+{
+	return PRINTER_NAME;
+}
+
+EXPORT int cupsGetDests(cups_dest_t **dests)
+{
+	*dests = calloc(1, sizeof **dests);
+	(*dests)->name = strdup(PRINTER_NAME);
+	(*dests)->is_default = 1;
+	return 1;
+}
+
+EXPORT void cupsFreeDests(int count, cups_dest_t *dests)
+{
+	for (int i = 0; i < count; i++)
+		free(dests[i].name);
+	free(dests);
+}
+
+EXPORT const char *cupsGetPPD(const char *printer)
+{
+	static char path[4096];
+	if (printer == NULL || strcmp(printer, PRINTER_NAME))
+		return NULL;
+	return strcpy(path, printer_file("forms.txt"));
+}
+
+EXPORT ppd_file_t *ppdOpenFile(const char *path)
+{
+	FORM forms[64];
+	int n = read_forms(forms, 64);
+	ppd_file_t *ppd = calloc(1, sizeof *ppd);
+	ppd->language_level = 3;
+	ppd->color_device = 1;
+	ppd->landscape = 90;
+	ppd->num_sizes = n;
+	ppd->sizes = calloc(n ? n : 1, sizeof *ppd->sizes);
+	ppd->page_size.choices = calloc(n ? n : 1, sizeof *ppd->page_size.choices);
+	ppd->page_size.num_choices = n;
+	strcpy(ppd->page_size.keyword, "PageSize");
+	strcpy(ppd->page_size.defchoice, n ? forms[0].name : "");
+	for (int i = 0; i < n; i++) {
+		snprintf(ppd->sizes[i].name, sizeof ppd->sizes[i].name, "%s", forms[i].name);
+		ppd->sizes[i].width = ppd->sizes[i].right = (float)forms[i].w;
+		ppd->sizes[i].length = ppd->sizes[i].top = (float)forms[i].h;
+		snprintf(ppd->page_size.choices[i].choice, 41, "%s", forms[i].name);
+		snprintf(ppd->page_size.choices[i].text, 81, "%s", forms[i].name);
+	}
+	return ppd;
+}
+
+EXPORT ppd_option_t *ppdFindOption(ppd_file_t *ppd, const char *keyword)
+{
+	return ppd && keyword && strcmp(keyword, "PageSize") == 0 ? &ppd->page_size : NULL;
+}
+
+EXPORT void ppdClose(ppd_file_t *ppd)
+{
+	if (ppd) {
+		free(ppd->sizes);
+		free(ppd->page_size.choices);
+		free(ppd);
+	}
+}
+
+/* "name=value name=value ..." */
+EXPORT int cupsParseOptions(const char *arg, int count, cups_option_t **options)
+{
+	char *copy = strdup(arg ? arg : ""), *save = NULL;
+	for (char *word = strtok_r(copy, " \t", &save); word; word = strtok_r(NULL, " \t", &save)) {
+		char *eq = strchr(word, '=');
+		*options = realloc(*options, (count + 1) * sizeof **options);
+		(*options)[count].name = strndup(word, eq ? (size_t)(eq - word) : strlen(word));
+		(*options)[count++].value = strdup(eq ? eq + 1 : "true");
+	}
+	free(copy);
+	return count;
+}
+
+EXPORT void cupsFreeOptions(int count, cups_option_t *options)
+{
+	for (int i = 0; i < count; i++)
+		free(options[i].name), free(options[i].value);
+	free(options);
+}
+
+EXPORT int cupsTempFd(char *filename, int len)
+{
+	const char *tmp = getenv("TMPDIR");
+	snprintf(filename, len, "%s/mirilix-spoolXXXXXX", tmp && *tmp ? tmp : "/tmp");
+	return mkstemp(filename);
+}
+
+/* The printer's port. While the Stapler ("Mirilix Stapler") is open, a job is written to
+   $TMPDIR/Mirilix Software/temp<n>.mxB and the Stapler is sent message 1025 + n (WM_USER + 1 + n), posted the way
+   Mono's Windows Forms takes posted messages from the X server (a _SWF_PostMessageAtom client message whose data
+   are hwnd, message, wParam, lParam). Otherwise the job stays in the printer's folder as <title>.ps. */
+
+typedef struct { int type; unsigned long serial; int send_event; void *display; unsigned long window, message_type; int format; long data[5]; } XCLIENTMESSAGE;
+typedef union { XCLIENTMESSAGE client; long pad[24]; } XEVENT;
+
+static struct {
+	void *(*OpenDisplay)(const char *);
+	unsigned long (*DefaultRootWindow)(void *);
+	unsigned long (*InternAtom)(void *, const char *, int);
+	int (*QueryTree)(void *, unsigned long, unsigned long *, unsigned long *, unsigned long **, unsigned *);
+	int (*FetchName)(void *, unsigned long, char **);
+	int (*Free)(void *);
+	int (*SendEvent)(void *, unsigned long, int, long, XEVENT *);
+	int (*CloseDisplay)(void *);
+} X;
+
+static int load_x11(void)
+{
+	void *lib = X.OpenDisplay ? NULL : dlopen("libX11.so.6", RTLD_NOW);
+	if (lib) {
+		X.DefaultRootWindow = dlsym(lib, "XDefaultRootWindow");
+		X.InternAtom = dlsym(lib, "XInternAtom");
+		X.QueryTree = dlsym(lib, "XQueryTree");
+		X.FetchName = dlsym(lib, "XFetchName");
+		X.Free = dlsym(lib, "XFree");
+		X.SendEvent = dlsym(lib, "XSendEvent");
+		X.CloseDisplay = dlsym(lib, "XCloseDisplay");
+		X.OpenDisplay = dlsym(lib, "XOpenDisplay");
+	}
+	return X.OpenDisplay != NULL;
+}
+
+static unsigned long find_window(void *display, unsigned long window, const char *title, int depth)
+{
+	unsigned long root, parent, *children = NULL, found = 0;
+	unsigned n = 0;
+	char *name = NULL;
+	if (X.FetchName(display, window, &name) && name) {
+		found = strcmp(name, title) == 0 ? window : 0;
+		X.Free(name);
+	}
+	if (!found && depth < 3 && X.QueryTree(display, window, &root, &parent, &children, &n))
+		for (unsigned i = n; i-- > 0 && !found;)
+			found = find_window(display, children[i], title, depth + 1);
+	if (children)
+		X.Free(children);
+	return found;
+}
+
+static void *stapler_display(unsigned long *window)
+{
+	void *display = load_x11() ? X.OpenDisplay(NULL) : NULL;
+	if (display && (*window = find_window(display, X.DefaultRootWindow(display), "Mirilix Stapler", 0)) == 0)
+		X.CloseDisplay(display), display = NULL;
+	return display;
+}
+
+static void *post_job(void *message)
+{
+	unsigned long window;
+	void *display;
+	usleep(200000); /* the spooler hands the job on after the print call has returned */
+	if ((display = stapler_display(&window)) != NULL) {
+		XEVENT event;
+		memset(&event, 0, sizeof event);
+		event.client.type = 33; /* ClientMessage */
+		event.client.window = window;
+		event.client.message_type = X.InternAtom(display, "_SWF_PostMessageAtom", 0);
+		event.client.format = 32;
+		event.client.data[0] = (long)window;
+		event.client.data[1] = (long)(intptr_t)message;
+		X.SendEvent(display, window, 0, 0, &event);
+		X.CloseDisplay(display);
+	}
+	return NULL;
+}
+
+/* the job's title goes in a %%Title comment after the first line */
+static int copy_file(const char *from, FILE *to, const char *title)
+{
+	char buffer[65536];
+	size_t n;
+	FILE *in = fopen(from, "rb");
+	if (in == NULL)
+		return 0;
+	if (title && *title && fgets(buffer, sizeof buffer, in))
+		fprintf(to, "%s%%%%Title: (%s)\n", buffer, title);
+	while ((n = fread(buffer, 1, sizeof buffer, in)) > 0)
+		fwrite(buffer, 1, n, to);
+	fclose(in);
+	return 1;
+}
+
+EXPORT int cupsPrintFile(const char *printer, const char *filename, const char *title, int num_options, cups_option_t *options)
+{
+	char path[4096], name[1024];
+	const char *tmp = getenv("TMPDIR");
+	unsigned long window;
+	void *display = stapler_display(&window);
+	FILE *out = NULL;
+	int job = -1;
+	if (printer == NULL || strcmp(printer, PRINTER_NAME))
+		return 0;
+	if (display) {
+		X.CloseDisplay(display);
+		snprintf(path, sizeof path, "%s/Mirilix Software", tmp && *tmp ? tmp : "/tmp");
+		mkdir(path, 0777);
+		for (int n = 0; n < 1000 && out == NULL; n++) {
+			snprintf(path, sizeof path, "%s/Mirilix Software/temp%d.mxB", tmp && *tmp ? tmp : "/tmp", n);
+			int fd = open(path, O_WRONLY | O_CREAT | O_EXCL, 0666);
+			if (fd >= 0)
+				out = fdopen(fd, "wb"), job = n;
+		}
+	} else {
+		snprintf(name, sizeof name - 3, "%s", title && *title ? title : "Document");
+		out = fopen(printer_file(strcat(name, ".ps")), "wb");
+	}
+	if (out == NULL || !copy_file(filename, out, title)) {
+		if (out)
+			fclose(out);
+		return 0;
+	}
+	fclose(out);
+	if (job >= 0) { /* the spooler is a process of its own: it posts after the printing program has gone on or quit */
+		pid_t spooler = fork();
+		if (spooler == 0) {
+			if (fork() == 0)
+				post_job((void *)(intptr_t)(1025 + job));
+			_exit(0);
+		}
+		if (spooler > 0)
+			waitpid(spooler, NULL, 0);
+	}
+	return job + 2;
 }

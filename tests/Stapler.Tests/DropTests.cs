@@ -1,4 +1,6 @@
 using System;
+using System.Diagnostics;
+using System.Drawing;
 using System.IO;
 using System.Threading;
 using System.Windows.Forms;
@@ -54,6 +56,75 @@ public class DropTests
 			Assert.EndsWith("plan_1_0.ps", MicroBrewForm.fileQueue.FileNameOf(0));
 			Assert.Equal("GhostScript", MicroBrewForm.fileQueue.ApplinknameOf(1));
 		}
+	}
+
+	// Drops the file on the shown Stapler and runs its message loop until a job is queued (or 30 s pass).
+	static void DropAndWaitForAJob(string file)
+	{
+		using (var form = ShownForm())
+		{
+			int ticks = 0;
+			var timer = new System.Windows.Forms.Timer { Interval = 100 };
+			timer.Tick += (s, e) =>
+			{
+				if (ticks++ == 0)
+					StaplerTests.Call(form, "addDragDropNames", (object)new[] { file });
+				else if (MicroBrewForm.fileQueue.Count() > 0 || ticks > 300)
+				{
+					timer.Stop();
+					form.Close();
+				}
+			};
+			timer.Start();
+			Application.Run(form);
+		}
+	}
+
+	// The image is printed on the Mirilix PDF printer (Mono's printing, the printer's stand-in); its port posts the job
+	// to the Stapler's window, whose message loop queues it; stapled, the page has the image's size.
+	[Fact]
+	public void DroppedImage_ComesBackAsAPrintJob_AndStaplesToAPageOfItsSize()
+	{
+		string png = Path.Combine(Path.GetTempPath(), "stapler-tests", "photo.png"), output = Path.ChangeExtension(png, ".pdf");
+		File.Delete(output);
+		using (var bitmap = new Bitmap(288, 144)) // 3 x 1.5 inches at 96 dpi
+			bitmap.Save(png, System.Drawing.Imaging.ImageFormat.Png);
+
+		DropAndWaitForAJob(png);
+
+		Assert.Equal(1, MicroBrewForm.fileQueue.Count());
+		string job = MicroBrewForm.fileQueue.FileNameOf(0);
+		Assert.Matches(@"temp\d+\.mxB$", job);
+		using (var form = new MicroBrewForm())
+		{
+			form.Initialize();
+			form.GetService().RunScript("file=\"" + job + "\" add defaultname=\"" + output + "\"");
+			StaplerTests.Call(form, "BrewButton_Click", form, EventArgs.Empty);
+		}
+		var info = new ProcessStartInfo("pdfinfo", "\"" + output + "\"") { UseShellExecute = false, RedirectStandardOutput = true };
+		using (var pdfinfo = Process.Start(info))
+			Assert.Matches(@"Page size: +216 x 108 pts", pdfinfo.StandardOutput.ReadToEnd());
+		File.Delete(job);
+	}
+
+	// A .dwg with no AutoCAD plug-in: AutoCAD (its stand-in, the program of HKCR's .dwg open command) runs the
+	// Stapler's plot script; the plot comes back from the printer as a print job titled with the drawing's name.
+	[Fact]
+	public void DroppedDwg_IsPlottedByAutoCad_AndComesBackAsAPrintJob()
+	{
+		string acad = Path.Combine(Path.GetDirectoryName(new Uri(typeof(DropTests).Assembly.CodeBase).LocalPath), "acad.exe");
+		Registry.ClassesRoot.CreateSubKey(".dwg").SetValue("", "StaplerTestDwg");
+		Registry.ClassesRoot.CreateSubKey(@"StaplerTestDwg\shell\open\command").SetValue("", "\"" + acad + "\" \"%1\"");
+		string dwg = Path.Combine(Path.GetTempPath(), "stapler-tests", "house.dwg");
+		File.WriteAllText(dwg, "AC1018");
+
+		DropAndWaitForAJob(dwg);
+
+		Registry.ClassesRoot.DeleteSubKeyTree(".dwg");
+		Registry.ClassesRoot.DeleteSubKeyTree("StaplerTestDwg");
+		Assert.Equal(1, MicroBrewForm.fileQueue.Count());
+		Assert.Equal("house", MicroBrewForm.fileQueue.ApplinknameOf(0));
+		File.Delete(MicroBrewForm.fileQueue.FileNameOf(0));
 	}
 
 	[Fact]
