@@ -194,6 +194,41 @@ public class DropTests
 		Registry.CurrentUser.DeleteSubKeyTree(custom + @"\.zzq");
 	}
 
+	// Print programs are tracked: the next one waits behind the countdown while an earlier one still runs, and one that
+	// does not exit brings up "Program Not Responding", whose End Program kills it.
+	[Fact]
+	public void PrintPrograms_WaitBehindTheCountdown_AndAHungOneCanBeEnded()
+	{
+		AppConfig.RegistrySettings2.SetParm("StartPreWait", "1");
+		AppConfig.RegistrySettings2.SetParm("StartWaitTime", "3");
+		var runner = new ProcessRunner();
+		runner.StartProgram("/bin/sleep", "5", false);
+		bool countdownShown = false;
+		var timer = new System.Windows.Forms.Timer { Interval = 200 };
+		timer.Tick += (s, e) =>
+		{
+			foreach (Form open in Application.OpenForms)
+			{
+				if (open is DelayMessageBox && open.Visible && !countdownShown)
+				{
+					countdownShown = true;
+					// a desktop's window manager activates the shown dialog, which starts its countdown; Xvfb has none
+					typeof(Form).GetMethod("OnActivated", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(open, new object[] { EventArgs.Empty });
+				}
+				if (open is HungProgramDialog && open.Visible)
+					((Button)StaplerTests.Field(open, "endButton")).PerformClick();
+			}
+		};
+		timer.Start();
+		var watch = Stopwatch.StartNew();
+
+		Assert.Equal(1, runner.StartProgram("/bin/sleep", "60", true));
+
+		timer.Stop();
+		Assert.True(countdownShown);
+		Assert.InRange(watch.Elapsed.TotalSeconds, 3, 30);
+	}
+
 	[Fact]
 	public void ShellPrint_MakesTheMirilixPrinterDefault_ThenRestoresTheOldOne()
 	{
