@@ -795,11 +795,11 @@ static void *stapler_display(unsigned long *window)
 	return display;
 }
 
-static void *post_job(void *message)
+static void post_job(long message)
 {
 	unsigned long window;
 	void *display;
-	usleep(200000); /* the spooler hands the job on after the print call has returned */
+	usleep(200000); /* after the print call has returned */
 	if ((display = stapler_display(&window)) != NULL) {
 		XEVENT event;
 		memset(&event, 0, sizeof event);
@@ -808,11 +808,10 @@ static void *post_job(void *message)
 		event.client.message_type = X.InternAtom(display, "_SWF_PostMessageAtom", 0);
 		event.client.format = 32;
 		event.client.data[0] = (long)window;
-		event.client.data[1] = (long)(intptr_t)message;
+		event.client.data[1] = message;
 		X.SendEvent(display, window, 0, 0, &event);
 		X.CloseDisplay(display);
 	}
-	return NULL;
 }
 
 /* the job's title goes in a %%Title comment after the first line */
@@ -836,12 +835,12 @@ EXPORT int cupsPrintFile(const char *printer, const char *filename, const char *
 	char path[4096], name[1024];
 	const char *tmp = getenv("TMPDIR");
 	unsigned long window;
-	void *display = stapler_display(&window);
+	void *display;
 	FILE *out = NULL;
 	int job = -1;
 	if (printer == NULL || strcmp(printer, PRINTER_NAME))
 		return 0;
-	if (display) {
+	if ((display = stapler_display(&window)) != NULL) {
 		X.CloseDisplay(display);
 		snprintf(path, sizeof path, "%s/Mirilix Software", tmp && *tmp ? tmp : "/tmp");
 		mkdir(path, 0777);
@@ -865,7 +864,7 @@ EXPORT int cupsPrintFile(const char *printer, const char *filename, const char *
 		pid_t spooler = fork();
 		if (spooler == 0) {
 			if (fork() == 0)
-				post_job((void *)(intptr_t)(1025 + job));
+				post_job(1025 + job);
 			_exit(0);
 		}
 		if (spooler > 0)
