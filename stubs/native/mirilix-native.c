@@ -276,6 +276,14 @@ static const char *printer_file(const char *name)
 	return strcat(strcat(path, "/"), name);
 }
 
+/* <printer folder>/<document name, else "Document">.ps */
+static const char *document_file(const char *title)
+{
+	char name[1024];
+	snprintf(name, sizeof name - 3, "%s", title && *title ? title : "Document");
+	return printer_file(strcat(name, ".ps"));
+}
+
 static double number(const char *s, char **end)
 {
 	static locale_t c;
@@ -490,8 +498,8 @@ EXPORT int StartDocW(DC *dc, const DOCINFOW *info)
 		to_utf8(path, sizeof path, info->lpszOutput, wlen(info->lpszOutput));
 	else {
 		const WCHAR *doc = info ? info->lpszDocName : NULL;
-		to_utf8(name, sizeof name - 3, doc, doc ? wlen(doc) : 0);
-		snprintf(path, sizeof path, "%s", printer_file(strcat(*name ? name : strcpy(name, "Document"), ".ps")));
+		to_utf8(name, sizeof name, doc, doc ? wlen(doc) : 0);
+		snprintf(path, sizeof path, "%s", document_file(name));
 	}
 	if ((dc->ps = fopen(path, "w")) == NULL)
 		return fail(win32_error(errno));
@@ -728,10 +736,15 @@ EXPORT void cupsFreeOptions(int count, cups_option_t *options)
 	free(options);
 }
 
-EXPORT int cupsTempFd(char *filename, int len)
+static const char *temp_dir(void)
 {
 	const char *tmp = getenv("TMPDIR");
-	snprintf(filename, len, "%s/mirilix-spoolXXXXXX", tmp && *tmp ? tmp : "/tmp");
+	return tmp && *tmp ? tmp : "/tmp";
+}
+
+EXPORT int cupsTempFd(char *filename, int len)
+{
+	snprintf(filename, len, "%s/mirilix-spoolXXXXXX", temp_dir());
 	return mkstemp(filename);
 }
 
@@ -787,20 +800,23 @@ static unsigned long find_window(void *display, unsigned long window, const char
 	return found;
 }
 
-static void *stapler_display(unsigned long *window)
+/* the Stapler's window on the display, 0 when it is not open */
+static unsigned long stapler_window(void)
 {
 	void *display = load_x11() ? X.OpenDisplay(NULL) : NULL;
-	if (display && (*window = find_window(display, X.DefaultRootWindow(display), "Mirilix Stapler", 0)) == 0)
-		X.CloseDisplay(display), display = NULL;
-	return display;
+	unsigned long window = 0;
+	if (display) {
+		window = find_window(display, X.DefaultRootWindow(display), "Mirilix Stapler", 0);
+		X.CloseDisplay(display);
+	}
+	return window;
 }
 
-static void post_job(long message)
+static void post_job(unsigned long window, long message)
 {
-	unsigned long window;
 	void *display;
 	usleep(200000); /* after the print call has returned */
-	if ((display = stapler_display(&window)) != NULL) {
+	if ((display = X.OpenDisplay(NULL)) != NULL) {
 		XEVENT event;
 		memset(&event, 0, sizeof event);
 		event.client.type = 33; /* ClientMessage */
@@ -832,28 +848,23 @@ static int copy_file(const char *from, FILE *to, const char *title)
 
 EXPORT int cupsPrintFile(const char *printer, const char *filename, const char *title, int num_options, cups_option_t *options)
 {
-	char path[4096], name[1024];
-	const char *tmp = getenv("TMPDIR");
+	char path[4096];
 	unsigned long window;
-	void *display;
 	FILE *out = NULL;
 	int job = -1;
 	if (printer == NULL || strcmp(printer, PRINTER_NAME))
 		return 0;
-	if ((display = stapler_display(&window)) != NULL) {
-		X.CloseDisplay(display);
-		snprintf(path, sizeof path, "%s/Mirilix Software", tmp && *tmp ? tmp : "/tmp");
+	if ((window = stapler_window()) != 0) {
+		snprintf(path, sizeof path, "%s/Mirilix Software", temp_dir());
 		mkdir(path, 0777);
 		for (int n = 0; n < 1000 && out == NULL; n++) {
-			snprintf(path, sizeof path, "%s/Mirilix Software/temp%d.mxB", tmp && *tmp ? tmp : "/tmp", n);
+			snprintf(path, sizeof path, "%s/Mirilix Software/temp%d.mxB", temp_dir(), n);
 			int fd = open(path, O_WRONLY | O_CREAT | O_EXCL, 0666);
 			if (fd >= 0)
 				out = fdopen(fd, "wb"), job = n;
 		}
-	} else {
-		snprintf(name, sizeof name - 3, "%s", title && *title ? title : "Document");
-		out = fopen(printer_file(strcat(name, ".ps")), "wb");
-	}
+	} else
+		out = fopen(document_file(title), "wb");
 	if (out == NULL || !copy_file(filename, out, title)) {
 		if (out)
 			fclose(out);
@@ -864,7 +875,7 @@ EXPORT int cupsPrintFile(const char *printer, const char *filename, const char *
 		pid_t spooler = fork();
 		if (spooler == 0) {
 			if (fork() == 0)
-				post_job(1025 + job);
+				post_job(window, 1025 + job);
 			_exit(0);
 		}
 		if (spooler > 0)
