@@ -227,9 +227,9 @@ namespace Microsoft.Office.Interop.Excel
 			List<string[]> props = new List<string[]>();
 			string active = null, selected = null;
 			Worksheet sheet = null;
-			foreach (string raw in File.ReadAllLines(pFile, Encoding.UTF8))
+			foreach (string line in File.ReadAllLines(pFile, Encoding.UTF8))
 			{
-				string line = raw.TrimEnd('\r', '\n'), name, value;
+				string name, value;
 				if (line.StartsWith("[") && line.TrimEnd().EndsWith("]"))
 				{
 					sheet = new Worksheet(this, m_oSheets.Count + 1, line.Trim().Substring(1, line.Trim().Length - 2));
@@ -393,7 +393,7 @@ namespace Microsoft.Office.Interop.Excel
 
 	public class Worksheet
 	{
-		private const double LINE = 12, FIRST_LINE = 48, LAST_LINE = 24;
+		private const double LINE = PdfPrinter.Line, FIRST_LINE = PdfPrinter.Top, LAST_LINE = 24;
 
 		private readonly Workbook m_oBook;
 		private readonly List<string[]> m_oRows = new List<string[]>();

@@ -285,9 +285,9 @@ namespace Microsoft.Office.Interop.PowerPoint
 
 			List<string[]> props = new List<string[]>();
 			Slide slide = null;
-			foreach (string raw in File.ReadAllLines(pFile, Encoding.UTF8))
+			foreach (string line in File.ReadAllLines(pFile, Encoding.UTF8))
 			{
-				string line = raw.TrimEnd('\r', '\n'), name, value;
+				string name, value;
 				if (PropertyLines.TryParse(line, out name, out value))
 				{
 					if (name.StartsWith("Tag:"))
@@ -438,7 +438,7 @@ namespace Microsoft.Office.Interop.PowerPoint
 
 	public class Slide
 	{
-		internal const double TOP = 48, LINE = 12, LEFT = 36, CHAR = 6, FONT = 10;
+		internal const double TOP = PdfPrinter.Top, LINE = PdfPrinter.Line, LEFT = PdfPrinter.Left, CHAR = PdfPrinter.CharWidth, FONT = PdfPrinter.FontSize;
 
 		private readonly Presentation m_oPres;
 		private readonly List<string> m_oLines = new List<string>();   // printed lines: the title (if any) first

@@ -407,7 +407,7 @@ namespace Microsoft.Office.Interop.Word
 	public class _Document
 	{
 		// layout of the printer stand-in's pages (points)
-		internal const double TOP = 48, LINE = 12, LEFT = 36, BOTTOM = 36, CHAR = 6, FONT = 10;
+		internal const double TOP = PdfPrinter.Top, LINE = PdfPrinter.Line, LEFT = PdfPrinter.Left, BOTTOM = 36, CHAR = PdfPrinter.CharWidth, FONT = PdfPrinter.FontSize;
 
 		internal class Para
 		{
@@ -463,7 +463,7 @@ namespace Microsoft.Office.Interop.Word
 			m_oSections.Add(new PageData(WdSectionStart.wdSectionNewPage));
 			foreach (string raw in pLines)
 			{
-				string line = raw.TrimEnd('\r', '\n');
+				string line = raw;
 				string name, value;
 				if (PropertyLines.TryParse(line, out name, out value))
 				{
@@ -696,8 +696,7 @@ namespace Microsoft.Office.Interop.Word
 		internal int SectionOf(int pPos)
 		{
 			int section = 1;
-			List<Line> lines = Lines;
-			foreach (Para p in m_oParas)
+			foreach (Para p in Paras)
 			{
 				if (p.Start + p.Length > pPos)
 					break;
@@ -738,8 +737,7 @@ namespace Microsoft.Office.Interop.Word
 			int section = 1;
 			pStart = 0;
 			pEnd = 0;
-			List<Line> lines = Lines;
-			foreach (Para p in m_oParas)
+			foreach (Para p in Paras)
 			{
 				if (section == pIndex)
 					pEnd = p.Start + p.Length;

@@ -15,12 +15,18 @@ namespace Mirilix.Stubs
 	{
 		public const string Name = "Mirilix PDF";
 
+		// the page layout of WritePostScript (points): Courier, first line Top below the top edge, lines Line apart,
+		// Left from the left edge; a character is CharWidth wide
+		public const double Top = 48, Line = 12, Left = 36, FontSize = 10, CharWidth = 6;
+
 		private static readonly CultureInfo Inv = CultureInfo.InvariantCulture;
+
+		private static readonly bool OnMono = Type.GetType("Mono.Runtime") != null;
 
 		// Installing the printer's driver for Mono: System.Drawing's "libcups" is mapped to libmirilix-native.so.
 		static PdfPrinter()
 		{
-			if (Type.GetType("Mono.Runtime") == null)
+			if (!OnMono)
 			{
 				return;
 			}
@@ -121,7 +127,7 @@ namespace Mirilix.Stubs
 		{
 			DeleteForm(name);
 			File.AppendAllText(FormsFile, string.Format(Inv, "{0}\t{1}\t{2}\n", name, widthPt, heightPt));
-			if (Type.GetType("Mono.Runtime") != null)
+			if (OnMono)
 			{
 				// Mono keeps a printer's papers from its first use; listing the printers again reloads them.
 				System.Drawing.Printing.PrinterSettings.InstalledPrinters.GetEnumerator();
@@ -151,12 +157,12 @@ namespace Mirilix.Stubs
 			for (int i = 0; i < pages.Count; i++)
 			{
 				ps.AppendFormat(Inv, "%%Page: {0} {0}\n", i + 1);
-				ps.AppendFormat(Inv, "<< /PageSize [{0} {1}] >> setpagedevice\n/Courier findfont 10 selectfont\n", w, h);
-				double y = h - 48;
+				ps.AppendFormat(Inv, "<< /PageSize [{0} {1}] >> setpagedevice\n/Courier findfont {2} selectfont\n", w, h, FontSize);
+				double y = h - Top;
 				foreach (string line in pages[i] ?? new string[0])
 				{
-					ps.AppendFormat(Inv, "36 {0} moveto ({1}) show\n", y, Escape(line));
-					y -= 12;
+					ps.AppendFormat(Inv, "{0} {1} moveto ({2}) show\n", Left, y, Escape(line));
+					y -= Line;
 				}
 				ps.Append("showpage\n");
 			}
