@@ -229,13 +229,17 @@ namespace FTPClientApp
 				OnAfterLogin(host, null);
 			}
 			Message("Connected to " + host);
-			RefreshList();
 
+			// an upload lists the remote folder when it is done
 			string[] manifestFiles = form.ProcessManifest();
 			form.Clear();
 			if (manifestFiles != null)
 			{
 				UploadFiles(manifestFiles, false);
+			}
+			else
+			{
+				RefreshList();
 			}
 		}
 

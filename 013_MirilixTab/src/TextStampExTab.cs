@@ -138,7 +138,7 @@ public class TextStampExTab : ATabin
         // 
         this.imgList.ColorDepth = System.Windows.Forms.ColorDepth.Depth24Bit;
         this.imgList.ImageSize = new System.Drawing.Size(16, 16);
-        this.imgList.ImageStream = ((System.Windows.Forms.ImageListStreamer)(resources.GetObject("imgList.ImageStream")));
+        this.imgList.ImageStream = ((System.Windows.Forms.ImageListStreamer)(resources.GetObject("imageList.ImageStream")));
         this.imgList.TransparentColor = System.Drawing.Color.Magenta;
         // 
         // TextStampExTab

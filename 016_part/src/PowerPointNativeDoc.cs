@@ -79,7 +79,7 @@ public class PowerPointNativeDoc : Mirilix.SDK.ANativeDoc
 		{
 			try
 			{
-				Microsoft.Office.Interop.PowerPoint.SlideRange oSelectedSlides = m_oPluginPPT.GetPPTApp().ActiveWindow.Selection.SlideRange;
+				Microsoft.Office.Interop.PowerPoint.SlideRange oSelectedSlides = m_oPluginPPT.App.ActiveWindow.Selection.SlideRange;
 
 				Microsoft.Office.Interop.PowerPoint.Slide oSlide;
 				if (oSelectedSlides.Count > 0)
@@ -344,7 +344,7 @@ public class PowerPointNativeDoc : Mirilix.SDK.ANativeDoc
 		{
 			//If you open another instance MS PPT will create a new Windows Task in the taskbar
 			//and won't minimize
-			m_oPluginPPT.LaunchPPTVisible(true);
+			m_oPluginPPT.Visible = true;
 			Microsoft.Office.Interop.PowerPoint.Application oPPTApp = (Microsoft.Office.Interop.PowerPoint.Application)pNativeApp;
 			Microsoft.Office.Interop.PowerPoint.Presentation oPPTDoc = null;
 
@@ -375,7 +375,7 @@ public class PowerPointNativeDoc : Mirilix.SDK.ANativeDoc
 		}
 		finally
 		{
-			m_oPluginPPT.LaunchPPTVisible( false );
+			m_oPluginPPT.Visible = false;
 		}
 	}
 
@@ -637,7 +637,7 @@ public class PowerPointNativeDoc : Mirilix.SDK.ANativeDoc
 							if (PptConversionSettings.RegRead("ShowAnnotationWarning", "") == "" &&
 								pSilent == false)
 							{
-								if (((PowerPointPlugin)m_oPlugin).Msg("MSG_WARN_NOT_PROCESS_ANNOTATIONS") == DialogResult.No)
+								if (((PowerPointPlugin)m_oPlugin).CallMsgBox("MSG_WARN_NOT_PROCESS_ANNOTATIONS") == DialogResult.No)
 								{
 									PptConversionSettings.RegWrite("ShowAnnotationWarning", "0");
 								}

@@ -75,22 +75,6 @@ public class PowerPointPlugin : APlugin, EApplication
 		get { return m_oPPT; }
 	}
 
-	public Microsoft.Office.Interop.PowerPoint.Application GetPPTApp()
-	{
-		return m_oPPT;
-	}
-
-	// while the plug-in opens a presentation itself, the open event leaves it alone
-	public void LaunchPPTVisible(bool pVisible)
-	{
-		m_bVisible = pVisible;
-	}
-
-	public DialogResult Msg(string sText)
-	{
-		return CallMsgBox(sText);
-	}
-
 	public override ArrayList BatchSupportedWhatToPlot
 	{
 		get

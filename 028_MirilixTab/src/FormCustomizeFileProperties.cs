@@ -42,7 +42,6 @@ namespace Mirilix.Tab
 
 		private const string CURRENT_USER = "-Current User-";
 
-		private Mirilix.SDK.APlugin m_oPlugin;
 		private string m_sTemplate;
 		private bool m_bLoading;
 
@@ -50,7 +49,6 @@ namespace Mirilix.Tab
 		{
 			InitializeComponent();
 
-			m_oPlugin = pPlugin;
 			m_sTemplate = pTemplate;
 
 			foreach (SwFilePropertiesTab.PropertyTypeEnum t in Enum.GetValues(typeof(SwFilePropertiesTab.PropertyTypeEnum)))

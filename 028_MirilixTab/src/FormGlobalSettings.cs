@@ -1,6 +1,7 @@
 using System;
 using System.Windows.Forms;
 using Microsoft.Win32;
+using Mirilix.DorvoMex;
 
 namespace Mirilix.Tab
 {
@@ -34,17 +35,17 @@ namespace Mirilix.Tab
 			try
 			{
 				RegistryKey key = Registry.CurrentUser.CreateSubKey(REG_KEY);
-				checkBoxEnable.Checked = bool.Parse((string)key.GetValue("EnableGlobalSettings", "False"));
-				checkBoxShowOnNew.Checked = bool.Parse((string)key.GetValue("ShowOnNew", "False"));
-				radioButtonSameForAll.Checked = bool.Parse((string)key.GetValue("UseSameForAll", "True"));
+				checkBoxEnable.Checked = bool.Parse((string)key.GetValue(SwPlugin.KEY_ENABLE_GLOBAL_SETTINGS, "False"));
+				checkBoxShowOnNew.Checked = bool.Parse((string)key.GetValue(SwPlugin.KEY_SHOW_ON_NEW, "False"));
+				radioButtonSameForAll.Checked = bool.Parse((string)key.GetValue(SwPlugin.KEY_USE_SAME_TEMPLATE_FOR_ALL, "True"));
 				radioButtonPerType.Checked = !radioButtonSameForAll.Checked;
-				textBoxDefault.Text = (string)key.GetValue("DefaultTemplate", "");
-				checkBoxDrawing.Checked = bool.Parse((string)key.GetValue("DrawingEnabled", "False"));
-				textBoxDrawing.Text = (string)key.GetValue("DrawingTemplate", "");
-				checkBoxPart.Checked = bool.Parse((string)key.GetValue("PartEnabled", "False"));
-				textBoxPart.Text = (string)key.GetValue("PartTemplate", "");
-				checkBoxAssembly.Checked = bool.Parse((string)key.GetValue("AssemblyEnabled", "False"));
-				textBoxAssembly.Text = (string)key.GetValue("AssemblyTemplate", "");
+				textBoxDefault.Text = (string)key.GetValue(SwPlugin.KEY_DEFAULT_TEMPLATE, "");
+				checkBoxDrawing.Checked = bool.Parse((string)key.GetValue(SwPlugin.KEY_DRAWING_ENABLED, "False"));
+				textBoxDrawing.Text = (string)key.GetValue(SwPlugin.KEY_DRAWING_TEMPLATE, "");
+				checkBoxPart.Checked = bool.Parse((string)key.GetValue(SwPlugin.KEY_PART_ENABLED, "False"));
+				textBoxPart.Text = (string)key.GetValue(SwPlugin.KEY_PART_TEMPLATE, "");
+				checkBoxAssembly.Checked = bool.Parse((string)key.GetValue(SwPlugin.KEY_ASSEMBLY_ENABLED, "False"));
+				textBoxAssembly.Text = (string)key.GetValue(SwPlugin.KEY_ASSEMBLY_TEMPLATE, "");
 				key.Close();
 			}
 			catch (Exception e)
@@ -58,16 +59,16 @@ namespace Mirilix.Tab
 			try
 			{
 				RegistryKey key = Registry.CurrentUser.CreateSubKey(REG_KEY);
-				key.SetValue("EnableGlobalSettings", checkBoxEnable.Checked.ToString());
-				key.SetValue("ShowOnNew", checkBoxShowOnNew.Checked.ToString());
-				key.SetValue("UseSameForAll", radioButtonSameForAll.Checked.ToString());
-				key.SetValue("DefaultTemplate", textBoxDefault.Text);
-				key.SetValue("DrawingEnabled", checkBoxDrawing.Checked.ToString());
-				key.SetValue("DrawingTemplate", textBoxDrawing.Text);
-				key.SetValue("PartEnabled", checkBoxPart.Checked.ToString());
-				key.SetValue("PartTemplate", textBoxPart.Text);
-				key.SetValue("AssemblyEnabled", checkBoxAssembly.Checked.ToString());
-				key.SetValue("AssemblyTemplate", textBoxAssembly.Text);
+				key.SetValue(SwPlugin.KEY_ENABLE_GLOBAL_SETTINGS, checkBoxEnable.Checked.ToString());
+				key.SetValue(SwPlugin.KEY_SHOW_ON_NEW, checkBoxShowOnNew.Checked.ToString());
+				key.SetValue(SwPlugin.KEY_USE_SAME_TEMPLATE_FOR_ALL, radioButtonSameForAll.Checked.ToString());
+				key.SetValue(SwPlugin.KEY_DEFAULT_TEMPLATE, textBoxDefault.Text);
+				key.SetValue(SwPlugin.KEY_DRAWING_ENABLED, checkBoxDrawing.Checked.ToString());
+				key.SetValue(SwPlugin.KEY_DRAWING_TEMPLATE, textBoxDrawing.Text);
+				key.SetValue(SwPlugin.KEY_PART_ENABLED, checkBoxPart.Checked.ToString());
+				key.SetValue(SwPlugin.KEY_PART_TEMPLATE, textBoxPart.Text);
+				key.SetValue(SwPlugin.KEY_ASSEMBLY_ENABLED, checkBoxAssembly.Checked.ToString());
+				key.SetValue(SwPlugin.KEY_ASSEMBLY_TEMPLATE, textBoxAssembly.Text);
 				key.Close();
 			}
 			catch (Exception ex)

@@ -253,7 +253,7 @@ namespace Mirilix.SDK
 						dlg.InitialDirectory = dir;
 				}
 
-				DialogResult res = pHwnd != 0 ? dlg.ShowDialog(new Mirilix.Utilities.WinWrapper(new IntPtr(pHwnd))) : dlg.ShowDialog();
+				DialogResult res = dlg.ShowDialog(PushbuttonPub.Owner(new IntPtr(pHwnd)));
 				return res == DialogResult.OK ? dlg.FileName : "";
 			}
 		}
@@ -590,7 +590,7 @@ namespace Mirilix.SDK
 				+ Num(Math.Max(pX1, pX2)) + " " + Num(Math.Max(pY1, pY2)) + "]";
 		}
 
-		private static string Color(int pArgb)
+		internal static string Color(int pArgb)
 		{
 			return Num(((pArgb >> 16) & 255) / 255.0) + " " + Num(((pArgb >> 8) & 255) / 255.0) + " " + Num((pArgb & 255) / 255.0);
 		}

@@ -165,8 +165,7 @@ namespace Mirilix.SDK
 				if (obj.TSType == TSObject.TYPE_TEXT)
 				{
 					double size = obj.Font.SizeInPoints;
-					sb.Append(PubDoc.Num(obj.Color.R / 255.0)).Append(' ').Append(PubDoc.Num(obj.Color.G / 255.0)).Append(' ')
-						.Append(PubDoc.Num(obj.Color.B / 255.0)).Append(" setrgbcolor\n");
+					sb.Append(PubDoc.Color(obj.Color.ToArgb())).Append(" setrgbcolor\n");
 					sb.Append('/').Append(FontName(obj.Font)).Append(" findfont ").Append(PubDoc.Num(size)).Append(" scalefont setfont ");
 					sb.Append(PubDoc.Num(b.X + b.Width / 2.0)).Append(' ').Append(PubDoc.Num(Height - b.Y - b.Height / 2.0 - size * 0.35))
 						.Append(" moveto ").Append(PubDoc.PdfString(obj.Description)).Append(" dup stringwidth pop 2 div neg 0 rmoveto show\n");

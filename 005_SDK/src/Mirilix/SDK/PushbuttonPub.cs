@@ -263,7 +263,7 @@ namespace Mirilix.SDK
 			}
 		}
 
-		private static IWin32Window Owner(IntPtr pHwnd)
+		internal static IWin32Window Owner(IntPtr pHwnd)
 		{
 			return pHwnd == IntPtr.Zero ? null : new WinWrapper(pHwnd);
 		}

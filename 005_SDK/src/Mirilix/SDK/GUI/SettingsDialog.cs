@@ -92,18 +92,6 @@ namespace Mirilix.SDK.GUI
 			this.ResumeLayout(false);
 		}
 
-		/// <summary>
-		/// The tab shown first, by caption.
-		/// </summary>
-		public void SelectTab(string pCaption)
-		{
-			for (int i = 0; i < m_oTabs.Count; i++)
-			{
-				if (((ATabin)m_oTabs[i]).Caption == pCaption)
-					tabControl.SelectedIndex = i;
-			}
-		}
-
 		private void SettingsDialog_Load(object sender, EventArgs e)
 		{
 			foreach (ATabin tab in m_oTabs)
@@ -162,7 +150,7 @@ namespace Mirilix.SDK.GUI
 			}
 			using (SettingsDialog dlg = new SettingsDialog(tabs))
 			{
-				dlg.ShowDialog(pHwnd == 0 ? null : new WinWrapper(new IntPtr(pHwnd)));
+				dlg.ShowDialog(PushbuttonPub.Owner(new IntPtr(pHwnd)));
 			}
 			return true;
 		}
