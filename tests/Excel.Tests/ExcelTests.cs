@@ -1,10 +1,10 @@
 using System;
-using System.Diagnostics;
+using System.Collections.Generic;
 using System.IO;
-using System.Reflection;
 using Microsoft.Win32;
 using Mirilix.SDK;
 using Xunit;
+using static FormTestHelpers;
 using Excel = Microsoft.Office.Interop.Excel;
 
 // The Excel add-in (001), its plug-in (ExcelPlugin/ExcelDocument) and ExcelPageSetup (002) in the stand-in Excel.
@@ -13,33 +13,20 @@ public class ExcelTests : ScratchFolder
 {
 	private const string PAGESETUP_KEY = "Software\\Mirilix Software\\Pushbutton PDF\\PageSetup";
 
-	private readonly object m_oOldConfigFolder;
+	private readonly Dictionary<string, object> m_oSaved;
 
 	public ExcelTests()
 	{
 		// the global page setups (Excel.plugin.xml) go to a folder of the test's own
+		m_oSaved = Snapshot(PAGESETUP_KEY);
 		using (RegistryKey key = Registry.CurrentUser.CreateSubKey(PAGESETUP_KEY))
-		{
-			m_oOldConfigFolder = key.GetValue("ConfigFolder");
 			key.SetValue("ConfigFolder", m_sDir);
-		}
 	}
 
 	public override void Dispose()
 	{
-		using (RegistryKey key = Registry.CurrentUser.CreateSubKey(PAGESETUP_KEY))
-		{
-			if (m_oOldConfigFolder != null)
-				key.SetValue("ConfigFolder", m_oOldConfigFolder);
-			else
-				key.DeleteValue("ConfigFolder", false);
-		}
+		Restore(PAGESETUP_KEY, m_oSaved);
 		base.Dispose();
-	}
-
-	private static MethodInfo Host
-	{
-		get { return Assembly.Load("OfficeHost").GetType("OfficeHost").GetMethod("Main", BindingFlags.NonPublic | BindingFlags.Static); }
 	}
 
 	// Excel started, the plug-in bound to it as the add-in binds it, then the workbook opened
@@ -77,10 +64,10 @@ public class ExcelTests : ScratchFolder
 	[Fact]
 	public void Runner_ConvertsTheWorkbook_SheetNamesAsOutline_TitleFromTheProperties()
 	{
-		Assert.Equal(0, Host.Invoke(null, new object[] { new[] { "--register", "Excel", "ExcelPlugin, Mirilix.SyneZa" } }));
+		Assert.Equal(0, RunHost("OfficeHost", "--register", "Excel", "ExcelPlugin, Mirilix.SyneZa"));
 		string book = Write("Sales.xls", "%Title=Sales 2005", "[North]", "Region\tUnits", "North\t12", "[South]", "South\t7");
 
-		Assert.Equal(0, Host.Invoke(null, new object[] { new[] { "Excel", book, "Mirilix.SyneZa.WelsaVel, Mirilix.SyneZa", "--convert" } }));
+		Assert.Equal(0, RunHost("OfficeHost", "Excel", book, "Mirilix.SyneZa.WelsaVel, Mirilix.SyneZa", "--convert"));
 
 		string pdf = Path.ChangeExtension(book, ".pdf");
 		Assert.Contains("Title:           Sales 2005", Tool("pdfinfo", "\"" + pdf + "\""));
@@ -110,19 +97,11 @@ public class ExcelTests : ScratchFolder
 	[Fact]
 	public void BatchExporter_ConvertsTwoWorkbooksInOneRun()
 	{
-		Assert.Equal(0, Host.Invoke(null, new object[] { new[] { "--register", "Excel", "ExcelPlugin, Mirilix.SyneZa" } }));
+		Assert.Equal(0, RunHost("OfficeHost", "--register", "Excel", "ExcelPlugin, Mirilix.SyneZa"));
 		string a = Write("A.xls", "[One]", "Alpha"), b = Write("B.xls", "[Two]", "Beta", "[Three]", "Gamma");
 		string list = Write("list.txt", a, Path.Combine(m_sDir, "A.pdf"), b, Path.Combine(m_sDir, "B.pdf"));
 
-		ProcessStartInfo psi = new ProcessStartInfo("mono", "\"" + Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "PluginProcess.exe") + "\" Excel Excel 204 \"" + list + "\"");
-		psi.UseShellExecute = false;
-		psi.EnvironmentVariables["MIRILIX_PRINTER_DIR"] = Path.Combine(m_sDir, "printer");
-		psi.EnvironmentVariables["MONO_IOMAP"] = "all";
-		using (Process p = Process.Start(psi))
-		{
-			Assert.True(p.WaitForExit(120000));
-			Assert.Equal(0, p.ExitCode);
-		}
+		Assert.Equal(0, RunPluginProcess("Excel", "Excel", "204", list));
 
 		Assert.Contains("Alpha", Tool("pdftotext", "\"" + Path.Combine(m_sDir, "A.pdf") + "\" -"));
 		string text = Tool("pdftotext", "\"" + Path.Combine(m_sDir, "B.pdf") + "\" -");

@@ -1,11 +1,11 @@
 using System;
 using System.Collections;
 using System.IO;
-using System.Reflection;
 using System.Windows.Forms;
 using FTPClientApp;
 using Mirilix.Windows;
 using Xunit;
+using static FormTestHelpers;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
@@ -23,16 +23,6 @@ namespace FTPClient.Tests
 		{
 			server = pServer;
 			Iconinator.InitializeIconinator();
-		}
-
-		private static T Field<T>(object pObject, string pName)
-		{
-			return (T)pObject.GetType().GetField(pName, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(pObject);
-		}
-
-		private static void Call(object pObject, string pName, params object[] pArgs)
-		{
-			pObject.GetType().GetMethod(pName, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(pObject, pArgs);
 		}
 
 		// The main form started with "server= project= manifest=" and connected as its timer does
@@ -167,22 +157,11 @@ namespace FTPClient.Tests
 			using (FormRalroZo form = Connect(name, "none.xml"))
 			{
 				bool asked = false;
-				Timer timer = new Timer();
-				timer.Interval = 200;
-				timer.Tick += delegate
+				Timer timer = WhenShown<FormPromptOverwrite>(delegate(FormPromptOverwrite open)
 				{
-					foreach (Form open in Application.OpenForms)
-					{
-						if (open is FormPromptOverwrite)
-						{
-							timer.Stop();
-							asked = true;
-							Field<Button>(open, "buttonNo").PerformClick();
-							return;
-						}
-					}
-				};
-				timer.Start();
+					asked = true;
+					Field<Button>(open, "buttonNo").PerformClick();
+				});
 				Call(form, "panelExplorer_OnUpload", "Upload", new string[] { Path.Combine(local, "same.txt") });
 				timer.Dispose();
 

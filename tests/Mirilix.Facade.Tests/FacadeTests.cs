@@ -1,13 +1,10 @@
 using System;
 using System.Collections.Generic;
-using System.Diagnostics;
 using System.IO;
-using System.Linq;
-using System.Reflection;
-using System.Windows.Forms;
 using Microsoft.Win32;
 using Mirilix.SDK;
 using Xunit;
+using static FormTestHelpers;
 
 // The SDK façade (PushbuttonPub) and the batch exporter (021, PluginProcess.exe) with the Word plug-in (008).
 public class FacadeTests : ScratchFolder
@@ -28,20 +25,6 @@ public class FacadeTests : ScratchFolder
 		base.Dispose();
 	}
 
-	// Runs PluginProcess.exe as its own process (as README says) and returns its exit code
-	private static int Export(params string[] args)
-	{
-		string exe = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "PluginProcess.exe");
-		ProcessStartInfo psi = new ProcessStartInfo("mono", "\"" + exe + "\" " + string.Join(" ", args.Select(a => "\"" + a + "\"")));
-		psi.UseShellExecute = false;
-		psi.EnvironmentVariables["MONO_IOMAP"] = "all";
-		using (Process p = Process.Start(psi))
-		{
-			Assert.True(p.WaitForExit(120000), "PluginProcess did not end");
-			return (sbyte)p.ExitCode;
-		}
-	}
-
 	[Fact]
 	public void Exporter_SavesEachInputAsThePdfOnItsNextLine()
 	{
@@ -51,7 +34,7 @@ public class FacadeTests : ScratchFolder
 		string pdf2 = Path.Combine(m_sDir, "out2.pdf");
 		string pairs = Write("pairs.txt", doc1, pdf1, doc2, pdf2);
 
-		Assert.Equal(0, Export(APP, "Microsoft Word", "204", pairs));
+		Assert.Equal(0, RunPluginProcess(APP, "Microsoft Word", "204", pairs));
 
 		Assert.StartsWith("%PDF", File.ReadAllText(pdf1));
 		Assert.StartsWith("%PDF", File.ReadAllText(pdf2));
@@ -62,9 +45,9 @@ public class FacadeTests : ScratchFolder
 	{
 		string pairs = Write("pairs.txt", "a.doc", "a.pdf");
 
-		Assert.Equal(-1, Export(APP, "Microsoft Word", "204"));
-		Assert.Equal(-1, Export(APP, "Microsoft Word", "lights", pairs));
-		Assert.Equal(-1, Export(APP, "Microsoft Word", "204", Path.Combine(m_sDir, "missing.txt")));
+		Assert.Equal(-1, RunPluginProcess(APP, "Microsoft Word", "204"));
+		Assert.Equal(-1, RunPluginProcess(APP, "Microsoft Word", "lights", pairs));
+		Assert.Equal(-1, RunPluginProcess(APP, "Microsoft Word", "204", Path.Combine(m_sDir, "missing.txt")));
 	}
 
 	[Fact]
@@ -72,7 +55,7 @@ public class FacadeTests : ScratchFolder
 	{
 		string pairs = Write("pairs.txt", Write("One.doc", "Text."), Path.Combine(m_sDir, "one.pdf"));
 
-		Assert.Equal(1, Export("NoSuchApplication", "Nothing", "204", pairs));
+		Assert.Equal(1, RunPluginProcess("NoSuchApplication", "Nothing", "204", pairs));
 	}
 
 	[Fact]
@@ -80,7 +63,7 @@ public class FacadeTests : ScratchFolder
 	{
 		string pairs = Write("pairs.txt", Path.Combine(m_sDir, "missing.doc"), Path.Combine(m_sDir, "missing.pdf"));
 
-		Assert.Equal(2, Export(APP, "Microsoft Word", "204", pairs));
+		Assert.Equal(2, RunPluginProcess(APP, "Microsoft Word", "204", pairs));
 	}
 
 	[Fact]
@@ -104,28 +87,11 @@ public class FacadeTests : ScratchFolder
 	[Fact]
 	public void ShowRegister_WithNoRegistration_TellsTheUserAndRefuses()
 	{
-		List<string> messages = new List<string>();
-		Timer timer = new Timer();
-		timer.Interval = 200;
-		timer.Tick += delegate
-		{
-			foreach (Form f in new List<Form>(Application.OpenForms.Cast<Form>()))
-			{
-				FieldInfo text = f.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance);
-				messages.Add(text != null ? (string)text.GetValue(f) : f.Text);
-				f.Close();
-			}
-		};
-		timer.Start();
-		bool registered;
-		try
+		bool registered = false;
+		List<string> messages = Messages(delegate
 		{
 			registered = PushbuttonPub.ShowRegister(0, 204);
-		}
-		finally
-		{
-			timer.Stop();
-		}
+		});
 
 		Assert.False(registered);
 		Assert.Single(messages);

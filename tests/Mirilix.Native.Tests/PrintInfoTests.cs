@@ -3,21 +3,18 @@ using System.IO;
 using PrintUtil;
 using Xunit;
 
-public class PrintInfoTests : IDisposable
+public class PrintInfoTests : ScratchFolder
 {
-    readonly string printerDir = Path.Combine(Path.GetTempPath(), "mirilix-printer-" + Guid.NewGuid().ToString("N"));
-
     public PrintInfoTests()
     {
-        Directory.CreateDirectory(printerDir);
-        Environment.SetEnvironmentVariable("MIRILIX_PRINTER_DIR", printerDir);
-        File.WriteAllText(Path.Combine(printerDir, "forms.txt"), "Letter\t612\t792\nCard\t288\t432\n");
+        Directory.CreateDirectory(PrinterDir);
+        File.WriteAllText(Path.Combine(PrinterDir, "forms.txt"), "Letter\t612\t792\nCard\t288\t432\n");
     }
 
-    public void Dispose()
+    public override void Dispose()
     {
         Environment.SetEnvironmentVariable("MIRILIX_PRINTER_DIR", null);
-        Directory.Delete(printerDir, true);
+        base.Dispose();
     }
 
     static Printer OnlyPrinter()
@@ -58,7 +55,7 @@ public class PrintInfoTests : IDisposable
 
         Assert.Equal(3600u, dc.pixelSize().height()); // x: 6 in at 600 dpi
         Assert.Equal(2400u, dc.pixelSize().width());
-        string ps = File.ReadAllText(Path.Combine(printerDir, "PrintUtil.ps"));
+        string ps = File.ReadAllText(Path.Combine(PrinterDir, "PrintUtil.ps"));
         Assert.Contains("%%BoundingBox: 0 0 432 288", ps);
         Assert.Contains("/NumCopies 2 /Collate true", ps);
         Assert.Contains("(PrintUtil test page) show", ps);

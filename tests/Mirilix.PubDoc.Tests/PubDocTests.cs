@@ -1,5 +1,4 @@
 using System;
-using System.Diagnostics;
 using System.Drawing;
 using System.Drawing.Imaging;
 using System.IO;
@@ -15,25 +14,21 @@ namespace Mirilix.PubDoc.Tests
 	/// PubDoc.SaveAs over PostScript pages printed by the PDF printer stand-in, read back with
 	/// poppler-utils (pdfinfo, pdftotext, pdftohtml).
 	/// </summary>
-	public class PubDocTests : IDisposable
+	public class PubDocTests : ScratchFolder
 	{
-		private readonly string m_Dir;
 		private readonly string m_App;
 
 		public PubDocTests()
 		{
-			m_Dir = Path.Combine(Path.GetTempPath(), "pubdoc-" + Guid.NewGuid().ToString("N"));
-			Directory.CreateDirectory(m_Dir);
-			Environment.SetEnvironmentVariable("MIRILIX_PRINTER_DIR", m_Dir);
 			m_App = "PubDocTest" + Guid.NewGuid().ToString("N");
 			SetReg("", "OpenInViewer", "0");
 			SetReg("", "DeleteTargetPs", "1");
 		}
 
-		public void Dispose()
+		public override void Dispose()
 		{
 			Registry.CurrentUser.DeleteSubKeyTree(AConversionSettings.BREW_REG_ROOT + m_App, false);
-			Directory.Delete(m_Dir, true);
+			base.Dispose();
 		}
 
 		private void SetReg(string pSub, string pName, string pValue)
@@ -50,20 +45,6 @@ namespace Mirilix.PubDoc.Tests
 			PdfPrinter.WritePostScript(ps, pPages);
 			Assert.Equal(0, pDoc.AddPage(ps, pPages.Length, new JobOpts(), 0));
 			return ps;
-		}
-
-		private static string Run(string pTool, string pArgs)
-		{
-			ProcessStartInfo psi = new ProcessStartInfo(pTool, pArgs);
-			psi.UseShellExecute = false;
-			psi.RedirectStandardOutput = true;
-			psi.RedirectStandardError = true;
-			using (Process p = Process.Start(psi))
-			{
-				string output = p.StandardOutput.ReadToEnd() + p.StandardError.ReadToEnd();
-				p.WaitForExit();
-				return output;
-			}
 		}
 
 		[Fact]
@@ -88,7 +69,7 @@ namespace Mirilix.PubDoc.Tests
 
 			doc.PageOffset = -1;
 			doc.AddDigSig(0, 300, 300, 500, 350, "Approver", "Sign here");
-			string brx = Path.Combine(m_Dir, "approved.brx");
+			string brx = Path.Combine(m_sDir, "approved.brx");
 			string png;
 			using (Bitmap bmp = new Bitmap(4, 4))
 			using (MemoryStream ms = new MemoryStream())
@@ -110,24 +91,24 @@ namespace Mirilix.PubDoc.Tests
 			stamp.Close();
 			doc.PageOffset = 0;
 
-			string pdf = Path.Combine(m_Dir, "out.pdf");
+			string pdf = Path.Combine(m_sDir, "out.pdf");
 			Assert.Equal(pbSaveAsResultEnu.SaveAsSuccessful, doc.SaveAs(0, 0, pdf, m_App));
 
-			string info = Run("pdfinfo", "\"" + pdf + "\"");
+			string info = Tool("pdfinfo", "\"" + pdf + "\"", true);
 			Assert.Contains("Pages:           3", info);
 			Assert.Contains("Form:            AcroForm", info);
 			Assert.Contains("Title:           My Title", info);
 			Assert.Contains("Author:          Me", info);
-			Assert.Contains("Project:         Brewery", Run("pdfinfo", "-custom \"" + pdf + "\""));
+			Assert.Contains("Project:         Brewery", Tool("pdfinfo", "-custom \"" + pdf + "\"", true));
 
-			string urls = Run("pdfinfo", "-url \"" + pdf + "\"");
+			string urls = Tool("pdfinfo", "-url \"" + pdf + "\"", true);
 			Assert.Contains("http://example.com/link", urls);
 
-			Assert.DoesNotContain("APPROVED", Run("pdftotext", "-f 1 -l 1 \"" + pdf + "\" -"));
-			Assert.Contains("APPROVED", Run("pdftotext", "-f 2 -l 2 \"" + pdf + "\" -"));
-			Assert.Matches("2 +0 image +8 +8 +rgb", Run("pdfimages", "-list -f 2 -l 2 \"" + pdf + "\""));
+			Assert.DoesNotContain("APPROVED", Tool("pdftotext", "-f 1 -l 1 \"" + pdf + "\" -", true));
+			Assert.Contains("APPROVED", Tool("pdftotext", "-f 2 -l 2 \"" + pdf + "\" -", true));
+			Assert.Matches("2 +0 image +8 +8 +rgb", Tool("pdfimages", "-list -f 2 -l 2 \"" + pdf + "\"", true));
 
-			string xml = Run("pdftohtml", "-xml -i -stdout \"" + pdf + "\" \"" + Path.Combine(m_Dir, "x") + "\"");
+			string xml = Tool("pdftohtml", "-xml -i -stdout \"" + pdf + "\" \"" + Path.Combine(m_sDir, "x") + "\"", true);
 			Assert.Matches("<item page=\"1\">Chapter</item>\\s*<outline>\\s*<item page=\"2\">Section</item>", xml);
 			Assert.Contains("Web", xml);
 
@@ -149,21 +130,21 @@ namespace Mirilix.PubDoc.Tests
 
 			SDK.PubDoc doc = new SDK.PubDoc();
 			Print(doc, new[] { "Secret" });
-			string pdf = Path.Combine(m_Dir, "secret.pdf");
+			string pdf = Path.Combine(m_sDir, "secret.pdf");
 			Assert.Equal(pbSaveAsResultEnu.SaveAsSuccessful, doc.SaveAs(0, 0, pdf, m_App));
 
-			Assert.Contains("Incorrect password", Run("pdfinfo", "\"" + pdf + "\""));
-			string info = Run("pdfinfo", "-upw open \"" + pdf + "\"");
+			Assert.Contains("Incorrect password", Tool("pdfinfo", "\"" + pdf + "\"", true));
+			string info = Tool("pdfinfo", "-upw open \"" + pdf + "\"", true);
 			Assert.Contains("print:yes copy:no change:no", info);
-			Assert.Contains("Secret", Run("pdftotext", "-upw open \"" + pdf + "\" -"));
+			Assert.Contains("Secret", Tool("pdftotext", "-upw open \"" + pdf + "\" -", true));
 		}
 
 		[Fact]
 		public void SaveAs_FailsWithoutPagesOrTargetName()
 		{
 			SDK.PubDoc doc = new SDK.PubDoc();
-			Assert.Equal(pbSaveAsResultEnu.NoPsFiles, doc.SaveAs(0, 0, Path.Combine(m_Dir, "none.pdf"), m_App));
-			Assert.Equal(-1, doc.AddPage(Path.Combine(m_Dir, "missing.ps"), 1, null, 0));
+			Assert.Equal(pbSaveAsResultEnu.NoPsFiles, doc.SaveAs(0, 0, Path.Combine(m_sDir, "none.pdf"), m_App));
+			Assert.Equal(-1, doc.AddPage(Path.Combine(m_sDir, "missing.ps"), 1, null, 0));
 
 			Print(doc, new[] { "Page" });
 			Assert.Equal(pbSaveAsResultEnu.BlankTargetFileName, doc.SaveAs(0, 0, "  ", m_App));

@@ -1,8 +1,6 @@
 using System;
 using System.Collections;
-using System.Diagnostics;
 using System.IO;
-using System.Reflection;
 using Microsoft.Office.Core;
 using Mirilix.SDK;
 using Xunit;
@@ -25,11 +23,10 @@ public class PowerPointTests : ScratchFolder
 	[Fact]
 	public void Runner_ConvertsThePresentation_OnePagePerSlide_TitlesAsOutline()
 	{
-		MethodInfo main = Assembly.Load("OfficeHost").GetType("OfficeHost").GetMethod("Main", BindingFlags.NonPublic | BindingFlags.Static);
-		Assert.Equal(0, main.Invoke(null, new object[] { new[] { "--register", "PowerPoint", "PowerPointPlugin, Mirilix.BelnoTia" } }));
+		Assert.Equal(0, RunHost("OfficeHost", "--register", "PowerPoint", "PowerPointPlugin, Mirilix.BelnoTia"));
 		string deck = Write("Deck.ppt", "%Title=Review", "%Project=Apollo", "# Opening", "Hello", "# Flow", "See [the site](http://example.com/s).");
 
-		Assert.Equal(0, main.Invoke(null, new object[] { new[] { "PowerPoint", deck, "Mirilix.BelnoTia.ValbeTia, Mirilix.BelnoTia", "--convert" } }));
+		Assert.Equal(0, RunHost("OfficeHost", "PowerPoint", deck, "Mirilix.BelnoTia.ValbeTia, Mirilix.BelnoTia", "--convert"));
 
 		string pdf = Path.ChangeExtension(deck, ".pdf");
 		string info = Tool("pdfinfo", "-custom \"" + pdf + "\"");

@@ -1,11 +1,8 @@
 using System;
 using System.Collections.Generic;
-using System.Linq;
-using System.Diagnostics;
 using System.IO;
-using System.Reflection;
-using System.Windows.Forms;
 using Xunit;
+using static FormTestHelpers;
 
 // The Word add-in (018) and plug-in (008) in the stand-in Word, through the host runner (stubs/OfficeHost).
 [Collection("Office")]
@@ -15,13 +12,7 @@ public class WordTests : ScratchFolder
 
 	public WordTests()
 	{
-		Assert.Equal(0, Runner("--register", "Word", "WordPlugin, Mirilix.BbWordPlus"));
-	}
-
-	private static int Runner(params string[] args)
-	{
-		MethodInfo main = Assembly.Load("OfficeHost").GetType("OfficeHost").GetMethod("Main", BindingFlags.NonPublic | BindingFlags.Static);
-		return (int)main.Invoke(null, new object[] { args });
+		Assert.Equal(0, RunHost("OfficeHost", "--register", "Word", "WordPlugin, Mirilix.BbWordPlus"));
 	}
 
 	[Fact]
@@ -37,7 +28,7 @@ public class WordTests : ScratchFolder
 			"## Flow",
 			"Back to the [introduction](#intro).");
 
-		Assert.Equal(0, Runner("Word", doc, ADDIN, "--convert"));
+		Assert.Equal(0, RunHost("OfficeHost", "Word", doc, ADDIN, "--convert"));
 
 		string pdf = Path.ChangeExtension(doc, ".pdf");
 		Assert.Contains("Pages:           2", Tool("pdfinfo", "\"" + pdf + "\""));
@@ -57,27 +48,10 @@ public class WordTests : ScratchFolder
 	public void PdfCommand_OnAProtectedDocument_ShowsTheProtectedMessage()
 	{
 		string doc = Write("Locked.doc", "%Protection=forms", "Form text.");
-		List<string> messages = new List<string>();
-		Timer timer = new Timer();
-		timer.Interval = 200;
-		timer.Tick += delegate
+		List<string> messages = Messages(delegate
 		{
-			foreach (Form f in new List<Form>(Application.OpenForms.Cast<Form>()))
-			{
-				FieldInfo text = f.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance);
-				messages.Add(text != null ? (string)text.GetValue(f) : f.Text);
-				f.Close();
-			}
-		};
-		timer.Start();
-		try
-		{
-			Assert.Equal(0, Runner("Word", doc, ADDIN, "--press", "Mirilix PDF"));
-		}
-		finally
-		{
-			timer.Stop();
-		}
+			Assert.Equal(0, RunHost("OfficeHost", "Word", doc, ADDIN, "--press", "Mirilix PDF"));
+		});
 
 		Assert.Equal(new[] { "This document is protected. Remove the protection (Tools, Unprotect Document) before converting it to PDF." }, messages);
 		Assert.False(File.Exists(Path.ChangeExtension(doc, ".pdf")));

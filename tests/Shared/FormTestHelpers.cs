@@ -1,10 +1,12 @@
+using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
 using Microsoft.Win32;
 
-// Helpers of the tests that drive the settings dialogs: registry values kept and put back, a form's private field,
-// a control found by its type.
+// Helpers of the tests that drive the settings dialogs: registry values kept and put back, a form's private field
+// and method, a control found by its type, a form acted on once it shows, the message boxes shown meanwhile.
 public static class FormTestHelpers
 {
 	public static Dictionary<string, object> Snapshot(string pKey)
@@ -36,6 +38,11 @@ public static class FormTestHelpers
 		return (T)pObject.GetType().GetField(pName, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(pObject);
 	}
 
+	public static object Call(object pObject, string pName, params object[] pArgs)
+	{
+		return pObject.GetType().GetMethod(pName, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(pObject, pArgs);
+	}
+
 	public static T Find<T>(Control pParent) where T : Control
 	{
 		foreach (Control c in pParent.Controls)
@@ -45,5 +52,53 @@ public static class FormTestHelpers
 				return found;
 		}
 		return null;
+	}
+
+	// runs pAct on the form of type T once it shows (a modal dialog opened after this call)
+	public static Timer WhenShown<T>(Action<T> pAct) where T : Form
+	{
+		Timer timer = new Timer();
+		timer.Interval = 50;
+		timer.Tick += delegate
+		{
+			foreach (Form f in Application.OpenForms)
+			{
+				if (f is T && f.Visible)
+				{
+					timer.Stop();
+					pAct((T)f);
+					return;
+				}
+			}
+		};
+		timer.Start();
+		return timer;
+	}
+
+	// runs pAct, closing each form that opens meanwhile: their texts (a Mono message box keeps its own in a private field)
+	public static List<string> Messages(Action pAct)
+	{
+		List<string> messages = new List<string>();
+		Timer timer = new Timer();
+		timer.Interval = 200;
+		timer.Tick += delegate
+		{
+			foreach (Form f in new List<Form>(Application.OpenForms.Cast<Form>()))
+			{
+				FieldInfo text = f.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance);
+				messages.Add(text != null ? (string)text.GetValue(f) : f.Text);
+				f.Close();
+			}
+		};
+		timer.Start();
+		try
+		{
+			pAct();
+		}
+		finally
+		{
+			timer.Stop();
+		}
+		return messages;
 	}
 }

@@ -1,7 +1,5 @@
 using System;
-using System.Diagnostics;
 using System.IO;
-using System.Reflection;
 using System.Windows.Forms;
 using Microsoft.Win32;
 using Mirilix;
@@ -20,7 +18,6 @@ public class SolidWorksTests : ScratchFolder
 
 	private readonly string m_sDrawing;
 	private readonly string m_sTemplate;
-	private static readonly MethodInfo s_oHostMain = Assembly.Load("SwHost").GetType("SwHost").GetMethod("Main", BindingFlags.NonPublic | BindingFlags.Static);
 
 	public SolidWorksTests()
 	{
@@ -28,7 +25,7 @@ public class SolidWorksTests : ScratchFolder
 		Registry.CurrentUser.DeleteSubKeyTree(PROPS_KEY, false);
 		SetValue(SW_KEY, "WhatToPlot", "1");
 		SetValue(AConversionSettings.BREW_REG_ROOT + "SolidWorks.plugin", "OpenInViewer", "0");
-		Assert.Equal(0, Host("--register"));
+		Assert.Equal(0, RunHost("SwHost", "--register"));
 
 		m_sDrawing = Write("Bracket.slddrw", "Type=Drawing", "Sheet=Front;0.420;0.297", "Sheet=Details;0.297;0.210",
 			"Note@Front=FRONT VIEW", "Note@Details=DETAIL A", "Configuration=Default", "Configuration=Long",
@@ -48,11 +45,6 @@ public class SolidWorksTests : ScratchFolder
 		RegistryKey k = Registry.CurrentUser.CreateSubKey(key);
 		k.SetValue(name, value);
 		k.Close();
-	}
-
-	private static int Host(params string[] args)
-	{
-		return (int)s_oHostMain.Invoke(null, new object[] { args });
 	}
 
 	// SolidWorks started, the plug-in bound as the add-in binds it, then the drawing opened
@@ -110,7 +102,7 @@ public class SolidWorksTests : ScratchFolder
 		tab.OnOk(null, EventArgs.Empty);
 		Save(pub, doc);
 
-		Assert.Equal(0, Host(m_sDrawing, "--convert"));
+		Assert.Equal(0, RunHost("SwHost", m_sDrawing, "--convert"));
 
 		string pdf = Path.ChangeExtension(m_sDrawing, ".pdf");
 		Assert.Contains("Pages:           2", Tool("pdfinfo", "\"" + pdf + "\""));
@@ -150,7 +142,7 @@ public class SolidWorksTests : ScratchFolder
 		tab.OnOk(null, EventArgs.Empty);
 		Save(pub, doc);
 
-		Assert.Equal(0, Host(m_sDrawing, "--convert"));
+		Assert.Equal(0, RunHost("SwHost", m_sDrawing, "--convert"));
 
 		string pdf = Path.ChangeExtension(m_sDrawing, ".pdf");
 		Assert.Contains("Bracket - Default.sldprt", Tool("pdfdetach", "-list \"" + pdf + "\""));
@@ -163,14 +155,7 @@ public class SolidWorksTests : ScratchFolder
 		SetValue(SW_KEY, "WhatToPlot", "0");
 		string pdf = Path.Combine(m_sDir, "batch.pdf");
 		string info = Write("info.txt", m_sDrawing, pdf);
-		string exe = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "PluginProcess.exe");
-		ProcessStartInfo psi = new ProcessStartInfo("mono", "\"" + exe + "\" SolidWorks SolidWorks 204 \"" + info + "\"") { UseShellExecute = false };
-		psi.EnvironmentVariables["MONO_IOMAP"] = "all";
-		using (Process p = Process.Start(psi))
-		{
-			p.WaitForExit();
-			Assert.Equal(0, p.ExitCode);
-		}
+		Assert.Equal(0, RunPluginProcess("SolidWorks", "SolidWorks", "204", info));
 		Assert.Contains("Pages:           2", Tool("pdfinfo", "\"" + pdf + "\""));
 	}
 
@@ -194,11 +179,11 @@ public class SolidWorksTests : ScratchFolder
 	{
 		SetValue(SW_KEY, "TransferFileProperties", "0");
 		string pdf = Path.ChangeExtension(m_sDrawing, ".pdf");
-		Assert.Equal(0, Host(m_sDrawing, "--convert"));
+		Assert.Equal(0, RunHost("SwHost", m_sDrawing, "--convert"));
 		Assert.DoesNotContain("PartNo", Tool("pdfinfo", "-custom \"" + pdf + "\""));	// no EnableFileProperties value
 
 		SetValue(SW_KEY, "TransferFileProperties", "1");
-		Assert.Equal(0, Host(m_sDrawing, "--convert"));
+		Assert.Equal(0, RunHost("SwHost", m_sDrawing, "--convert"));
 		string info = Tool("pdfinfo", "-custom \"" + pdf + "\"");
 		Assert.Contains("PartNo:          BR-1001", info);
 		Assert.Contains("Length:          80", info);	// the active configuration's

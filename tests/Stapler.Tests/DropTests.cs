@@ -6,6 +6,7 @@ using System.Threading;
 using System.Windows.Forms;
 using Microsoft.Win32;
 using Xunit;
+using static FormTestHelpers;
 
 // The Stapler's other ways in (012, issue 15): dropped files by type, print-job messages, the Print Customizer.
 public class DropTests
@@ -20,7 +21,7 @@ public class DropTests
 		var form = new MicroBrewForm();
 		form.Initialize();
 		form.Show();
-		((CheckBox)StaplerTests.Field(form, "checkBox1")).Checked = true;
+		Field<CheckBox>(form, "checkBox1").Checked = true;
 		return form;
 	}
 
@@ -36,7 +37,7 @@ public class DropTests
 	public void ExtCheck_PicksTheConverterOfTheExtension(string extension, string converter)
 	{
 		using (var form = new MicroBrewForm())
-			Assert.Equal(converter, StaplerTests.Call(form, "ExtCheck", extension));
+			Assert.Equal(converter, Call(form, "ExtCheck", extension));
 	}
 
 	[Fact]
@@ -49,7 +50,7 @@ public class DropTests
 		string ps = StaplerTests.Ps("drop-b.ps", "B1");
 		using (var form = ShownForm())
 		{
-			StaplerTests.Call(form, "addDragDropNames", (object)new[] { dwf, ps });
+			Call(form, "addDragDropNames", (object)new[] { dwf, ps });
 			for (int i = 0; i < 300 && MicroBrewForm.fileQueue.Count() < 2; i++) { Application.DoEvents(); Thread.Sleep(100); }
 
 			Assert.Equal(2, MicroBrewForm.fileQueue.Count());
@@ -68,7 +69,7 @@ public class DropTests
 			timer.Tick += (s, e) =>
 			{
 				if (ticks++ == 0)
-					StaplerTests.Call(form, "addDragDropNames", (object)new[] { file });
+					Call(form, "addDragDropNames", (object)new[] { file });
 				else if (MicroBrewForm.fileQueue.Count() > 0 || ticks > 300)
 				{
 					timer.Stop();
@@ -99,11 +100,9 @@ public class DropTests
 		{
 			form.Initialize();
 			form.GetService().RunScript("file=\"" + job + "\" add defaultname=\"" + output + "\"");
-			StaplerTests.Call(form, "BrewButton_Click", form, EventArgs.Empty);
+			Call(form, "BrewButton_Click", form, EventArgs.Empty);
 		}
-		var info = new ProcessStartInfo("pdfinfo", "\"" + output + "\"") { UseShellExecute = false, RedirectStandardOutput = true };
-		using (var pdfinfo = Process.Start(info))
-			Assert.Matches(@"Page size: +216 x 108 pts", pdfinfo.StandardOutput.ReadToEnd());
+		Assert.Matches(@"Page size: +216 x 108 pts", ScratchFolder.Tool("pdfinfo", "\"" + output + "\""));
 		File.Delete(job);
 	}
 
@@ -136,12 +135,12 @@ public class DropTests
 		string ps = StaplerTests.Ps("after-abort.ps", "C1");
 		using (var form = ShownForm())
 		{
-			var dialog = (UnknownMimeTypeErrorDialog)StaplerTests.Field(form, "extErrorForm");
+			var dialog = Field<UnknownMimeTypeErrorDialog>(form, "extErrorForm");
 			var timer = new System.Windows.Forms.Timer { Interval = 300 };
 			timer.Tick += (s, e) => { if (dialog.Visible) { timer.Stop(); dialog.DialogResult = DialogResult.Abort; } };
 			timer.Start();
 
-			StaplerTests.Call(form, "dragDropHelper", (object)new[] { unknown, ps });
+			Call(form, "dragDropHelper", (object)new[] { unknown, ps });
 
 			Assert.Contains(".zzunknown", dialog.GetErrorText());
 			Assert.Equal(0, MicroBrewForm.fileQueue.Count());
@@ -176,7 +175,7 @@ public class DropTests
 			item.AddCommand("print");
 			item.Command.setFullPrimaryProgramName("/usr/bin/zzqprint");
 			item.AddExtension(".zzq");
-			((MimeTypeListView)StaplerTests.Field(first, "CustomMimeTypes")).AddEntry(item);
+			Field<MimeTypeListView>(first, "CustomMimeTypes").AddEntry(item);
 		}
 		Assert.Equal("StaplerZzq", Registry.CurrentUser.OpenSubKey(custom + @"\.zzq").GetValue(""));
 
@@ -216,7 +215,7 @@ public class DropTests
 					typeof(Form).GetMethod("OnActivated", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(open, new object[] { EventArgs.Empty });
 				}
 				if (open is HungProgramDialog && open.Visible)
-					((Button)StaplerTests.Field(open, "endButton")).PerformClick();
+					Field<Button>(open, "endButton").PerformClick();
 			}
 		};
 		timer.Start();

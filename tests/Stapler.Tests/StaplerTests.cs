@@ -1,10 +1,10 @@
 using System;
 using System.Collections;
-using System.Diagnostics;
 using System.IO;
 using System.Reflection;
 using System.Windows.Forms;
 using Xunit;
+using static FormTestHelpers;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
@@ -34,23 +34,8 @@ public class StaplerTests
 	// The text of a PDF's pages, in order (Ghostscript's text device).
 	internal static string PdfText(string pdf)
 	{
-		var psi = new ProcessStartInfo("gs", "-q -dBATCH -dNOPAUSE -sDEVICE=txtwrite -sOutputFile=- \"" + pdf + "\"") { UseShellExecute = false, RedirectStandardOutput = true };
-		using (var p = Process.Start(psi))
-		{
-			string text = p.StandardOutput.ReadToEnd();
-			p.WaitForExit();
-			return string.Join(" ", text.Split(new[] { ' ', '\n', '\r' }, StringSplitOptions.RemoveEmptyEntries));
-		}
-	}
-
-	internal static object Field(object o, string name)
-	{
-		return o.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.Static).GetValue(o);
-	}
-
-	internal static object Call(object o, string name, params object[] args)
-	{
-		return o.GetType().GetMethod(name, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(o, args);
+		string text = ScratchFolder.Tool("gs", "-q -dBATCH -dNOPAUSE -sDEVICE=txtwrite -sOutputFile=- \"" + pdf + "\"");
+		return string.Join(" ", text.Split(new[] { ' ', '\n', '\r' }, StringSplitOptions.RemoveEmptyEntries));
 	}
 
 	[Fact]
@@ -89,7 +74,7 @@ public class StaplerTests
 	{
 		AppConfig.AppSettings.SetParm("StayOnTop", false);
 		using (var form = new MicroBrewForm())
-			((MenuItem)Field(form, "stayOnTopMenuItem")).PerformClick();
+			Field<MenuItem>(form, "stayOnTopMenuItem").PerformClick();
 
 		using (var next = new MicroBrewForm())
 		{

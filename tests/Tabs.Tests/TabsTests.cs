@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Diagnostics;
 using System.IO;
 using System.Reflection;
 using System.Windows.Forms;
@@ -53,7 +52,7 @@ public class TabsTests : ScratchFolder
 	{
 		List<string> args = new List<string>(new string[] { "--register", pApp, pPlugin, "--tabs" });
 		args.AddRange(pTabs);
-		Assert.Equal(0, Runner(args.ToArray()));
+		Assert.Equal(0, RunHost("OfficeHost", args.ToArray()));
 		m_sApp = pApp;
 		Assert.Equal(pbResult.pbSuccess, m_oPub.SetNativeApp(pApp, pNativeApp, 204));
 	}
@@ -80,34 +79,6 @@ public class TabsTests : ScratchFolder
 		foreach (KeyValuePair<string, Dictionary<string, object>> saved in m_oSaved)
 			Restore(saved.Key, saved.Value);
 		base.Dispose();
-	}
-
-	// the host runner (stubs/OfficeHost)
-	private static int Runner(params string[] args)
-	{
-		MethodInfo main = Assembly.Load("OfficeHost").GetType("OfficeHost").GetMethod("Main", BindingFlags.NonPublic | BindingFlags.Static);
-		return (int)main.Invoke(null, new object[] { args });
-	}
-
-	// runs pAct on the form of type T once it shows (a modal dialog opened after this call)
-	private static Timer WhenShown<T>(Action<T> pAct) where T : Form
-	{
-		Timer timer = new Timer();
-		timer.Interval = 50;
-		timer.Tick += delegate
-		{
-			foreach (Form f in Application.OpenForms)
-			{
-				if (f is T && f.Visible)
-				{
-					timer.Stop();
-					pAct((T)f);
-					return;
-				}
-			}
-		};
-		timer.Start();
-		return timer;
 	}
 
 	// the settings dialog pOpen opens: pEdit changes the tab, then OK or Cancel
@@ -147,15 +118,13 @@ public class TabsTests : ScratchFolder
 		Assert.Equal(AddToPubDocResultEnu.pbAddToPubDocSuccessful,
 			doc.PlotLayoutToPubDoc(pubDoc, pages, m_oPub.Plugin.GlobalConversionSettings.GetJobOptsCopy(), false, false, null, pdf));
 		Assert.Equal(pbSaveAsResultEnu.SaveAsSuccessful, pubDoc.SaveAs(0, 204, pdf, m_oPub.Plugin.GlobalConversionSettings.AppName));
-		ProcessStartInfo psi = new ProcessStartInfo("pdfinfo", "-f 1 -l 9 \"" + pdf + "\"") { UseShellExecute = false, RedirectStandardOutput = true };
-		using (Process p = Process.Start(psi))
-			return p.StandardOutput.ReadToEnd();
+		return Tool("pdfinfo", "-f 1 -l 9 \"" + pdf + "\"");
 	}
 
 	// the add-in's Settings command in the stand-in Word with the document
 	private void SettingsCommand()
 	{
-		Assert.Equal(0, Runner("Word", m_sDoc, ADDIN, "--press", "Settings"));
+		Assert.Equal(0, RunHost("OfficeHost", "Word", m_sDoc, ADDIN, "--press", "Settings"));
 	}
 
 	// the add-ins' Page Setup command, on the plug-in bound here

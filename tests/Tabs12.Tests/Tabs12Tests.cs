@@ -75,30 +75,19 @@ public class Tabs12Tests : ScratchFolder
 	// runs pAct on the form of type T once it shows (a modal dialog opened after this call); a failure closes it
 	private void WhenShown<T>(Action<T> pAct) where T : Form
 	{
-		Timer timer = new Timer();
-		timer.Interval = 50;
-		timer.Tick += delegate
+		FormTestHelpers.WhenShown<T>(delegate(T f)
 		{
-			foreach (Form f in Application.OpenForms)
+			try
 			{
-				if (f is T && f.Visible)
-				{
-					timer.Stop();
-					try
-					{
-						pAct((T)f);
-					}
-					catch (Exception ex)
-					{
-						if (m_oFailed == null)
-							m_oFailed = ex;
-						f.Close();
-					}
-					return;
-				}
+				pAct(f);
 			}
-		};
-		timer.Start();
+			catch (Exception ex)
+			{
+				if (m_oFailed == null)
+					m_oFailed = ex;
+				f.Close();
+			}
+		});
 	}
 
 	// the settings dialog with the tab of that caption: pEdit changes it, then OK
