@@ -46,8 +46,19 @@ public class BatchTests : IDisposable
 			string ps = pDoc.GetTempPsFileName() + ".ps";
 			File.WriteAllText(ps, "%!PS\n/Helvetica findfont 24 scalefont setfont 72 700 moveto (Batch) show showpage\n");
 			pDoc.AddPage(ps, 1, pJobOpts, 0);
+			Plugin.OnAddPageStub(pDoc, "1", pSilent);
 			return AddToPubDocResultEnu.pbAddToPubDocSuccessful;
 		}
+	}
+
+	// a settings tab that notes the batch events it is given
+	public class BatchTab : ATabin
+	{
+		public static string Events = "";
+
+		public override void OnBatchBegin() { Events += "begin "; }
+		public override void OnAddPage(PubDoc pPubDoc, string pSheet, bool pSilent) { Events += "page "; }
+		public override void OnBatchEnd() { Events += "end"; }
 	}
 
 	private readonly string m_Dir = Path.Combine(Path.GetTempPath(), "sdkbatch" + Guid.NewGuid().ToString("N"));
@@ -86,6 +97,25 @@ public class BatchTests : IDisposable
 		Assert.Equal(1, errors);
 		Assert.True(File.Exists(Path.Combine(m_Dir, "good.pdf")));
 		Assert.False(File.Exists(Path.Combine(m_Dir, "missing.pdf")));
+	}
+
+	[Fact]
+	public void BatchTellsTheTabsWhereItBeginsAndEnds()
+	{
+		RegistryKey plugin = Registry.LocalMachine.CreateSubKey(PushbuttonPub.REG_KEY_PLUGINS + "\\" + APP);
+		plugin.SetValue("Tabs", new string[] { typeof(BatchTab).FullName + ", " + typeof(BatchTab).Assembly.Location });
+		plugin.Close();
+		PushbuttonPub pub = new PushbuttonPub();
+		pub.CreateNativeApp(APP, 0);
+		string file = Path.Combine(m_Dir, "one.txt");
+		File.WriteAllText(file, "x");
+		BatchTab.Events = "";
+
+		BatchCommandManager manager = new BatchCommandManager(pub);
+		manager.AddFile(file);
+		manager.Run(null);
+
+		Assert.Equal("begin page end", BatchTab.Events);
 	}
 
 	[Fact]

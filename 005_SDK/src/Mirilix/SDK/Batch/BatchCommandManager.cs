@@ -64,6 +64,8 @@ namespace Mirilix.SDK.Batch
 			summary.Reset();
 			progress.ShowCommands(m_oCommands);
 			pbPub.Plugin.SetBatchEnabled();
+			foreach (ATabin tab in pbPub.Plugin.Tabs)
+				tab.OnBatchBegin();
 			try
 			{
 				while (m_oCommands.Count > 0)
@@ -115,6 +117,8 @@ namespace Mirilix.SDK.Batch
 				m_oCommands.Clear();
 				if (doc != null)
 					doc.CloseDoc(false);
+				foreach (ATabin tab in pbPub.Plugin.Tabs)
+					tab.OnBatchEnd();
 				pbPub.Plugin.ResetBatchEnabled();
 				progress.Hide();
 				progress.Dispose();
