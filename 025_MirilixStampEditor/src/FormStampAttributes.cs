@@ -48,29 +48,29 @@ namespace Mirilix.StampEditor
 			//
 			InitializeComponent();
 
-			SetDialogValues(pTitle, new Size(300, 100), true, Color.FromArgb(255, 0, 255));
+			SetDialogValues(pTitle, 300, 100, true, Color.FromArgb(255, 0, 255));
 		}
 
 	    /// <summary>
 	    /// Constructor to set all the dialog attributes
 	    /// </summary>
-	    public FormStampAttributes(String pTitle, Size pSize, bool pTransparentColorSet, Color pTransparentColor)
+	    public FormStampAttributes(String pTitle, double pWidth, double pHeight, bool pTransparentColorSet, Color pTransparentColor)
 		{
 			//
 			// Required for Windows Form Designer support
 			//
 			InitializeComponent();
 
-			SetDialogValues(pTitle, pSize, pTransparentColorSet, pTransparentColor);
+			SetDialogValues(pTitle, pWidth, pHeight, pTransparentColorSet, pTransparentColor);
 		}
 
-	    private void SetDialogValues(String pTitle, Size size, bool pTransparentColorSet, Color pTransparentColor)
+	    private void SetDialogValues(String pTitle, double pWidth, double pHeight, bool pTransparentColorSet, Color pTransparentColor)
 	    {
 		    this.Text = pTitle;
-		    _widthPts = size.Width;
-		    _heightPts = size.Height;
-		    textBoxWidth.Text = _widthPts.ToString();
-		    textBoxHeight.Text = _heightPts.ToString();
+		    _widthPts = pWidth;
+		    _heightPts = pHeight;
+		    textBoxWidth.Text = _widthPts.ToString("R", FormStampEditor.NFI);
+		    textBoxHeight.Text = _heightPts.ToString("R", FormStampEditor.NFI);
 		    radioButtonPixels.Checked = true;
 		    radioButtonInches.Checked = false;
 		    radioButtonCm.Checked = false;

@@ -292,9 +292,9 @@ namespace Mirilix.StampEditor
 		{
 			log.Open("StampEditor.log", "Mirilix StampEditor :" + Application.ProductVersion, "");
 			FormStampEditor form = new FormStampEditor();
-			// The text stamp tab starts the editor with the .brx file to edit
+			// The text stamp tab starts the editor with the .brx file to edit; opened once the form has loaded (and scaled itself)
 			if (args.Length > 0)
-				form.OpenStamp(args[0]);
+				form.Load += delegate { form.OpenStamp(args[0]); };
 			Application.Run(form);
 		}
 
@@ -424,8 +424,7 @@ namespace Mirilix.StampEditor
 
 		private void menuItemAttributes_Click(object sender, System.EventArgs e)
 		{
-			Size size = new Size((int)m_oStamp.Width, (int)m_oStamp.Height);
-			using (FormStampAttributes dialog = new FormStampAttributes("Stamp Attributes", size, m_oStamp.TransparentColorSet, m_oStamp.TransparentColor))
+			using (FormStampAttributes dialog = new FormStampAttributes("Stamp Attributes", m_oStamp.Width, m_oStamp.Height, m_oStamp.TransparentColorSet, m_oStamp.TransparentColor))
 			{
 				if (dialog.ShowDialog(this) == DialogResult.OK)
 				{

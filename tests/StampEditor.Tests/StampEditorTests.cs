@@ -1,4 +1,5 @@
 using System;
+using System.Drawing;
 using System.IO;
 using System.Reflection;
 using System.Windows.Forms;
@@ -110,5 +111,41 @@ public class StampEditorTests
 		{
 			File.Delete(file);
 		}
+	}
+
+	[Fact]
+	public void StampOpenedByItsFile_ShowsAtItsSize()
+	{
+		string file = Path.Combine(Path.GetTempPath(), "stamp-" + Guid.NewGuid().ToString("N") + ".brx");
+		new TSStamp(200, 100, false, Color.Empty).Save(file);
+		Size size = Size.Empty, expected = Size.Empty;
+		FormTestHelpers.WhenShown<FormStampEditor>(delegate(FormStampEditor editor)
+		{
+			using (Graphics g = editor.CreateGraphics())
+				expected = new Size((int)(200 * g.DpiX / 72), (int)(100 * g.DpiY / 72));
+			size = Find<Panel>(editor, "panelStamp").Size;
+			editor.Close();
+		});
+		typeof(FormStampEditor).GetMethod("Main", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, new object[] { new[] { file } });
+		File.Delete(file);
+		Assert.Equal(expected, size);
+	}
+
+	[Fact]
+	public void StampAttributes_Ok_KeepsTheSize()
+	{
+		string file = Path.Combine(Path.GetTempPath(), "stamp-" + Guid.NewGuid().ToString("N") + ".brx");
+		new TSStamp(141.73, 70.87, false, Color.Empty).Save(file);
+		using (FormStampEditor editor = new FormStampEditor())
+		{
+			editor.Show();
+			editor.OpenStamp(file);
+			OnNextWindow(editor, delegate(Form dialog) { Find<Button>(dialog, "buttonOk").PerformClick(); });
+			editor.Menu.MenuItems[1].MenuItems[0].PerformClick();			// Edit > Stamp Attributes...
+			editor.SaveStamp(file);
+		}
+		string brx = File.ReadAllText(file);
+		File.Delete(file);
+		Assert.Contains("Width=\"141.73\" Height=\"70.87\"", brx);
 	}
 }
