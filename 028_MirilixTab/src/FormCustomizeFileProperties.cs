@@ -280,6 +280,7 @@ namespace Mirilix.Tab
 					}
 				}
 				SaveTemplate(m_sTemplate, listViewProperties.Items);
+				DialogResult = DialogResult.OK;	// not the button's: Mono closes the form before its Click
 			}
 			catch (Exception ex)
 			{
@@ -407,7 +408,6 @@ namespace Mirilix.Tab
 			this.buttonOpen.TabIndex = 10;
 			this.buttonOpen.Text = "Open...";
 			this.buttonOpen.Click += new System.EventHandler(this.OnOpen);
-			this.buttonOK.DialogResult = System.Windows.Forms.DialogResult.OK;
 			this.buttonOK.Location = new System.Drawing.Point(368, 332);
 			this.buttonOK.Size = new System.Drawing.Size(80, 24);
 			this.buttonOK.TabIndex = 11;

@@ -60,7 +60,6 @@ namespace Mirilix.SDK.GUI
 			this.buttonOK.Name = "buttonOK";
 			this.buttonOK.Size = new System.Drawing.Size(80, 24);
 			this.buttonOK.Text = "OK";
-			this.buttonOK.Click += new EventHandler(this.buttonOK_Click);
 			this.buttonCancel.Anchor = AnchorStyles.Bottom | AnchorStyles.Right;
 			this.buttonCancel.DialogResult = DialogResult.Cancel;
 			this.buttonCancel.Location = new System.Drawing.Point(224, 266);
@@ -88,6 +87,7 @@ namespace Mirilix.SDK.GUI
 			this.ShowInTaskbar = false;
 			this.StartPosition = FormStartPosition.CenterParent;
 			this.Load += new EventHandler(this.SettingsDialog_Load);
+			this.FormClosing += new FormClosingEventHandler(this.SettingsDialog_FormClosing);
 			this.FormClosed += new FormClosedEventHandler(this.SettingsDialog_FormClosed);
 			this.ResumeLayout(false);
 		}
@@ -107,10 +107,14 @@ namespace Mirilix.SDK.GUI
 			}
 		}
 
-		private void buttonOK_Click(object sender, EventArgs e)
+		// OK: the tabs' OnOk while they are on the open dialog (Mono closes the dialog before the button's Click)
+		private void SettingsDialog_FormClosing(object sender, FormClosingEventArgs e)
 		{
+			if (DialogResult != DialogResult.OK)
+				return;
 			foreach (ATabin tab in m_oTabs)
 				tab.OnOk(sender, e);
+			e.Cancel = DialogResult == DialogResult.None;
 		}
 
 		private void SettingsDialog_FormClosed(object sender, FormClosedEventArgs e)
