@@ -75,7 +75,9 @@ namespace Mirilix.SDK
 				int n;
 				if (int.TryParse(s, NumberStyles.Integer, CultureInfo.InvariantCulture, out n))
 					return n;
-				return (int)double.Parse(s, NumberStyles.Float, CultureInfo.InvariantCulture);
+				double d;	// not a number: 0, as a missing value
+				double.TryParse(s, NumberStyles.Float, CultureInfo.InvariantCulture, out d);
+				return (int)d;
 			}
 			return Convert.ToInt32(v, CultureInfo.InvariantCulture);
 		}
@@ -92,7 +94,9 @@ namespace Mirilix.SDK
 				string s = ((string)v).Trim();
 				if (s.Length == 0)
 					return 0.0;
-				return double.Parse(s, NumberStyles.Float, CultureInfo.InvariantCulture);
+				double d;	// not a number: 0, as a missing value
+				double.TryParse(s, NumberStyles.Float, CultureInfo.InvariantCulture, out d);
+				return d;
 			}
 			return Convert.ToDouble(v, CultureInfo.InvariantCulture);
 		}
