@@ -54,6 +54,12 @@ public class TextStampExTab : ATabin
         InitializeComponent();
         Caption = "Text Stamps";
         HelpContextID = 45;
+        // the columns TextStampItem fills
+        listView.Columns.Add("Name", 120, HorizontalAlignment.Left);
+        listView.Columns.Add("Path", 300, HorizontalAlignment.Left);
+        listView.Columns.Add("X", 60, HorizontalAlignment.Left);
+        listView.Columns.Add("Y", 60, HorizontalAlignment.Left);
+        listView.Columns.Add("Tab", 90, HorizontalAlignment.Left);
     }
 
 
