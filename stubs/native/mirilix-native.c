@@ -749,7 +749,8 @@ EXPORT int cupsTempFd(char *filename, int len)
 }
 
 /* The printer's port. While the Stapler ("Mirilix Stapler") is open, a job is written to
-   $TMPDIR/Mirilix Software/temp<n>.mxB and the Stapler is sent message 1025 + n (WM_USER + 1 + n), posted the way
+   $TMPDIR/Mirilix Software/temp<n>.mxB and the Stapler is sent message 1025 + n (WM_USER + 1 + n; n is never 0 or 2,
+   whose messages 1025 and 1027 are Mono's own WM_MOUSE_ENTER and WM_ASYNC_MESSAGE), posted the way
    Mono's Windows Forms takes posted messages from the X server (a _SWF_PostMessageAtom client message whose data
    are hwnd, message, wParam, lParam). Otherwise the job stays in the printer's folder as <title>.ps. */
 
@@ -857,7 +858,7 @@ EXPORT int cupsPrintFile(const char *printer, const char *filename, const char *
 	if ((window = stapler_window()) != 0) {
 		snprintf(path, sizeof path, "%s/Mirilix Software", temp_dir());
 		mkdir(path, 0777);
-		for (int n = 0; n < 1000 && out == NULL; n++) {
+		for (int n = 1; n < 1000 && out == NULL; n += n == 1 ? 2 : 1) {
 			snprintf(path, sizeof path, "%s/Mirilix Software/temp%d.mxB", temp_dir(), n);
 			int fd = open(path, O_WRONLY | O_CREAT | O_EXCL, 0666);
 			if (fd >= 0)
