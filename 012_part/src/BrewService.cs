@@ -3,6 +3,7 @@ using System.Collections;
 using System.Diagnostics;
 using System.IO;
 using System.Text;
+using System.Xml;
 
 /// <summary>
 /// Settings the engine hands to its front end.
@@ -103,6 +104,9 @@ public abstract class BrewService
 	public abstract bool EchoEnabled { get; set; }
 	public abstract void addToList(string filename, string applinkname);
 	public abstract EnqueuedFileList getEnqueuedFiles();
+
+	// The converter of a file given with no applinkname (the front end's, as for add).
+	public virtual string ConverterOf(string filename) { return ""; }
 	#endregion
 
 	#region Settings
@@ -578,7 +582,7 @@ public abstract class BrewService
 		{
 			foreach (string file in files)
 			{
-				inputs.Add(new EnqueuedFile(file, appLinkName));
+				inputs.Add(new EnqueuedFile(file, appLinkName == "" ? ConverterOf(file) : appLinkName));
 			}
 			files.Clear();
 			appLinkName = "";
@@ -618,7 +622,8 @@ public abstract class BrewService
 		for (int i = 0; i < inputs.Count; i++)
 		{
 			EnqueuedFile input = (EnqueuedFile)inputs[i];
-			int app = PluginIndex(input.AppLinkName);
+			// a print job is PostScript whatever its title
+			int app = string.Compare(Path.GetExtension(input.FileName), ".mxB", true) == 0 ? -1 : PluginIndex(input.AppLinkName);
 			if (app < 0)
 			{
 				parts[i] = input.FileName;
@@ -782,6 +787,18 @@ public abstract class BrewService
 		StringBuilder args = new StringBuilder("-dBATCH -dNOPAUSE -dSAFER -q");
 		args.Append(type == "pdf" ? " -sDEVICE=pdfwrite" : " -sDEVICE=ps2write");
 		args.Append(" \"-sOutputFile=" + ExternalPath(output) + "\"");
+		if (jobOptions != null && jobOptions != "")
+		{
+			// the job options Ghostscript has, as PubDoc applies them
+			XmlDocument doc = new XmlDocument();
+			doc.Load(jobOptions);
+			Mirilix.SDK.JobOpts opts = new Mirilix.SDK.JobOpts();
+			opts.ReadFromXml(doc.DocumentElement);
+			foreach (string kind in new string[] { "Color", "Gray", "Mono" })
+			{
+				args.Append(" -dDownsample" + kind + "Images=true -d" + kind + "ImageResolution=" + opts.ImageResolution);
+			}
+		}
 		foreach (string part in parts)
 		{
 			args.Append(" \"" + ExternalPath(part) + "\"");
@@ -789,6 +806,7 @@ public abstract class BrewService
 		int exitCode = Run(exe, args.ToString());
 		if (exitCode != 0 || !File.Exists(output))
 		{
+			File.Delete(output);
 			ErrorLn("GhostScript could not create \"" + output + "\" (exit code " + exitCode + ").");
 			return false;
 		}

@@ -435,6 +435,11 @@ public partial class MicroBrewForm : System.Windows.Forms.Form, IMessageFilter
 			{AppHost.Logger.Err("FormMicroBrew.MBService.addToList",null,exc);}
 		}
 
+		public override string ConverterOf(string filename)
+		{
+			return this.app.ExtCheck(Path.GetExtension(filename));
+		}
+
 		public override EnqueuedFileList getEnqueuedFiles()
 		{
 			EnqueuedFileList q = new EnqueuedFileList();
