@@ -62,6 +62,12 @@ public class DropTests
 	// Drops the file on the shown Stapler and runs its message loop until a job is queued (or 30 s pass).
 	static void DropAndWaitForAJob(string file)
 	{
+		RunUntilQueued(1, form => Call(form, "addDragDropNames", (object)new[] { file }));
+	}
+
+	// Runs start on the shown Stapler, then its message loop until count jobs are queued (or 30 s pass).
+	static void RunUntilQueued(int count, Action<MicroBrewForm> start)
+	{
 		using (var form = ShownForm())
 		{
 			int ticks = 0;
@@ -69,8 +75,8 @@ public class DropTests
 			timer.Tick += (s, e) =>
 			{
 				if (ticks++ == 0)
-					Call(form, "addDragDropNames", (object)new[] { file });
-				else if (MicroBrewForm.fileQueue.Count() > 0 || ticks > 300)
+					start(form);
+				else if (MicroBrewForm.fileQueue.Count() >= count || ticks > 300)
 				{
 					timer.Stop();
 					form.Close();
@@ -162,6 +168,56 @@ public class DropTests
 			Assert.EndsWith("temp7.mxB", MicroBrewForm.fileQueue.FileNameOf(0));
 			Assert.Equal("Quarterly Report", MicroBrewForm.fileQueue.ApplinknameOf(0));
 		}
+	}
+
+	// The printer's port hands out no job temp0 or temp2: their messages (1025, 1027) are Mono's own, posted on every
+	// mouse enter, which would queue such a job again each time.
+	[Fact]
+	public void PrintJobs_TakeNoSlotOfMonosOwnMessages()
+	{
+		Directory.CreateDirectory(MicroBrewForm.tempFolder);
+		foreach (string old in Directory.GetFiles(MicroBrewForm.tempFolder, "temp*.mxB"))
+			File.Delete(old);
+		string ps = StaplerTests.Ps("job.ps", "J1");
+
+		RunUntilQueued(2, form => { Mirilix.Stubs.PdfPrinter.PrintFile(ps, "One"); Mirilix.Stubs.PdfPrinter.PrintFile(ps, "Two"); });
+
+		string jobs = MicroBrewForm.fileQueue.FileNameOf(0) + " " + MicroBrewForm.fileQueue.FileNameOf(1);
+		Assert.Contains("temp1.mxB", jobs);
+		Assert.Contains("temp3.mxB", jobs);
+	}
+
+	// A print job is PostScript whatever its title: one titled "Word" is stapled by Ghostscript (Binding off: brewed at once).
+	[Fact]
+	public void PrintJobTitledWord_IsStapledAsPostScript()
+	{
+		Directory.CreateDirectory(MicroBrewForm.tempFolder);
+		File.WriteAllText(Path.Combine(MicroBrewForm.tempFolder, "temp9.mxB"), "%!PS-Adobe-3.0\n%%Title: (Word)\n/Helvetica findfont 20 scalefont setfont 72 700 moveto (Memo) show showpage\n");
+		string output = Path.Combine(Path.GetTempPath(), "stapler-tests", "word-job.pdf");
+		File.Delete(output);
+		using (var form = new MicroBrewForm())
+		{
+			form.Initialize();
+			form.GetService().RunScript("defaultname=\"" + output + "\"");
+			Message message = Message.Create(MicroBrewForm.nativeHandle, 1025 + 9, IntPtr.Zero, IntPtr.Zero);
+
+			form.PreFilterMessage(ref message);
+		}
+		Assert.Equal("Memo", StaplerTests.PdfText(output));
+	}
+
+	// Tools > Advanced > Print Customizer... opens and paints (its Add button shows image 0 of imageList1).
+	[Fact]
+	public void PrintCustomizer_OpensFromTheToolsMenu()
+	{
+		bool painted = false;
+		using (var form = ShownForm())
+		{
+			WhenShown<MimeConfigurationDialog>(dialog => { dialog.Refresh(); painted = true; dialog.Close(); });
+
+			Field<MenuItem>(form, "printCustomizerMenuItem").PerformClick();
+		}
+		Assert.True(painted);
 	}
 
 	[Fact]

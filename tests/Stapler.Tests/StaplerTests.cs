@@ -171,16 +171,50 @@ public class StaplerTests
 		Assert.Contains(error, service.Errors);
 	}
 
+	// a failed run leaves no partial output at the destination
 	[Fact]
 	public void Engine_ReportsGhostScriptFailure()
 	{
-		string bad = Path.Combine(Dir, "bad.ps");
+		string bad = Path.Combine(Dir, "bad.ps"), output = Path.Combine(Dir, "bad-out.pdf");
 		File.WriteAllText(bad, "%!PS\n1 0 div\n");
 		var service = new RecordingService();
 		service.ClearSettings();
 
-		service.RunScript("file=\"" + bad + "\" defaultname=\"" + Path.Combine(Dir, "bad-out.pdf") + "\" brew");
+		service.RunScript("file=\"" + bad + "\" defaultname=\"" + output + "\" brew");
 
 		Assert.Contains("GhostScript could not create", service.Errors);
+		Assert.False(File.Exists(output));
+	}
+
+	// joboptions: the file's ImageResolution downsamples the images, as PubDoc applies JobOpts
+	[Fact]
+	public void JobOptions_ImageResolutionDownsamplesTheImages()
+	{
+		string ps = Path.Combine(Dir, "image.ps"), options = Path.Combine(Dir, "72dpi.JobOptions"), output = Path.Combine(Dir, "image.pdf");
+		File.WriteAllText(ps, "%!PS\n/row 600 string def 72 72 translate 72 72 scale 600 600 8 [600 0 0 -600 0 600] {row} image showpage\n");
+		File.WriteAllText(options, "<JobOptions><ImageResolution>72</ImageResolution></JobOptions>");
+		var service = new RecordingService();
+		service.ClearSettings();
+
+		service.RunScript("joboptions=\"" + options + "\" file=\"" + ps + "\" defaultname=\"" + output + "\" brew");
+
+		Assert.Matches(@"image +72 +72 ", ScratchFolder.Tool("pdfimages", "-list \"" + output + "\""));
+	}
+
+	// a file given with no applinkname goes to the converter of its type, as add sends it: a .doc to Word's exporter
+	[Fact]
+	public void Brew_SendsAWordDocumentToWordsExporter()
+	{
+		string doc = Path.Combine(Dir, "Memo.doc");
+		File.WriteAllText(doc, "Memo");
+		using (var form = new MicroBrewForm())
+		{
+			form.Initialize();
+			form.GetService().EchoEnabled = true;
+
+			form.GetService().RunScript("file=\"" + doc + "\" defaultname=\"" + Path.Combine(Dir, "memo.pdf") + "\" brew");
+
+			Assert.Contains("Microsoft Word is converting 1 file(s)", Field<TextBox>(form, "textBoxDisplay").Text);
+		}
 	}
 }
