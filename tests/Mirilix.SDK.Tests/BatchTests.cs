@@ -34,16 +34,20 @@ public class BatchTests : IDisposable
 
 	public class TestDoc : ANativeDoc
 	{
+		public static int Closed;
+		public static string LastPs;
+
 		public TestDoc(APlugin pPlugin) : base(pPlugin) { }
 
 		public override bool OpenDoc(ref object pNativeApp, string pFileName) { return File.Exists(pFileName); }
-		public override bool CloseDoc(bool pSave) { return true; }
+		public override bool CloseDoc(bool pSave) { Closed++; return true; }
 		public override ArrayList FilterSheets(string pFilter) { return new ArrayList(new string[] { "1" }); }
 
 		public override AddToPubDocResultEnu PlotLayoutToPubDoc(PubDoc pDoc, string[] pSheets, JobOpts pJobOpts, bool pSilent,
 			bool pPlotByView, XmlTextWriter pXw, string pOutFile)
 		{
 			string ps = pDoc.GetTempPsFileName() + ".ps";
+			LastPs = ps;
 			File.WriteAllText(ps, "%!PS\n/Helvetica findfont 24 scalefont setfont 72 700 moveto (Batch) show showpage\n");
 			pDoc.AddPage(ps, 1, pJobOpts, 0);
 			Plugin.OnAddPageStub(pDoc, "1", pSilent);
@@ -71,6 +75,7 @@ public class BatchTests : IDisposable
 		plugin.Close();
 		RegistryKey batch = Registry.CurrentUser.CreateSubKey(TextConstants.Primary);
 		batch.SetValue("ShowBatchComplete", "0");
+		batch.SetValue("ShowOnStartup", "0");
 		batch.Close();
 	}
 
@@ -78,6 +83,7 @@ public class BatchTests : IDisposable
 	{
 		Registry.LocalMachine.DeleteSubKeyTree(PushbuttonPub.REG_KEY_PLUGINS + "\\" + APP, false);
 		Registry.CurrentUser.DeleteSubKeyTree(TextConstants.Primary, false);
+		Registry.CurrentUser.DeleteSubKeyTree(AConversionSettings.BREW_REG_ROOT + APP + ".plugin", false);
 		Directory.Delete(m_Dir, true);
 	}
 
@@ -116,6 +122,33 @@ public class BatchTests : IDisposable
 		manager.Run(null);
 
 		Assert.Equal("begin page end", BatchTab.Events);
+	}
+
+	[Fact]
+	public void BatchSavesWithItsOwnViewerAndPostScriptOptionsAndCountsAPdfWithNoViewerAsSaved()
+	{
+		PushbuttonPub pub = new PushbuttonPub();
+		pub.CreateNativeApp(APP, 0);
+		RegistryKey plugin = Registry.CurrentUser.CreateSubKey(AConversionSettings.BREW_REG_ROOT + APP + ".plugin");
+		plugin.SetValue("OpenInViewer", "0");
+		plugin.Close();
+		RegistryKey batch = Registry.CurrentUser.CreateSubKey(TextConstants.Primary);
+		batch.SetValue("OpenInViewer", "1");	// there is no PDF viewer here: the save says ViewerNotInstalled
+		batch.SetValue("DeleteTargetPs", "0");
+		batch.Close();
+		string file = Path.Combine(m_Dir, "one.txt");
+		File.WriteAllText(file, "x");
+		TestDoc.Closed = 0;
+
+		BatchCommandManager manager = new BatchCommandManager(pub);
+		manager.AddFile(file);
+
+		Assert.Equal(0, manager.Run(null));
+		Assert.True(File.Exists(Path.Combine(m_Dir, "one.pdf")));
+		Assert.True(File.Exists(TestDoc.LastPs));
+		File.Delete(TestDoc.LastPs);
+		Assert.Equal(1, TestDoc.Closed);
+		Assert.Equal("0", Registry.CurrentUser.OpenSubKey(AConversionSettings.BREW_REG_ROOT + APP + ".plugin").GetValue("OpenInViewer"));
 	}
 
 	[Fact]

@@ -2,6 +2,7 @@ using System;
 using System.Collections;
 using System.IO;
 using System.Windows.Forms;
+using Microsoft.Win32;
 
 namespace Mirilix.SDK.Batch
 {
@@ -61,11 +62,22 @@ namespace Mirilix.SDK.Batch
 			int errors						= 0;
 			string failedFile				= null;
 
+			if (settings.GetBool("ShowOnStartup"))
+				ShowOptions(pOwner);
+
 			summary.Reset();
 			progress.ShowCommands(m_oCommands);
 			pbPub.Plugin.SetBatchEnabled();
 			foreach (ATabin tab in pbPub.Plugin.Tabs)
 				tab.OnBatchBegin();
+			// the batch's own viewer and PostScript options govern its saves (PubDoc reads them from the plug-in's key)
+			RegistryKey pluginKey			= Registry.CurrentUser.CreateSubKey(AConversionSettings.BREW_REG_ROOT + pbPub.Plugin.GlobalConversionSettings.AppName);
+			Hashtable pluginValues			= new Hashtable();
+			foreach (string name in new string[] { "OpenInViewer", "DeleteTargetPs" })
+			{
+				pluginValues[name] = pluginKey.GetValue(name);
+				pluginKey.SetValue(name, settings.GetString(name));
+			}
 			try
 			{
 				while (m_oCommands.Count > 0)
@@ -91,7 +103,7 @@ namespace Mirilix.SDK.Batch
 						progress.UpdateCommand(command);
 						try
 						{
-							Execute(command, settings, ref doc, ref pubDoc);
+							Execute(command, settings, progress, ref doc, ref pubDoc);
 						}
 						catch (Exception ex)
 						{
@@ -115,6 +127,14 @@ namespace Mirilix.SDK.Batch
 			finally
 			{
 				m_oCommands.Clear();
+				foreach (DictionaryEntry value in pluginValues)
+				{
+					if (value.Value == null)
+						pluginKey.DeleteValue((string)value.Key, false);
+					else
+						pluginKey.SetValue((string)value.Key, value.Value);
+				}
+				pluginKey.Close();
 				if (doc != null)
 					doc.CloseDoc(false);
 				foreach (ATabin tab in pbPub.Plugin.Tabs)
@@ -130,7 +150,7 @@ namespace Mirilix.SDK.Batch
 			return errors;
 		}
 
-		private void Execute(BatchCommand pCommand, DataHash pSettings, ref ANativeDoc pDoc, ref PubDoc pPubDoc)
+		private void Execute(BatchCommand pCommand, DataHash pSettings, IWin32Window pOwner, ref ANativeDoc pDoc, ref PubDoc pPubDoc)
 		{
 			APlugin plugin = pbPub.Plugin;
 			switch (pCommand.Command)
@@ -156,6 +176,9 @@ namespace Mirilix.SDK.Batch
 						pCommand.ErrorMessage = "Error: no document to plot";
 						return;
 					}
+					string pageSetup = pSettings.GetString("DefaultPageSetup");
+					if (pDoc.PageSetup != null && !pDoc.PageSetup.InitalizeGlobal(pDoc, pageSetup))
+						pDoc.PageSetup.Initialize(pDoc, APageSetup.GetPageSetupTypeFromName(plugin, pageSetup));
 					string whatToPlot = (string)plugin.BatchSupportedWhatToPlot[pSettings.GetInt("DefaultLayout")];
 					ArrayList sheets = pDoc.FilterSheets(whatToPlot);
 					AddToPubDocResultEnu result = pDoc.PlotLayoutToPubDoc(pPubDoc, (string[])sheets.ToArray(typeof(string)),
@@ -178,9 +201,18 @@ namespace Mirilix.SDK.Batch
 						return;
 					}
 					string target = Path.ChangeExtension(pCommand.FileName, ".pdf");
+					if (pSettings.GetBool("ShowOverwrite") && File.Exists(target) && MessageBox.Show(pOwner, target + " exists already. Replace it?",
+						"Batch Process", MessageBoxButtons.YesNo, MessageBoxIcon.Question) != DialogResult.Yes)
+					{
+						pPubDoc = null;
+						pCommand.CommandState = BatchCommandState.CMD_CANCEL;
+						pCommand.ErrorMessage = "Warning: " + target + " not replaced";
+						return;
+					}
 					pbSaveAsResultEnu saved = pPubDoc.SaveAs(0, plugin.ProductCode, target, plugin.GlobalConversionSettings.AppName);
 					pPubDoc = null;
-					if (saved < pbSaveAsResultEnu.SaveAsSuccessful)
+					// ViewerNotInstalled: the PDF was saved, only no viewer could show it
+					if (saved < pbSaveAsResultEnu.SaveAsSuccessful && saved != pbSaveAsResultEnu.ViewerNotInstalled)
 					{
 						pCommand.CommandState = BatchCommandState.CMD_ERROR;
 						pCommand.ErrorMessage = "Error: " + saved.ToString();
