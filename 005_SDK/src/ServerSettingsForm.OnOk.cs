@@ -8,7 +8,9 @@ internal partial class ServerSettingsForm
 		this.mode = (ListSelection)this.modeComboBox.SelectedIndex;
 		this.host = this.hostTextBox.Text;
 		this.title = this.titleTextBox.Text;
-		this.port = (this.portTextBox.Text.Length > 0) ? int.Parse(this.portTextBox.Text) : 0;
+		int newPort;
+		if (int.TryParse((this.portTextBox.Text.Length > 0) ? this.portTextBox.Text : "0", out newPort))
+			this.port = newPort;	// a port that is not a valid number stays as it was
 		this.useCredentials = this.useCredentialsCheckBox.Checked;
 		this.userName = this.userNameTextBox.Text;
 		this.password = this.passwordTextBox.Text;
