@@ -124,9 +124,16 @@ namespace Mirilix.SDK.GUI
 				foreach (ATabin tab in m_oTabs)
 					tab.OnCancel(sender, e);
 			}
-			// the tabs belong to the plug-in (they get its conversion events): not disposed with the dialog
-			foreach (TabPage page in tabControl.TabPages)
-				page.Controls.Clear();
+		}
+
+		// the tabs belong to the plug-in (they get its conversion events): taken off, not disposed with the dialog,
+		// whatever closed it
+		protected override void Dispose(bool disposing)
+		{
+			if (disposing)
+				foreach (TabPage page in tabControl.TabPages)
+					page.Controls.Clear();
+			base.Dispose(disposing);
 		}
 
 		private void buttonHelp_Click(object sender, EventArgs e)
