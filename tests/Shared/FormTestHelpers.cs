@@ -75,6 +75,66 @@ public static class FormTestHelpers
 		return timer;
 	}
 
+	// runs pOpen, which opens a dialog of type T: each time the dialog waits for the user, the next of pSteps acts on it
+	// and its OK (AcceptButton) is pressed once, as a click would; the message boxes (and exception dialogs) shown
+	// meanwhile are closed and their texts returned. Fails if the dialog closed before the last step.
+	public static List<string> PressOk<T>(Action pOpen, params Action<T>[] pSteps) where T : Form
+	{
+		List<string> messages = new List<string>();
+		int step = 0;
+		Exception failed = null;
+		Timer timer = new Timer();
+		timer.Interval = 100;
+		timer.Tick += delegate
+		{
+			foreach (Form f in new List<Form>(Application.OpenForms.Cast<Form>()))
+			{
+				FieldInfo text = f.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance);
+				if (f.Visible && (text != null || f is ThreadExceptionDialog))
+				{
+					messages.Add(text != null ? (string)text.GetValue(f) : f.Text);
+					f.Close();
+					return;
+				}
+			}
+			foreach (Form f in new List<Form>(Application.OpenForms.Cast<Form>()))
+			{
+				if (!(f is T) || !f.Visible)
+					continue;
+				if (step == pSteps.Length || failed != null)
+				{
+					f.Close();	// kept open after the last OK
+					return;
+				}
+				try
+				{
+					pSteps[step++]((T)f);
+				}
+				catch (Exception ex)
+				{
+					failed = ex;
+					return;
+				}
+				f.BeginInvoke(new MethodInvoker(((Button)f.AcceptButton).PerformClick));
+				return;
+			}
+		};
+		timer.Start();
+		try
+		{
+			pOpen();
+		}
+		finally
+		{
+			timer.Dispose();
+		}
+		if (failed != null)
+			throw new Exception("In the dialog", failed);
+		if (step < pSteps.Length)
+			throw new Exception("The dialog closed after " + step + " of " + pSteps.Length + " OKs; messages: " + string.Join(" / ", messages));
+		return messages;
+	}
+
 	// runs pAct, closing each form that opens meanwhile: their texts (a Mono message box keeps its own in a private field)
 	public static List<string> Messages(Action pAct)
 	{

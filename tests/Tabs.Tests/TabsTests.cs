@@ -175,17 +175,24 @@ public class TabsTests : ScratchFolder
 	}
 
 	[Fact]
-	public void PageSetup_CustomMarginsAndPaper_AreKeptWithTheDocument()
+	public void PageSetup_CustomMarginsAndPaper_AreKeptWithTheDocument_AnInvalidMarginKeepsTheDialogOpen()
 	{
 		StartWord();
-		Settings<WordPageSetupTab>(PageSetupCommand, delegate(WordPageSetupTab tab)
+		List<string> messages = PressOk<SettingsDialog>(PageSetupCommand, delegate(SettingsDialog dlg)
 		{
+			WordPageSetupTab tab = Find<WordPageSetupTab>(dlg);
 			Field<ComboBox>(tab, "comboBoxPageSetup").SelectedIndex = 1;	// Custom
-			Field<UnitHandlingUpDown>(tab, "unitHandlingUpDownTop").Text = "2 in";
+			Field<UnitHandlingUpDown>(tab, "unitHandlingUpDownTop").Text = "wide";
 			ComboBox paper = Field<ComboBox>(tab, "comboBoxPaperSize");
 			paper.SelectedIndex = paper.FindStringExact("A4");
 			Field<RadioButton>(tab, "radioButtonLandscape").Checked = true;
-		}, true);
+		}, delegate(SettingsDialog dlg)
+		{
+			WordPageSetupTab tab = Find<WordPageSetupTab>(dlg);		// still open with the user's input
+			Assert.Equal("A4", Field<ComboBox>(tab, "comboBoxPaperSize").Text);
+			Field<UnitHandlingUpDown>(tab, "unitHandlingUpDownTop").Text = "2 in";
+		});
+		Assert.Equal(new[] { "One or more margins are not valid." }, messages);
 
 		APageSetup ps = m_oPub.Plugin.GetActiveDoc().PageSetup;
 		Assert.Equal(144.0, ps.GetDouble("PaperMarginTop"));
@@ -235,21 +242,31 @@ public class TabsTests : ScratchFolder
 	}
 
 	[Fact]
-	public void PowerPointPageSetup_OkIsAppliedAndKept_CancelRestores()
+	public void PowerPointPageSetup_NewProfile_ZeroSizeKeepsTheDialogOpen_OkIsAppliedAndKept_CancelRestores()
 	{
+		Registry.CurrentUser.DeleteSubKeyTree(OFFICE_KEY + "PowerPoint", false);	// the plug-in writes its defaults
 		PowerPoint.Application app = new PowerPoint.ApplicationClass();
 		Bind("PowerPoint", app, "PowerPointPlugin, Mirilix.BelnoTia", "Mirilix.Tab.PPTPageSetupTab, Mirilix.Tab.PPTPageSetup");
 		string deck = Path.Combine(m_sDir, "Deck.ppt");
 		File.WriteAllLines(deck, new string[] { "# One", "Hello" });
 		app.Presentations.Open(deck, MsoTriState.msoFalse, MsoTriState.msoFalse, MsoTriState.msoTrue);
 
-		Settings<PPTPageSetupTab>(PageSetupCommand, delegate(PPTPageSetupTab tab)
+		List<string> messages = PressOk<SettingsDialog>(PageSetupCommand, delegate(SettingsDialog dlg)
 		{
+			PPTPageSetupTab tab = Find<PPTPageSetupTab>(dlg);
 			Field<ComboBox>(tab, "comboBoxPageSetup").SelectedIndex = 1;	// Custom
+			Field<ComboBox>(tab, "comboBoxPaperSize").SelectedIndex = 1;	// Custom paper: its size fields
+			Assert.True(Field<TextBox>(tab, "textBoxWidth").Enabled);
+			Field<TextBox>(tab, "textBoxWidth").Text = "0";
+			Field<TextBox>(tab, "textBoxHeight").Text = "0";
+		}, delegate(SettingsDialog dlg)
+		{
+			PPTPageSetupTab tab = Find<PPTPageSetupTab>(dlg);
 			ComboBox paper = Field<ComboBox>(tab, "comboBoxPaperSize");
 			paper.SelectedIndex = paper.FindStringExact("Legal");
 			Field<RadioButton>(tab, "radioButtonPortrait").Checked = true;
-		}, true);
+		});
+		Assert.Equal(new[] { "The custom page size is not valid. Width and height must be between 1 and 129 inches." }, messages);
 		Assert.Contains("size:  1008 x 612", ConvertAndGetPageSizes());	// Legal (not the slides' Letter), turned the slides' way
 
 		Settings<PPTPageSetupTab>(PageSetupCommand, delegate(PPTPageSetupTab tab)

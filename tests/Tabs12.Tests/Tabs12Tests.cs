@@ -203,10 +203,11 @@ public class Tabs12Tests : ScratchFolder
 	}
 
 	[Fact]
-	public void TextStamp_OnAllPages_IsOnEachPageOfTheNextPdf()
+	public void TextStamp_OnAllPages_IsOnEachPageOfTheNextPdf_TheListShowsTheStamps_ADeletedOneIsNot()
 	{
-		Write("approved.brx", "<Stamp Name='approved' Author='QA' Width='200' Height='50'>"
-			+ "<Object Index='1' Type='Text' Description='APPROVED' X='0' Y='0' Width='200' Height='50' Font='Arial' Size='24' Style='1' Color='Red'/></Stamp>");
+		foreach (string name in new[] { "approved", "draft" })
+			Write(name + ".brx", "<Stamp Name='" + name + "' Author='QA' Width='200' Height='50'><Object Index='1' Type='Text' Description='"
+				+ name.ToUpper() + "' X='0' Y='0' Width='200' Height='50' Font='Arial' Size='24' Style='1' Color='Red'/></Stamp>");
 		Registry.CurrentUser.CreateSubKey(STAMP_KEY).SetValue("TemplateFolder", m_sDir);
 
 		Settings<TextStampExTab>("Text Stamps", delegate(TextStampExTab tab)
@@ -222,11 +223,25 @@ public class Tabs12Tests : ScratchFolder
 				Click(dlg, "buttonOK");
 			});
 			Click(tab, "buttonAdd");
+			WhenShown<FormAddTextStamp>(delegate(FormAddTextStamp dlg)
+			{
+				Field<ComboBox>(dlg, "comboBoxStamps").SelectedItem = "draft.brx";
+				Field<ComboBox>(dlg, "comboBoxLayoutTab").SelectedIndex = 0;
+				Click(dlg, "buttonOK");
+			});
+			Click(tab, "buttonAdd");
+			// both listed with their values; the user selects the second and deletes it
+			ListView list = Field<ListView>(tab, "listView");
+			Assert.Equal("approved | " + m_sDir + "\\approved.brx | 1 | 3 | All, draft | " + m_sDir + "\\draft.brx | 0 | 0 | All", string.Join(", ",
+				list.Items.Cast<ListViewItem>().Select(i => string.Join(" | ", list.Columns.Cast<ColumnHeader>().Select(c => i.SubItems[c.Index].Text)))));
+			list.Items[1].Selected = true;
+			Click(tab, "buttonDelete");
 		});
 
 		string pdf = Convert();
 		Assert.Contains("APPROVED", Tool("pdftotext", "-f 1 -l 1 \"" + pdf + "\" -"));
 		Assert.Contains("APPROVED", Tool("pdftotext", "-f 2 -l 2 \"" + pdf + "\" -"));
+		Assert.DoesNotContain("DRAFT", Tool("pdftotext", "\"" + pdf + "\" -"));
 	}
 
 	[Fact]
