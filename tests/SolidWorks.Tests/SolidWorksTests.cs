@@ -1,11 +1,14 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Windows.Forms;
 using Microsoft.Win32;
 using Mirilix;
 using Mirilix.DorvoMex;
 using Mirilix.Interop.sldworks;
 using Mirilix.SDK;
+using Mirilix.SDK.GUI;
 using Mirilix.Tab;
 using Xunit;
 
@@ -112,6 +115,48 @@ public class SolidWorksTests : ScratchFolder
 		Assert.Contains("PartNo:          BR-1001", info);
 		Assert.Contains("FRONT VIEW", Tool("pdftotext", "-f 1 -l 1 \"" + pdf + "\" -"));
 		Assert.Contains("DETAIL A", Tool("pdftotext", "-f 2 -l 2 \"" + pdf + "\" -"));
+	}
+
+	[Fact]
+	public void FileProperties_ARequiredOneEmpty_OrATemplateNotSaved_KeepTheDialogOpen()
+	{
+		string template = Path.Combine(m_sDir, "templates", "Props.xml");
+		Directory.CreateDirectory(Path.GetDirectoryName(template));
+		File.Copy(m_sTemplate, template);
+		SetValue(PROPS_KEY, "EnableFileProperties", "True");
+		SetValue(PROPS_KEY, "EnableGlobalSettings", "True");
+		SetValue(PROPS_KEY, "DefaultTemplate", template);
+		SwNativeDoc doc;
+		PushbuttonPub pub = Open(out doc);
+
+		// the File Properties tab alone, as --tab opens it: "Drawn by" (required) emptied, then filled in
+		List<string> messages = FormTestHelpers.PressOk<SettingsDialog>(delegate { pub.GUI.ShowSingleTab(0, "File Properties"); },
+			delegate(SettingsDialog dlg) { DrawnBy(dlg).Text = ""; },
+			delegate(SettingsDialog dlg) { DrawnBy(dlg).Text = "Ada"; });
+		Assert.Equal(new[] { "Please fill in all required file properties." }, messages);
+		Assert.Equal("Ada", doc.SwDoc.get_CustomInfo2("", "DrawnBy"));
+
+		// Customize...: the template's folder gone when saving, the message and the form stays open; back, OK saves
+		SwFilePropertiesTab tab = new SwFilePropertiesTab();
+		tab.Init(pub.Plugin, null);
+		tab.LoadSettings();
+		using (Form host = new Form())
+		{
+			host.Controls.Add(tab);
+			host.Show();
+			messages = FormTestHelpers.PressOk<FormCustomizeFileProperties>(delegate { ((Button)tab.Controls.Find("buttonCustomize", true)[0]).PerformClick(); },
+				delegate(FormCustomizeFileProperties f) { Directory.Delete(Path.GetDirectoryName(template), true); },
+				delegate(FormCustomizeFileProperties f) { Directory.CreateDirectory(Path.GetDirectoryName(template)); });
+		}
+		Assert.Single(messages);
+		Assert.Contains("DrawnBy", File.ReadAllText(template));
+		pub.ReleaseNativeApp();
+	}
+
+	// the text box of the template's first property, "Drawn by"
+	private static TextBox DrawnBy(Form pDialog)
+	{
+		return ((Control)pDialog.Controls.Find("panelMain", true)[0]).Controls[0].Controls.OfType<TextBox>().First();
 	}
 
 	[Fact]
