@@ -3,15 +3,16 @@
 // (IDTExtensibility2.OnConnection with the application and a COMAddIn object, then OnStartupComplete), opens the document
 // given and presses a control of the command bars (default: the add-in's "Convert to PDF" button, tag "Mirilix PDF").
 //
-//   OfficeHost <Word|Excel|PowerPoint> <document or -> "<add-in class>, <assembly name or file>" ... [--press <tag or caption>] [--list] [--convert]
+//   OfficeHost <Word|Excel|PowerPoint> <document or -> "<add-in class>, <assembly name or file>" ... [--list] [--press <tag or caption>]... [--convert]
 //   OfficeHost --register <Word|Excel|PowerPoint> "<plug-in class>, <assembly name or file>" [--tabs "<tab class>, <assembly>"...]
 // "-" starts the host without a document. Word documents, PowerPoint presentations and Excel workbooks are the plain-text
 // files the stand-ins read (stubs/Office/Word.cs, PowerPoint.cs, Excel.cs).
+// The steps --list, --press and --convert run in the order given, in the one host session (no step: the PDF button pressed).
 //
-// --list     prints the command bars and their controls after connecting.
-// --convert  instead of pressing: the conversion the licence check (PushbuttonPub.ShowRegister, which refuses) guards in
-//            the plug-in's ConvertToPDF, run for the active document with the plug-in the add-in bound: all pages,
-//            PDF next to the document.
+// --list     prints the command bars and their controls.
+// --convert  the conversion the licence check (PushbuttonPub.ShowRegister, which refuses) guards in the plug-in's
+//            ConvertToPDF, run for the active document with the plug-in the add-in bound: the plug-in's own plot step
+//            (the pages its "What to print" setting names), PDF next to the document.
 // --register what the product's installer does: registers the SDK plug-in for the application and its settings tabs
 //            (HKLM\Software\Mirilix Software\Pushbutton PDF\Plugins\<app>, value Plugin, multi-string value Tabs).
 using System;
@@ -54,20 +55,18 @@ internal static class OfficeHost
 		AppDomain.CurrentDomain.AssemblyResolve += ResolveAssembly;
 
 		string document = args[1] == "-" ? null : Path.GetFullPath(args[1]);
-		List<string> addins = new List<string>();
-		string press = "Mirilix PDF";
-		bool list = false, convert = false;
+		List<string> addins = new List<string>(), steps = new List<string>();
 		for (int i = 2; i < args.Length; i++)
 		{
 			if (args[i] == "--press" && i + 1 < args.Length)
-				press = args[++i];
-			else if (args[i] == "--list")
-				list = true;
-			else if (args[i] == "--convert")
-				convert = true;
+				steps.Add(args[++i]);
+			else if (args[i] == "--list" || args[i] == "--convert")
+				steps.Add(args[i]);
 			else
 				addins.Add(args[i]);
 		}
+		if (steps.Count == 0)
+			steps.Add("Mirilix PDF");
 
 		object app = StartHost(args[0]);
 		List<IDTExtensibility2> connected = new List<IDTExtensibility2>();
@@ -76,14 +75,16 @@ internal static class OfficeHost
 		if (document != null)
 			Open(app, document);
 
-		if (list)
-			ListCommandBars(app);
-
 		int result = 0;
-		if (convert)
-			result = ConvertBehindLicenceCheck(connected, document);
-		else if (!list || Array.IndexOf(args, "--press") >= 0)
-			result = Press(app, press) ? 0 : 1;
+		for (int i = 0; i < steps.Count && result == 0; i++)
+		{
+			if (steps[i] == "--list")
+				ListCommandBars(app);
+			else if (steps[i] == "--convert")
+				result = ConvertBehindLicenceCheck(connected, document);
+			else
+				result = Press(app, steps[i]) ? 0 : 1;
+		}
 
 		Array custom = new object[0];
 		foreach (IDTExtensibility2 addin in connected)
@@ -242,33 +243,50 @@ internal static class OfficeHost
 			for (Type t = addin.GetType(); t != null && field == null; t = t.BaseType)
 				field = t.GetField("m_oPushbuttonPub", BindingFlags.Instance | BindingFlags.NonPublic);
 			PushbuttonPub pub = field != null ? (PushbuttonPub)field.GetValue(addin) : null;
-			if (pub == null || pub.Plugin == null)
-				continue;
-
-			APlugin plugin = pub.Plugin;
-			ANativeDoc doc = plugin.GetActiveDoc();
-			string pdf = Path.ChangeExtension(pDocument, ".pdf");
-			PubDoc pubDoc = new PubDoc();
-			string[] sheets = (string[])doc.FilterSheets("All " + plugin.PageDescriptor + "s").ToArray(typeof(string));
-			plugin.OnSaveAsBeginStub(pdf);
-			AddToPubDocResultEnu plot = doc.PlotLayoutToPubDoc(pubDoc, sheets, plugin.GlobalConversionSettings.GetJobOptsCopy(), false, false, null, pdf);
-			if (plot != AddToPubDocResultEnu.pbAddToPubDocSuccessful)
-			{
-				Console.Error.WriteLine("PlotLayoutToPubDoc: " + plot);
-				return 1;
-			}
-			plugin.OnSaveAsNotifyStub(pubDoc);
-			pbSaveAsResultEnu saved = pubDoc.SaveAs(0, plugin.ProductCode, pdf, plugin.GlobalConversionSettings.AppName);
-			if (saved != pbSaveAsResultEnu.SaveAsSuccessful)
-			{
-				Console.Error.WriteLine("SaveAs: " + saved + " " + pubDoc.ConverterErrorDescription);
-				return 1;
-			}
-			plugin.OnSaveAsEndStub(pdf);
-			Console.WriteLine(pdf);
-			return 0;
+			if (pub != null && pub.Plugin != null)
+				return PlotAndSave(pub.Plugin, Path.ChangeExtension(pDocument, ".pdf"));
 		}
 		Console.Error.WriteLine("No add-in bound a plug-in");
 		return 1;
+	}
+
+	// ConvertToPDF once ShowRegister lets it through: the plug-in's plot step on the PDF, job options and file its fields
+	// hold (Word DoProcessPrintSheets, PowerPoint InternalProcessPlotSheets, Excel PlotWhatToPlot), then SaveAs
+	internal static int PlotAndSave(APlugin pPlugin, string pPdf)
+	{
+		PubDoc pubDoc = new PubDoc();
+		JobOpts opts = pPlugin.GlobalConversionSettings.GetJobOptsCopy();
+		Type type = pPlugin.GetType();
+		BindingFlags flags = BindingFlags.Instance | BindingFlags.NonPublic;
+		bool word = type.Name == "WordPlugin";
+		type.GetField(word ? "m_pdfDoc" : "m_oPDFDoc", flags).SetValue(pPlugin, pubDoc);
+		type.GetField(word ? "m_joboptions" : "m_oJobOpts", flags).SetValue(pPlugin, opts);
+		type.GetField(word ? "m_batchedOutputFiles" : "m_sOutput", flags).SetValue(pPlugin, pPdf);
+		pPlugin.OnSaveAsBeginStub(pPdf);
+		int plot;
+		if (type.Name == "ExcelPlugin")
+			plot = (int)type.GetMethod("PlotWhatToPlot", flags).Invoke(pPlugin, new object[] { pPlugin.GetActiveDoc(), pubDoc, opts, null, pPdf, null });
+		else
+		{
+			type.GetMethod(word ? "DoProcessPrintSheets" : "InternalProcessPlotSheets", flags).Invoke(pPlugin, null);
+			plot = (int)type.GetField(word ? "plotResult" : "m_result", flags).GetValue(pPlugin);
+		}
+		if (plot != (int)AddToPubDocResultEnu.pbAddToPubDocSuccessful)
+		{
+			Console.Error.WriteLine("Plot: " + (AddToPubDocResultEnu)plot);
+			return 1;
+		}
+		pPlugin.OnSaveAsNotifyStub(pubDoc);
+		pbSaveAsResultEnu saved = pubDoc.SaveAs(0, pPlugin.ProductCode, pPdf, pPlugin.GlobalConversionSettings.AppName);
+		if (saved == pbSaveAsResultEnu.ViewerNotInstalled)
+			Console.Error.WriteLine("The PDF was saved; no viewer could show it: " + pubDoc.ConverterErrorDescription);
+		else if (saved != pbSaveAsResultEnu.SaveAsSuccessful)
+		{
+			Console.Error.WriteLine("SaveAs: " + saved + " " + pubDoc.ConverterErrorDescription);
+			return 1;
+		}
+		pPlugin.OnSaveAsEndStub(pPdf);
+		Console.WriteLine(pPdf);
+		return 0;
 	}
 }

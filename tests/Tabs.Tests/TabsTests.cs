@@ -34,7 +34,8 @@ public class TabsTests : ScratchFolder
 
 	public TabsTests()
 	{
-		// the HKCU values the settings are stored in, restored afterwards; no viewer opens the PDFs
+		// the HKCU values the settings are stored in, restored afterwards; no viewer opens the PDFs; what to print starts
+		// at the current page/slide/active sheet, Word's warning that bookmarks need all pages off
 		m_oSaved[PAGESETUP_KEY] = Snapshot(PAGESETUP_KEY);
 		foreach (string app in new string[] { "Word", "Excel", "PowerPoint" })
 		{
@@ -42,7 +43,9 @@ public class TabsTests : ScratchFolder
 			foreach (string key in new string[] { OFFICE_KEY + app, brew, brew + "\\JobOptions" })
 				m_oSaved[key] = Snapshot(key);
 			Registry.CurrentUser.CreateSubKey(brew).SetValue("OpenInViewer", "0");
+			Registry.CurrentUser.CreateSubKey(OFFICE_KEY + app).SetValue("WhatToPlot", "0");
 		}
+		Registry.CurrentUser.CreateSubKey(OFFICE_KEY + "Word").SetValue("ProcessBookmarksWarning", "0");
 		Registry.CurrentUser.CreateSubKey(PAGESETUP_KEY).SetValue("ConfigFolder", m_sDir);
 		m_sDoc = Path.Combine(m_sDir, "Letter.doc");
 	}
@@ -108,23 +111,19 @@ public class TabsTests : ScratchFolder
 		return tab;
 	}
 
-	// the conversion the add-in's PDF command runs behind the licence check (as stubs/OfficeHost --convert): page sizes of the PDF
+	// the conversion the add-in's PDF command runs behind the licence check (stubs/OfficeHost --convert: the plug-in's own
+	// plot step, which plots what its "What to print" setting names): page sizes of the PDF
 	private string ConvertAndGetPageSizes()
 	{
-		ANativeDoc doc = m_oPub.Plugin.GetActiveDoc();
 		string pdf = Path.Combine(m_sDir, "Out.pdf");
-		PubDoc pubDoc = new PubDoc();
-		string[] pages = (string[])doc.FilterSheets("All " + m_oPub.Plugin.PageDescriptor + "s").ToArray(typeof(string));
-		Assert.Equal(AddToPubDocResultEnu.pbAddToPubDocSuccessful,
-			doc.PlotLayoutToPubDoc(pubDoc, pages, m_oPub.Plugin.GlobalConversionSettings.GetJobOptsCopy(), false, false, null, pdf));
-		Assert.Equal(pbSaveAsResultEnu.SaveAsSuccessful, pubDoc.SaveAs(0, 204, pdf, m_oPub.Plugin.GlobalConversionSettings.AppName));
+		Assert.Equal(0, Assembly.Load("OfficeHost").GetType("OfficeHost").GetMethod("PlotAndSave", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, new object[] { m_oPub.Plugin, pdf }));
 		return Tool("pdfinfo", "-f 1 -l 9 \"" + pdf + "\"");
 	}
 
-	// the add-in's Settings command in the stand-in Word with the document
+	// the add-in's Settings command in the stand-in Word with the document, then in the same run its conversion
 	private void SettingsCommand()
 	{
-		Assert.Equal(0, RunHost("OfficeHost", "Word", m_sDoc, ADDIN, "--press", "Settings"));
+		Assert.Equal(0, RunHost("OfficeHost", "Word", m_sDoc, ADDIN, "--press", "Settings", "--convert"));
 	}
 
 	// the add-ins' Page Setup command, on the plug-in bound here
@@ -137,18 +136,22 @@ public class TabsTests : ScratchFolder
 	public void GeneralSettings_OkStoresForTheNextConversion_CancelLeavesThem()
 	{
 		StartWord();
+		File.WriteAllLines(m_sDoc, new string[] { "One", "---", "Two", "---", "Three", "---", "Four" });
 		Settings<WordConversionSettingsTab>(SettingsCommand, delegate(WordConversionSettingsTab tab)
 		{
 			TabControl pages = (TabControl)tab.Parent.Parent;
 			Assert.Equal(new string[] { "General Settings", "Page Setup" }, new string[] { pages.TabPages[0].Text, pages.TabPages[1].Text });
 			Field<CheckBox>(tab, "checkBoxViewResultsInPDFReader").Checked = true;
-			Field<RadioButton>(tab, "radioButtonPlotCurrent").Checked = true;
+			Field<RadioButton>(tab, "radioButtonPlotPages").Checked = true;
+			Field<TextBox>(tab, "textBoxPlotPages").Text = "2-3";
 			Field<ComboBox>(tab, "comboBoxRasterImageQuality").Text = "150";
 		}, true);
+		// the run's conversion: pages 2-3, the PDF made though no viewer can show it
+		Assert.Contains("Pages:           2", Tool("pdfinfo", "\"" + Path.ChangeExtension(m_sDoc, ".pdf") + "\""));
 
 		WordConversionSettings stored = new WordConversionSettings();
 		Assert.True(stored.GetBool("OpenInViewer"));
-		Assert.Equal(0, stored.GetInt("WhatToPlot"));
+		Assert.Equal(2, stored.GetInt("WhatToPlot"));
 		Assert.Equal(150, stored.GetInt("ImageResDPI"));
 
 		// the plug-in of this session: "Advanced..." writes into its settings, Cancel restores them
