@@ -232,13 +232,13 @@ namespace Mirilix.Office.Library
 
 		private void OnSettings(CommandBarButton pCtrl, ref bool pCancelDefault)
 		{
-			if (m_oPushbuttonPub != null)
+			if (m_oPushbuttonPub != null && m_oPushbuttonPub.Plugin != null)
 				m_oPushbuttonPub.GUI.ShowSettings(Hwnd);
 		}
 
 		private void OnPageSetup(CommandBarButton pCtrl, ref bool pCancelDefault)
 		{
-			if (m_oPushbuttonPub != null)
+			if (m_oPushbuttonPub != null && m_oPushbuttonPub.Plugin != null)
 				m_oPushbuttonPub.GUI.ShowSingleTab(Hwnd, "Page Setup");
 		}
 

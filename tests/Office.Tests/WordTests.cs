@@ -57,6 +57,15 @@ public class WordTests : ScratchFolder
 		Assert.False(File.Exists(Path.ChangeExtension(doc, ".pdf")));
 	}
 
+	[Fact]
+	public void SettingsAndPageSetup_WithNoPluginRegistered_LeaveTheHostRunning()
+	{
+		Assert.Equal(0, RunHost("OfficeHost", "--register", "Word", ""));
+
+		Assert.Equal(0, RunHost("OfficeHost", "Word", Write("Memo.doc", "Text."), ADDIN, "--press", "Settings", "--press", "Page Setup..."));
+		Assert.Equal(0, RunHost("OfficeHost", "--register", "Word", "WordPlugin, Mirilix.BbWordPlus"));
+	}
+
 	private PageHandler Pages(params string[] lines)
 	{
 		WordPlugin plugin = new WordPlugin(204);
