@@ -65,7 +65,7 @@ public class ExcelTests : ScratchFolder
 	public void Runner_ConvertsTheWorkbook_SheetNamesAsOutline_TitleFromTheProperties()
 	{
 		Assert.Equal(0, RunHost("OfficeHost", "--register", "Excel", "ExcelPlugin, Mirilix.SyneZa"));
-		string book = Write("Sales.xls", "%Title=Sales 2005", "[North]", "Region\tUnits", "North\t12", "[South]", "South\t7");
+		string book = Write("Sales.xls", "%Title=Sales 2005", "%SelectedSheets=North,South", "[North]", "Region\tUnits", "North\t12", "[South]", "South\t7");
 
 		Assert.Equal(0, RunHost("OfficeHost", "Excel", book, "Mirilix.SyneZa.WelsaVel, Mirilix.SyneZa", "--convert"));
 
