@@ -276,17 +276,6 @@ internal static class OfficeHost
 			Console.Error.WriteLine("Plot: " + (AddToPubDocResultEnu)plot);
 			return 1;
 		}
-		pPlugin.OnSaveAsNotifyStub(pubDoc);
-		pbSaveAsResultEnu saved = pubDoc.SaveAs(0, pPlugin.ProductCode, pPdf, pPlugin.GlobalConversionSettings.AppName);
-		if (saved == pbSaveAsResultEnu.ViewerNotInstalled)
-			Console.Error.WriteLine("The PDF was saved; no viewer could show it: " + pubDoc.ConverterErrorDescription);
-		else if (saved != pbSaveAsResultEnu.SaveAsSuccessful)
-		{
-			Console.Error.WriteLine("SaveAs: " + saved + " " + pubDoc.ConverterErrorDescription);
-			return 1;
-		}
-		pPlugin.OnSaveAsEndStub(pPdf);
-		Console.WriteLine(pPdf);
-		return 0;
+		return HostSave.SaveAs(pPlugin, pubDoc, pPdf);
 	}
 }

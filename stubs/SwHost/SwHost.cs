@@ -106,20 +106,7 @@ internal static class SwHost
 			Console.Error.WriteLine("PlotLayoutToPubDoc: " + plot);
 			return 1;
 		}
-		pPlugin.OnSaveAsNotifyStub(pubDoc);
-		pbSaveAsResultEnu saved = pubDoc.SaveAs(0, pPlugin.ProductCode, pPdf, pPlugin.GlobalConversionSettings.AppName);
-		if (saved == pbSaveAsResultEnu.ViewerNotInstalled)
-		{
-			Console.Error.WriteLine("The PDF was saved; no viewer could show it: " + pubDoc.ConverterErrorDescription);
-		}
-		else if (saved != pbSaveAsResultEnu.SaveAsSuccessful)
-		{
-			Console.Error.WriteLine("SaveAs: " + saved + " " + pubDoc.ConverterErrorDescription);
-			return 1;
-		}
-		pPlugin.OnSaveAsEndStub(pPdf);
-		Console.WriteLine(pPdf);
-		return 0;
+		return HostSave.SaveAs(pPlugin, pubDoc, pPdf);
 	}
 
 	// the installer's registration of the plug-in and its tabs (assemblies by file in pFolder)
