@@ -794,9 +794,11 @@ public abstract class BrewService
 			doc.Load(jobOptions);
 			Mirilix.SDK.JobOpts opts = new Mirilix.SDK.JobOpts();
 			opts.ReadFromXml(doc.DocumentElement);
-			foreach (string kind in new string[] { "Color", "Gray", "Mono" })
+			ArrayList switches = new ArrayList();
+			opts.AddConverterSwitches(switches);
+			foreach (string option in switches)
 			{
-				args.Append(" -dDownsample" + kind + "Images=true -d" + kind + "ImageResolution=" + opts.ImageResolution);
+				args.Append(" " + option);
 			}
 		}
 		foreach (string part in parts)

@@ -144,5 +144,20 @@ namespace Mirilix.SDK
 				case "Height":					m_dHeight = double.Parse(pValue, ci); break;
 			}
 		}
+
+		/// <summary>
+		/// The job options Ghostscript (pdfwrite) has switches for: images downsampled to ImageResolution (> 0).
+		/// </summary>
+		public void AddConverterSwitches(System.Collections.IList pArgs)
+		{
+			if (m_nImageResolution <= 0)
+				return;
+			string dpi = m_nImageResolution.ToString(CultureInfo.InvariantCulture);
+			foreach (string kind in new string[] { "Color", "Gray", "Mono" })
+			{
+				pArgs.Add("-dDownsample" + kind + "Images=true");
+				pArgs.Add("-d" + kind + "ImageResolution=" + dpi);
+			}
+		}
 	}
 }

@@ -423,15 +423,8 @@ namespace Mirilix.SDK
 		/// </summary>
 		private void AddJobOptions(ArrayList pArgs, string pRegPath)
 		{
-			if (m_oJobOpts != null && m_oJobOpts.ImageResolution > 0)
-			{
-				string dpi = m_oJobOpts.ImageResolution.ToString(NFI);
-				foreach (string kind in new string[] { "Color", "Gray", "Mono" })
-				{
-					pArgs.Add("-dDownsample" + kind + "Images=true");
-					pArgs.Add("-d" + kind + "ImageResolution=" + dpi);
-				}
-			}
+			if (m_oJobOpts != null)
+				m_oJobOpts.AddConverterSwitches(pArgs);
 
 			int colorDepth = int.Parse(ReadSetting(pRegPath, "ColorDepth", "4"), NFI);
 			if (colorDepth == (int)pbColorDepthEnu.cMonochrome || colorDepth == (int)pbColorDepthEnu.cGrayScale)
