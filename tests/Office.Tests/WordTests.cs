@@ -45,6 +45,21 @@ public class WordTests : ScratchFolder
 	}
 
 	[Fact]
+	public void Runner_WithNoViewerSettingStored_TriesToShowThePdf_AsSettingsShowIt()
+	{
+		using (Microsoft.Win32.RegistryKey key = Microsoft.Win32.Registry.CurrentUser.CreateSubKey(Mirilix.SDK.AConversionSettings.BREW_REG_ROOT + "Word.plugin"))
+			key.DeleteValue("OpenInViewer", false);
+		string doc = Write("Memo.doc", "Hello");
+		StringWriter err = new StringWriter();
+		TextWriter stderr = Console.Error;
+		Console.SetError(err);
+		try { Assert.Equal(0, RunHost("OfficeHost", "Word", doc, ADDIN, "--convert")); }
+		finally { Console.SetError(stderr); }
+		Assert.Contains("no viewer could show it", err.ToString());
+		Assert.True(File.Exists(Path.ChangeExtension(doc, ".pdf")));
+	}
+
+	[Fact]
 	public void PdfCommand_OnAProtectedDocument_ShowsTheProtectedMessage()
 	{
 		string doc = Write("Locked.doc", "%Protection=forms", "Form text.");

@@ -350,7 +350,7 @@ namespace Mirilix.SDK
 					}
 				}
 
-				if (ReadSetting(regPath, "OpenInViewer", "0") == "1")
+				if (ReadSetting(regPath, "OpenInViewer", "1") == "1")
 				{
 					try
 					{
