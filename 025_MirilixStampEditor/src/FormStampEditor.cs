@@ -514,13 +514,14 @@ namespace Mirilix.StampEditor
 		}
 
 		//***
-		//*** The text's size in points, centred on the given point
+		//*** The text's size in points as TSStamp.Draw scales it, centred on the given point
 		//***
 		private RectangleF TextBounds(string pText, Font pFont, PointF pCenter)
 		{
 			using (Graphics g = panelStamp.CreateGraphics())
 			using (Font font = TSObject.PointFont(pFont))
 			{
+				g.ScaleTransform(g.DpiX / 72F, g.DpiY / 72F);
 				SizeF size = g.MeasureString(pText, font);
 				return new RectangleF(pCenter.X - size.Width / 2, pCenter.Y - size.Height / 2, size.Width, size.Height);
 			}
@@ -595,6 +596,8 @@ namespace Mirilix.StampEditor
 			if (item == null || item.InternalObject.TSType != TSObject.TYPE_TEXT || textBoxText.Text.Length == 0)
 				return;
 			TSObject obj = item.InternalObject;
+			if (obj.Description == textBoxText.Text && obj.Font == m_oFont && obj.Color == buttonColor.BackColor)
+				return;		// the selection filled the boxes: nothing changed
 			RectangleF bounds = obj.Bounds;
 			obj.Description = textBoxText.Text;
 			obj.Font = m_oFont;

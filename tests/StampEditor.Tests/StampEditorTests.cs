@@ -148,4 +148,52 @@ public class StampEditorTests
 		File.Delete(file);
 		Assert.Contains("Width=\"141.73\" Height=\"70.87\"", brx);
 	}
+
+	// bottom.brx of the issue: one text "BOTTOM EDGE", Arial Bold 16, red, in a 140 x 24 box near the bottom edge
+	static FormStampEditor OpenBottomEdge(string pFile)
+	{
+		File.WriteAllText(pFile, "<Stamp Name='bottom' Author='QA' Width='200' Height='100'><Object Index='1' Type='Text' Description='BOTTOM EDGE'"
+			+ " X='30' Y='76' Width='140' Height='24' Font='Arial' Size='16' Style='1' Color='Red'/></Stamp>");
+		FormStampEditor editor = new FormStampEditor();
+		editor.Show();
+		Assert.True(editor.OpenStamp(pFile));
+		Find<ListView>(editor, "listViewHistory").Items[0].Selected = true;
+		return editor;
+	}
+
+	[Fact]
+	public void SelectingAText_ChangesNothingInIt()
+	{
+		string file = Path.Combine(Path.GetTempPath(), "stamp-" + Guid.NewGuid().ToString("N") + ".brx");
+		using (FormStampEditor editor = OpenBottomEdge(file))
+		{
+			Assert.Equal("BOTTOM EDGE", Find<TextBox>(editor, "textBoxText").Text);
+			editor.SaveStamp(file);
+		}
+		string brx = File.ReadAllText(file);
+		File.Delete(file);
+		Assert.Contains("X=\"30\" Y=\"76\" Width=\"140\" Height=\"24\"", brx);
+	}
+
+	[Fact]
+	public void AddedText_FitsWholeInItsBox_AsTheStampDrawsIt()
+	{
+		string file = Path.Combine(Path.GetTempPath(), "stamp-" + Guid.NewGuid().ToString("N") + ".brx");
+		using (FormStampEditor editor = OpenBottomEdge(file))
+		{
+			Find<ListView>(editor, "listViewHistory").SelectedItems.Clear();
+			Find<Button>(editor, "buttonAddText").PerformClick();		// the selected text's font and text
+			TSObject text = ((HistoryItem)Find<ListView>(editor, "listViewHistory").Items[1]).InternalObject;
+			using (Graphics g = Find<Panel>(editor, "panelStamp").CreateGraphics())
+			using (Font font = TSObject.PointFont(text.Font))
+			using (StringFormat format = new StringFormat())
+			{
+				g.ScaleTransform(g.DpiX / 72F, g.DpiY / 72F);		// as TSStamp.Draw
+				int chars, lines;
+				g.MeasureString(text.Description, font, text.Bounds.Size, format, out chars, out lines);
+				Assert.Equal(text.Description.Length, chars);
+			}
+		}
+		File.Delete(file);
+	}
 }
