@@ -48,7 +48,8 @@ public class ExcelTests : ScratchFolder
 		plugin.GlobalConversionSettings.Set("WhatToPlot", pWhatToPlot);
 		PubDoc pubDoc = new PubDoc();
 		Assert.Equal(AddToPubDocResultEnu.pbAddToPubDocSuccessful, plugin.PlotWhatToPlot(pDoc, pubDoc, plugin.GlobalConversionSettings.GetJobOptsCopy(), null, pdf, null));
-		Assert.Equal(pbSaveAsResultEnu.SaveAsSuccessful, pubDoc.SaveAs(0, 204, pdf, plugin.GlobalConversionSettings.AppName));
+		// Show Results in Viewer is on by default and no viewer is here: the PDF is saved all the same
+		Assert.Contains(pubDoc.SaveAs(0, 204, pdf, plugin.GlobalConversionSettings.AppName), new[] { pbSaveAsResultEnu.SaveAsSuccessful, pbSaveAsResultEnu.ViewerNotInstalled });
 		return pdf;
 	}
 
