@@ -1,6 +1,8 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using Microsoft.Win32;
+using Mirilix.SDK;
 using Xunit;
 using static FormTestHelpers;
 
@@ -47,7 +49,7 @@ public class WordTests : ScratchFolder
 	[Fact]
 	public void Runner_WithNoViewerSettingStored_TriesToShowThePdf_AsSettingsShowIt()
 	{
-		using (Microsoft.Win32.RegistryKey key = Microsoft.Win32.Registry.CurrentUser.CreateSubKey(Mirilix.SDK.AConversionSettings.BREW_REG_ROOT + "Word.plugin"))
+		using (RegistryKey key = Registry.CurrentUser.CreateSubKey(AConversionSettings.BREW_REG_ROOT + "Word.plugin"))
 			key.DeleteValue("OpenInViewer", false);
 		string doc = Write("Memo.doc", "Hello");
 		StringWriter err = new StringWriter();

@@ -138,12 +138,8 @@ public class SolidWorksTests : ScratchFolder
 
 		// Customize...: the template's folder gone when saving, the message and the form stays open; back, OK saves
 		SwFilePropertiesTab tab = new SwFilePropertiesTab();
-		tab.Init(pub.Plugin, null);
-		tab.LoadSettings();
-		using (Form host = new Form())
+		using (Shown(tab, pub))
 		{
-			host.Controls.Add(tab);
-			host.Show();
 			messages = FormTestHelpers.PressOk<FormCustomizeFileProperties>(delegate { ((Button)tab.Controls.Find("buttonCustomize", true)[0]).PerformClick(); },
 				delegate(FormCustomizeFileProperties f) { Directory.Delete(Path.GetDirectoryName(template), true); },
 				delegate(FormCustomizeFileProperties f) { Directory.CreateDirectory(Path.GetDirectoryName(template)); });
@@ -151,6 +147,17 @@ public class SolidWorksTests : ScratchFolder
 		Assert.Single(messages);
 		Assert.Contains("DrawnBy", File.ReadAllText(template));
 		pub.ReleaseNativeApp();
+	}
+
+	// the tab loaded for the plug-in and shown on a form of its own, as SolidWorks' menu shows it
+	private static Form Shown(ATabin pTab, PushbuttonPub pPub)
+	{
+		pTab.Init(pPub.Plugin, null);
+		pTab.LoadSettings();
+		Form host = new Form();
+		host.Controls.Add(pTab);
+		host.Show();
+		return host;
 	}
 
 	// the text box of the template's first property, "Drawn by"
@@ -166,12 +173,8 @@ public class SolidWorksTests : ScratchFolder
 		SwNativeDoc doc;
 		PushbuttonPub pub = Open(out doc);
 		SwFileAttachTab tab = new SwFileAttachTab();
-		tab.Init(pub.Plugin, null);
-		tab.LoadSettings();
-		using (Form host = new Form())
+		using (Shown(tab, pub))
 		{
-			host.Controls.Add(tab);
-			host.Show();
 			string model = null;
 			ClickWhenShown<SwFileAttachForm>("buttonOK", delegate(SwFileAttachForm f)
 			{

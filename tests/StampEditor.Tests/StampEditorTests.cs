@@ -36,6 +36,11 @@ public class StampEditorTests
 		t.Start();
 	}
 
+	static string TempStampFile()
+	{
+		return Path.Combine(Path.GetTempPath(), "stamp-" + Guid.NewGuid().ToString("N") + ".brx");
+	}
+
 	static FormStampAttributes Attributes(string unit, string width, string height)
 	{
 		FormStampAttributes f = new FormStampAttributes("New Stamp");
@@ -80,7 +85,7 @@ public class StampEditorTests
 	[Fact]
 	public void NewStamp_SavedAsBrx_ReopensWithItsObjects()
 	{
-		string file = Path.Combine(Path.GetTempPath(), "stamp-" + Guid.NewGuid().ToString("N") + ".brx");
+		string file = TempStampFile();
 		try
 		{
 			using (FormStampEditor editor = new FormStampEditor())
@@ -116,7 +121,7 @@ public class StampEditorTests
 	[Fact]
 	public void StampOpenedByItsFile_ShowsAtItsSize()
 	{
-		string file = Path.Combine(Path.GetTempPath(), "stamp-" + Guid.NewGuid().ToString("N") + ".brx");
+		string file = TempStampFile();
 		new TSStamp(200, 100, false, Color.Empty).Save(file);
 		Size size = Size.Empty, expected = Size.Empty;
 		FormTestHelpers.WhenShown<FormStampEditor>(delegate(FormStampEditor editor)
@@ -134,7 +139,7 @@ public class StampEditorTests
 	[Fact]
 	public void StampAttributes_Ok_KeepsTheSize()
 	{
-		string file = Path.Combine(Path.GetTempPath(), "stamp-" + Guid.NewGuid().ToString("N") + ".brx");
+		string file = TempStampFile();
 		new TSStamp(141.73, 70.87, false, Color.Empty).Save(file);
 		using (FormStampEditor editor = new FormStampEditor())
 		{
@@ -164,7 +169,7 @@ public class StampEditorTests
 	[Fact]
 	public void SelectingAText_ChangesNothingInIt()
 	{
-		string file = Path.Combine(Path.GetTempPath(), "stamp-" + Guid.NewGuid().ToString("N") + ".brx");
+		string file = TempStampFile();
 		using (FormStampEditor editor = OpenBottomEdge(file))
 		{
 			Assert.Equal("BOTTOM EDGE", Find<TextBox>(editor, "textBoxText").Text);
@@ -178,7 +183,7 @@ public class StampEditorTests
 	[Fact]
 	public void AddedText_FitsWholeInItsBox_AsTheStampDrawsIt()
 	{
-		string file = Path.Combine(Path.GetTempPath(), "stamp-" + Guid.NewGuid().ToString("N") + ".brx");
+		string file = TempStampFile();
 		using (FormStampEditor editor = OpenBottomEdge(file))
 		{
 			Find<ListView>(editor, "listViewHistory").SelectedItems.Clear();
