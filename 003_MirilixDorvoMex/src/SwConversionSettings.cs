@@ -167,7 +167,7 @@ namespace Mirilix.DorvoMex
 
         public static string GetGlobalSetting(String pKey, String pDefault)
         {
-            String result = "";
+            String result = pDefault;
             RegistryKey key = Registry.LocalMachine.OpenSubKey(@"Software\Mirilix Software\Pushbutton PDF\SolidWorks");
             if (key != null)
             {

@@ -177,7 +177,7 @@ public class WordConversionSettings:AConversionSettings
 	//---------------------
 	public static string ReadRegistryValue(string pRegValue, string pDefault)
 	{
-		string val = "";
+		string val = pDefault;
 		RegistryKey key = Registry.CurrentUser.OpenSubKey("Software\\Mirilix Software\\Pushbutton PDF\\Office\\Word");
 		if (key != null)
 		{

@@ -513,7 +513,7 @@ namespace Mirilix.Tab
 
 		private string GetRegValue(string key, string oDefault) 
 		{
-			string val = "";
+			string val = oDefault;
 
 			RegistryKey reg_key = Registry.CurrentUser.OpenSubKey(KEY_PATH);
 
