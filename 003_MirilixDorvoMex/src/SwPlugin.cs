@@ -599,6 +599,7 @@ namespace Mirilix.DorvoMex {
 				if (lErrors != 0)
 				{
 					PushbuttonPub.log.Warn("", "ModelDoc2.SaveAs4 Error = " + lErrors);
+					bALL3 = "";
 				}
 
 				if (bAlreadyClosed)
@@ -645,7 +646,7 @@ namespace Mirilix.DorvoMex {
 				{
 					string path = openM.GetPathName();
 
-					if (path == sFile)
+					if (string.Equals(path, sFile, StringComparison.OrdinalIgnoreCase))
 					{
 						if (openM.Visible)
 						{
@@ -685,14 +686,15 @@ namespace Mirilix.DorvoMex {
 
 				int iOpenError = 0;
 				int iOptions = 0;
-				if (m_oSw.OpenDoc6(sFile, t, iOptions, sConfig, ref iOpenError, ref iOptions) == null)
+				ModelDoc2 newM = m_oSw.OpenDoc6(sFile, t, iOptions, sConfig, ref iOpenError, ref iOptions);
+				if (newM == null)
 				{
 					bAlreadyOpened = false;
 					bAlreadyClosed = false;
 					return null;
 				}
 
-				ModelDoc2 opened = OpenModel(sFile, sConfig, out bAlreadyOpened, out bAlreadyClosed);
+				ModelDoc2 opened = OpenModel(newM.GetPathName(), sConfig, out bAlreadyOpened, out bAlreadyClosed);
 				bAlreadyClosed = true;
 				return opened;
 			}

@@ -198,6 +198,16 @@ public class SolidWorksTests : ScratchFolder
 	}
 
 	[Fact]
+	public void FileAttachment_ModelPathInOtherLetterCase_FindsTheOpenModel()
+	{
+		SwNativeDoc doc;
+		PushbuttonPub pub = Open(out doc);
+		string saved = ((SwPlugin)pub.Plugin).SaveAsByConfig(Path.Combine(m_sDir, "BRACKET.SLDPRT"), "Long", "sldprt");
+		pub.ReleaseNativeApp();
+		Assert.True(File.Exists(saved));
+	}
+
+	[Fact]
 	public void BatchExporter_ConvertsTheDrawing_AllSheets()
 	{
 		SetValue(SW_KEY, "WhatToPlot", "0");
