@@ -211,13 +211,13 @@ public class WordNativeDoc : ANativeDoc
 				wordDoc = wordApp.Documents.Open(ref objFileName, ref objMissing, ref objMissing, ref objMissing, ref objMissing, ref objMissing, ref objMissing, ref objMissing, ref objMissing, ref objMissing, ref objMissing, ref objMissing, ref objMissing, ref objMissing, ref objMissing);
 			}
 
+			functionReturnValue = wordDoc != null;
+
 			if( !m_clsInit && wordDoc != null )
 			{
 				functionReturnValue = Initialize(wordDoc);
 				base.m_oPlugin.NativeDocList.Insert(0, this);
 			}
-
-			functionReturnValue = true;
 		}
 		catch (Exception ex)
 		{
@@ -265,6 +265,9 @@ public class WordNativeDoc : ANativeDoc
 
 				AddToPubDocResultEnu apResult = PlotSectionToPubDoc(pubDoc, key,
 					wPageRange, pJobOptions.Copy(), pSilent, pPlotByView, pXw);
+
+				if (apResult != (AddToPubDocResultEnu)0)
+					return apResult;
 
 				if (pXw != null)
 				{
