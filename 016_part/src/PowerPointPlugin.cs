@@ -363,7 +363,7 @@ public class PowerPointPlugin : APlugin, EApplication
 
 		Form theForm = (Form)m_pProgressCallback;
 		MethodInvoker fn = new MethodInvoker(InternalProcessPlotSheets);
-		theForm.BeginInvoke(fn);
+		theForm.Invoke(fn);
 
 		return m_result;
 	}
