@@ -61,7 +61,11 @@ public partial class FilePrinter
 		}
 		if (retVal != null )
 		{
-			printerQ.RemoveAt(0);
+			int addedIndex = printerQ.LastIndexOf(fileName);
+			if (addedIndex >= 0)
+			{
+				printerQ.RemoveAt(addedIndex);
+			}
 		}
 
 		return retVal;
