@@ -346,10 +346,10 @@ public partial class MicroBrewForm : System.Windows.Forms.Form, IMessageFilter
 		{
 			try
 			{
-				MicroBrewForm.typeChangeInProgress = true;
 				int index = this.app.TypeComboBox.Items.IndexOf(newType);
-				if (index >= 0 && index < this.app.TypeComboBox.Items.Count) 
+				if (index >= 0 && index < this.app.TypeComboBox.Items.Count && index != this.app.TypeComboBox.SelectedIndex) 
 				{
+					MicroBrewForm.typeChangeInProgress = true;
 					this.app.TypeComboBox.SelectedIndex = index;
 				}
 
