@@ -48,8 +48,8 @@ private MimeTypeDialog NewMimeDlg;
       RegistryKey currentUserClassesRootKey =
         Registry.CurrentUser.CreateSubKey("SOFTWARE\\Mirilix Software\\Brewery\\V45\\CLASSES_ROOT");
       refreshMime(currentUserClassesRootKey, true, CustomMimeTypes, CustomMimeTypes);
-       refreshMime(Registry.ClassesRoot, false, WindowsMimeTypes, WindowsMimeTypes);
        WindowsMimeTypes.Parent = CustomMimeTypes;
+       refreshMime(Registry.ClassesRoot, false, WindowsMimeTypes, WindowsMimeTypes);
        StaplePropDlg = new MimeTypePropertiesForm();
        StaplePropDlg.Visible = false;  
        NewMimeDlg = new MimeTypeDialog();
@@ -463,6 +463,7 @@ private MimeTypeDialog NewMimeDlg;
       {
         currList.Items.Clear();
         varListView.Load(rootRegKey, editable);
+        varListView.Parent = varListView.Parent;
 
         FileTypeItem var = null;
         foreach(string varKey in varListView.GetEntryNames())
