@@ -264,6 +264,7 @@ public abstract class BrewService
 			case Token.SCANLongSwitch:
 			case Token.SCANLongNotFlag:
 			case Token.SCANShortNotFlag:
+			case Token.SCANShortNotSwitch:
 				Flag(token);
 				break;
 			case Token.SCANEquals:
@@ -478,7 +479,7 @@ public abstract class BrewService
 		}
 	}
 
-	// +x turns a setting on, -x off; the "not" flags (e, v) the other way round.
+	// "+" turns a setting on, "-" off; the "not" flags (e, v, x) the other way round.
 	private void Flag(Token token)
 	{
 		bool on = token.Text[0] == '+';
@@ -498,6 +499,9 @@ public abstract class BrewService
 				break;
 			case Token.SCANLongSwitch:
 				DeleteSourcePostscript(!on);
+				break;
+			case Token.SCANShortNotSwitch:
+				DeleteSourcePostscript(on);
 				break;
 			case Token.SCANShortFlag:
 				OpenInViewer(on);

@@ -173,6 +173,7 @@ class Tokenizer
 			&& !Scan( scanKSAFlag, Token.SCANLongSwitch, out t )
 			&& !Scan( scanPWizNotFlag, Token.SCANLongNotFlag, out t )
 			&& !Scan( scanERSPNotFlag, Token.SCANShortNotFlag, out t )
+			&& !Scan( scanKSANotFlag, Token.SCANShortNotSwitch, out t )
 		)
 		{
 			// strings

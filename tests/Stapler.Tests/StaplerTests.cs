@@ -112,6 +112,7 @@ public class StaplerTests
 	[InlineData("-k", Token.SCANLongSwitch, "-k")]
 	[InlineData("+e", Token.SCANLongNotFlag, "+e")]
 	[InlineData("-v", Token.SCANShortNotFlag, "-v")]
+	[InlineData("+x", Token.SCANShortNotSwitch, "+x")]
 	[InlineData("\"C:\\a b=c.ps\"", Token.SCANLiteral, "C:\\a b=c.ps")]
 	[InlineData("\"\"", Token.SCANLiteral, "")]
 	[InlineData("a#b(1).ps", Token.SCANLiteral, "a#b(1).ps")]
