@@ -1,5 +1,6 @@
 using System.Runtime.InteropServices;
 using System.Diagnostics;
+using System.ComponentModel;
 using System.Text;
 using System;
 
@@ -54,15 +55,21 @@ public class WindowMatcher
 		int processId = 0;
 		if ((int)GetWindowThreadProcessId(hWnd, ref processId) > 0)
 		{
-			Process process;
-			if ((object)(process = Process.GetProcessById(processId)) != null)
+			try
 			{
-				string fileName = process.MainModule.FileName;
-				if (fileName.Length > 0)
-					return System.IO.Path.GetFileName(fileName);
-				else
-					return process.ProcessName + ".exe";
+				Process process;
+				if ((object)(process = Process.GetProcessById(processId)) != null)
+				{
+					string fileName = process.MainModule.FileName;
+					if (fileName.Length > 0)
+						return System.IO.Path.GetFileName(fileName);
+					else
+						return process.ProcessName + ".exe";
+				}
 			}
+			catch (ArgumentException) { }
+			catch (Win32Exception) { }
+			catch (InvalidOperationException) { }
 		}
 		return "";
 	}
