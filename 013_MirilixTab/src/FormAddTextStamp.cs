@@ -93,6 +93,7 @@ namespace Mirilix.Tab
 
 			watcher = new System.IO.FileSystemWatcher();
 			watcher.NotifyFilter = System.IO.NotifyFilters.FileName;
+			watcher.SynchronizingObject = this;
 			watcher.Changed += new System.IO.FileSystemEventHandler(watcher_Changed);
 			watcher.Created += new System.IO.FileSystemEventHandler(watcher_Changed);
 			watcher.Deleted += new System.IO.FileSystemEventHandler(watcher_Changed);
@@ -655,6 +656,9 @@ namespace Mirilix.Tab
 					}
 				}
 
+				if(m_stamp.Path != "")
+					m_TemplateFolder = System.IO.Path.GetDirectoryName(m_stamp.Path);
+
 				LoadStampsFromRegistry();
 				DoPreview();
 
@@ -956,7 +960,7 @@ namespace Mirilix.Tab
 
 					if(comboBoxStamps.SelectedIndex >=0)
 					{
-						si.FileName = m_TemplateFolder + @"\" + comboBoxStamps.Text;
+						si.Arguments = "\"" + m_TemplateFolder + @"\" + comboBoxStamps.Text + "\"";
 						PushbuttonPub.log.Log("Passing File: " + comboBoxStamps.Text);
 					}
 					PushbuttonPub.log.Log("Starting Stamp Editor...");
