@@ -235,7 +235,7 @@ public class TextStampExTab : ATabin
                         }
 				        if( oItem.Layout == "All" )
     				        m_bShowNotFound = false;
-				        return;
+				        continue;
 			        }
                     double x, y;
                     if(m_oPlugin.DefaultUnit() == "m")

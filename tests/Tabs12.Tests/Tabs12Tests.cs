@@ -202,13 +202,18 @@ public class Tabs12Tests : ScratchFolder
 		Assert.Contains("/T(\\376\\377Approver)", raw.Replace("\\000", ""));	// the field's name, UTF-16
 	}
 
-	[Fact]
-	public void TextStamp_OnAllPages_IsOnEachPageOfTheNextPdf_TheListShowsTheStamps_ADeletedOneIsNot()
+	private void WriteStamps()
 	{
 		foreach (string name in new[] { "approved", "draft" })
 			Write(name + ".brx", "<Stamp Name='" + name + "' Author='QA' Width='200' Height='50'><Object Index='1' Type='Text' Description='"
 				+ name.ToUpper() + "' X='0' Y='0' Width='200' Height='50' Font='Arial' Size='24' Style='1' Color='Red'/></Stamp>");
 		Registry.CurrentUser.CreateSubKey(STAMP_KEY).SetValue("TemplateFolder", m_sDir);
+	}
+
+	[Fact]
+	public void TextStamp_OnAllPages_IsOnEachPageOfTheNextPdf_TheListShowsTheStamps_ADeletedOneIsNot()
+	{
+		WriteStamps();
 
 		Settings<TextStampExTab>("Text Stamps", delegate(TextStampExTab tab)
 		{
@@ -242,6 +247,30 @@ public class Tabs12Tests : ScratchFolder
 		Assert.Contains("APPROVED", Tool("pdftotext", "-f 1 -l 1 \"" + pdf + "\" -"));
 		Assert.Contains("APPROVED", Tool("pdftotext", "-f 2 -l 2 \"" + pdf + "\" -"));
 		Assert.DoesNotContain("DRAFT", Tool("pdftotext", "\"" + pdf + "\" -"));
+	}
+
+	[Fact]
+	public void TextStamp_WhoseFileIsGone_IsReported_TheStampsAfterItAreStillOnThePage()
+	{
+		WriteStamps();
+		Settings<TextStampExTab>("Text Stamps", delegate(TextStampExTab tab)
+		{
+			foreach (string name in new[] { "approved", "draft" })
+			{
+				WhenShown<FormAddTextStamp>(delegate(FormAddTextStamp dlg)
+				{
+					Field<ComboBox>(dlg, "comboBoxStamps").SelectedItem = name + ".brx";
+					Field<ComboBox>(dlg, "comboBoxLayoutTab").SelectedIndex = 0;
+					Click(dlg, "buttonOK");
+				});
+				Click(tab, "buttonAdd");
+			}
+		});
+		File.Delete(Path.Combine(m_sDir, "approved.brx"));
+
+		string pdf = Convert();
+		Assert.Single(m_oMessages);
+		Assert.Contains("DRAFT", Tool("pdftotext", "\"" + pdf + "\" -"));
 	}
 
 	[Fact]
