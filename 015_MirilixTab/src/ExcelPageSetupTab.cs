@@ -818,7 +818,7 @@ namespace Mirilix.Tab
 				switch (comboBoxPageSetup.SelectedIndex) {
 					case 0: activeDoc.PageSetup.Initialize(activeDoc, pbPageSetupTypeEnu.pbNativePageSetup); break;
 					case 1: activeDoc.PageSetup.Initialize(activeDoc, pbPageSetupTypeEnu.pbCustomPageSetup); break;
-					case 2: activeDoc.PageSetup.Initialize(activeDoc, pbPageSetupTypeEnu.pbGlobalPageSetup); break;
+					default: activeDoc.PageSetup.InitalizeGlobal(activeDoc, ((PageSetupListItem)comboBoxPageSetup.SelectedItem).Name); break;
 				}
 			} else {
 				enable = true;
