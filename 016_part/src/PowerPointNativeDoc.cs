@@ -399,13 +399,14 @@ public class PowerPointNativeDoc : Mirilix.SDK.ANativeDoc
 	{
 		
 		AddToPubDocResultEnu iRtn = AddToPubDocResultEnu.pbAddToPubDocSuccessful;
+		PowerPointPageSetup oCurrentPageSetup = null;
 
 		try
 		{
 			PushbuttonPub.log.Begin("Mirilix.BelnoTia.PPTNativeDocPlotLayoutToPubDoc()");
 
 			PowerPointPageSetup oPageSetup = (PowerPointPageSetup)m_oPageSetup;
-			PowerPointPageSetup oCurrentPageSetup = new PowerPointPageSetup();
+			oCurrentPageSetup = new PowerPointPageSetup();
 
 
 
@@ -652,13 +653,6 @@ public class PowerPointNativeDoc : Mirilix.SDK.ANativeDoc
 				}
 			}
 
-			if (oCurrentPageSetup.IsInitiallized)
-			{
-				oCurrentPageSetup.Restore();
-				oCurrentPageSetup.SaveNativePageSetup(this, pJobOptions.Copy() /*No Save*/, true);
-				oCurrentPageSetup.RestorePrinter(this);
-			}
-
 			return iRtn;
 		}
 		catch (Exception pEx)
@@ -668,6 +662,19 @@ public class PowerPointNativeDoc : Mirilix.SDK.ANativeDoc
 		}
 		finally
 		{
+			try
+			{
+				if (oCurrentPageSetup != null && oCurrentPageSetup.IsInitiallized)
+				{
+					oCurrentPageSetup.Restore();
+					oCurrentPageSetup.SaveNativePageSetup(this, pJobOptions.Copy() /*No Save*/, true);
+					oCurrentPageSetup.RestorePrinter(this);
+				}
+			}
+			catch (Exception pEx)
+			{
+				PushbuttonPub.log.Err("", "", pEx);
+			}
 			PushbuttonPub.log.End();
 		}
 	}
