@@ -59,7 +59,7 @@ public class ProgressWindow : System.Windows.Forms.Form
 
         public static void SetCaption(string text)
         {
-            NRBForm.Text = text;
+            Text2 = text;
         }
 
 
@@ -73,7 +73,6 @@ public class ProgressWindow : System.Windows.Forms.Form
 
         public static void RequestClose()
         {
-            NRBForm.Close();
             requestClose = true;
         }
 
@@ -149,6 +148,11 @@ public class ProgressWindow : System.Windows.Forms.Form
             {
                 this.Close();
                 return;
+            }
+
+            if(this.Text != Text2)
+            {
+                this.Text = Text2;
             }
 
 			this.progressBar1.Value = this.progressBar1.Value + 1;
