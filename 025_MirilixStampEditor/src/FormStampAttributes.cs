@@ -340,8 +340,8 @@ namespace Mirilix.StampEditor
 	    {
 		    if (radioButtonPixels.Checked)
 		    {
-			    textBoxWidth.Text = _widthPts.ToString();
-			    textBoxHeight.Text = _heightPts.ToString();
+			    textBoxWidth.Text = _widthPts.ToString("R", FormStampEditor.NFI);
+			    textBoxHeight.Text = _heightPts.ToString("R", FormStampEditor.NFI);
 		    }
 	    }
 
@@ -352,8 +352,8 @@ namespace Mirilix.StampEditor
 	    {
 		    if (radioButtonInches.Checked)
 		    {
-			    textBoxWidth.Text = ((double) (_widthPts / 72)).ToString("0.00");
-			    textBoxHeight.Text = ((double) (_heightPts / 72)).ToString("0.00");
+			    textBoxWidth.Text = ((double) (_widthPts / 72)).ToString("0.00", FormStampEditor.NFI);
+			    textBoxHeight.Text = ((double) (_heightPts / 72)).ToString("0.00", FormStampEditor.NFI);
 		    }
 	    }
 
@@ -364,8 +364,8 @@ namespace Mirilix.StampEditor
 	    {
 		    if (radioButtonCm.Checked)
 		    {
-			    textBoxWidth.Text = ((double) (_widthPts / 72*2.54)).ToString("0.00");
-			    textBoxHeight.Text = ((double) (_heightPts / 72*2.54)).ToString("0.00");
+			    textBoxWidth.Text = ((double) (_widthPts / 72*2.54)).ToString("0.00", FormStampEditor.NFI);
+			    textBoxHeight.Text = ((double) (_heightPts / 72*2.54)).ToString("0.00", FormStampEditor.NFI);
 		    }
 	    }
 
