@@ -636,6 +636,12 @@ namespace Mirilix.Tab
 					break;
 				
 				case SwFileAttachTab.FileAttachmentMode.Model:
+					if (comboBoxModel.SelectedItem == null || comboBoxType.SelectedItem == null)
+					{
+						DialogResult = DialogResult.None;
+						PushbuttonPub.MsgBox(Handle, "SW_FILE_ATTACH_INVALID_SELECTION");
+						return;
+					}
 					mFile.Model = comboBoxModel.Text;
 					mFile.Configuration = comboBoxConfiguration.Text;
 					mFile.Path = ((DependancyItem)comboBoxModel.SelectedItem).Path;
@@ -689,7 +695,7 @@ namespace Mirilix.Tab
 		#region Registry
 		internal static string GetPreference(string key, string defaultValue)
 		{
-			string value = "";
+			string value = defaultValue;
 
 			RegistryKey Software = Registry.CurrentUser.OpenSubKey("Software\\Mirilix Software\\Pushbutton PDF\\SolidWorks");
 
