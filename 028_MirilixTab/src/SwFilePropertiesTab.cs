@@ -301,6 +301,7 @@ namespace Mirilix.Tab
 					table.Clear();				
 				this.suspendRunTimeEvents = true;
 				comboBoxConfiguration.SelectedIndex = 0;
+				configIndex = 0;
 				this.suspendRunTimeEvents = false;
 				ArrayList items = FormCustomizeFileProperties.LoadTemplate( path );
 				if( items == null )
