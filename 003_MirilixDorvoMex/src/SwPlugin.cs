@@ -563,7 +563,7 @@ namespace Mirilix.DorvoMex {
 				PushbuttonPub.log.Log("", "Configuration = " + sConfiguration);
 				PushbuttonPub.log.Log("", "Extension = " + pExtension);
 
-				string bALL3 = Path.GetDirectoryName(pPath) + "\\" + 
+				string sOutputPath = Path.GetDirectoryName(pPath) + "\\" + 
 					Path.GetFileNameWithoutExtension(pPath) +
 					" - " + sConfiguration + "." + pExtension;
 
@@ -588,7 +588,7 @@ namespace Mirilix.DorvoMex {
 				int lErrors = 0;
 				int lWarnings = 0;
 
-				m.SaveAs4(bALL3, 0, 0, ref lErrors, ref lWarnings);
+				m.SaveAs4(sOutputPath, 0, 0, ref lErrors, ref lWarnings);
 
 				m.ShowConfiguration2(sActiveConfiguration);
 
@@ -599,7 +599,7 @@ namespace Mirilix.DorvoMex {
 				if (lErrors != 0)
 				{
 					PushbuttonPub.log.Warn("", "ModelDoc2.SaveAs4 Error = " + lErrors);
-					bALL3 = "";
+					sOutputPath = "";
 				}
 
 				if (bAlreadyClosed)
@@ -621,7 +621,7 @@ namespace Mirilix.DorvoMex {
 				{
 				}
 
-				return bALL3;
+				return sOutputPath;
 			}
 			catch (Exception err)
 			{
@@ -1252,22 +1252,22 @@ namespace Mirilix.DorvoMex {
 
 			try
 			{
-				RegistryKey ftpo = Registry.CurrentUser.CreateSubKey(@"Software\Mirilix Software\Pushbutton PDF\SwFileProperties");
-				if (ftpo != null)
+				RegistryKey propertiesKey = Registry.CurrentUser.CreateSubKey(@"Software\Mirilix Software\Pushbutton PDF\SwFileProperties");
+				if (propertiesKey != null)
 				{
-					sDefaultTemplate = (string)ftpo.GetValue(KEY_DEFAULT_TEMPLATE, "");
-					sDrawingTemplate = (string)ftpo.GetValue(KEY_DRAWING_TEMPLATE, "");
-					sPartTemplate = (string)ftpo.GetValue(KEY_PART_TEMPLATE, "");
-					sAssemblyTemplate = (string)ftpo.GetValue(KEY_ASSEMBLY_TEMPLATE, "");
+					sDefaultTemplate = (string)propertiesKey.GetValue(KEY_DEFAULT_TEMPLATE, "");
+					sDrawingTemplate = (string)propertiesKey.GetValue(KEY_DRAWING_TEMPLATE, "");
+					sPartTemplate = (string)propertiesKey.GetValue(KEY_PART_TEMPLATE, "");
+					sAssemblyTemplate = (string)propertiesKey.GetValue(KEY_ASSEMBLY_TEMPLATE, "");
 
-					enableFileTearOffProperties = bool.Parse((string)ftpo.GetValue("EnableFileProperties", "False"));
-					enableTearOff = bool.Parse((string)ftpo.GetValue(KEY_ENABLE_GLOBAL_SETTINGS, "False"));
-					showOnNew = bool.Parse((string)ftpo.GetValue(KEY_SHOW_ON_NEW, "False"));
+					enableFileTearOffProperties = bool.Parse((string)propertiesKey.GetValue("EnableFileProperties", "False"));
+					enableTearOff = bool.Parse((string)propertiesKey.GetValue(KEY_ENABLE_GLOBAL_SETTINGS, "False"));
+					showOnNew = bool.Parse((string)propertiesKey.GetValue(KEY_SHOW_ON_NEW, "False"));
 
-					useSameTemplateForAll = bool.Parse((string)ftpo.GetValue(KEY_USE_SAME_TEMPLATE_FOR_ALL, "True"));
-					enableDrawingTemplate = bool.Parse((string)ftpo.GetValue(KEY_DRAWING_ENABLED, "False"));
-					enablePartTemplate = bool.Parse((string)ftpo.GetValue(KEY_PART_ENABLED, "False"));
-					enableAssemblyTemplate = bool.Parse((string)ftpo.GetValue(KEY_ASSEMBLY_ENABLED, "False"));
+					useSameTemplateForAll = bool.Parse((string)propertiesKey.GetValue(KEY_USE_SAME_TEMPLATE_FOR_ALL, "True"));
+					enableDrawingTemplate = bool.Parse((string)propertiesKey.GetValue(KEY_DRAWING_ENABLED, "False"));
+					enablePartTemplate = bool.Parse((string)propertiesKey.GetValue(KEY_PART_ENABLED, "False"));
+					enableAssemblyTemplate = bool.Parse((string)propertiesKey.GetValue(KEY_ASSEMBLY_ENABLED, "False"));
 				}
 			}
 			catch (Exception) 
