@@ -16,7 +16,7 @@ public class ProgressWindow : System.Windows.Forms.Form
 
         private static bool requestClose = false;
         private static IntPtr ownerHandle = (IntPtr)0;
-		private static string Text2 = "";
+		private static string captionText = "";
         private static Thread TheThread = new Thread(ThreadProc);
 
         static ProgressWindow()
@@ -40,7 +40,7 @@ public class ProgressWindow : System.Windows.Forms.Form
 
         public static void ShowProgress(string text, IntPtr hWnd)
         {
-            Text2 = text;
+            captionText = text;
             ownerHandle = hWnd;
 			NRBForm.progressBar1.Value = 0;
             requestClose = false;
@@ -59,13 +59,13 @@ public class ProgressWindow : System.Windows.Forms.Form
 
         public static void SetCaption(string text)
         {
-            Text2 = text;
+            captionText = text;
         }
 
 
         private static void ThreadProc()
         {
-            NRBForm.Text = Text2;
+            NRBForm.Text = captionText;
             NRBForm.timer1.Enabled = true;
             NRBForm.ShowDialog(new OwnerWindow(ownerHandle));
             NRBForm.timer1.Enabled = false;
@@ -150,9 +150,9 @@ public class ProgressWindow : System.Windows.Forms.Form
                 return;
             }
 
-            if(this.Text != Text2)
+            if(this.Text != captionText)
             {
-                this.Text = Text2;
+                this.Text = captionText;
             }
 
 			this.progressBar1.Value = this.progressBar1.Value + 1;
@@ -214,12 +214,12 @@ public class ProgressWindow : System.Windows.Forms.Form
 
                 string appName = args[0];
                 string friendlyAppName = args[1];
-                int plotLights = 0;
+                int productCode = 0;
                 int parentHwnd = 0;
 
                 try
                 {
-                    plotLights = Int32.Parse(args[2]);
+                    productCode = Int32.Parse(args[2]);
                 }
                 catch(Exception)
                 {
@@ -267,7 +267,7 @@ public class ProgressWindow : System.Windows.Forms.Form
                         key.Close();
                     }
 
-                    pbResult result = pb.CreateNativeApp(appName, plotLights);
+                    pbResult result = pb.CreateNativeApp(appName, productCode);
                     if(result != pbResult.pbSuccess)
                     {
                         pb.ReleaseNativeApp();
@@ -331,7 +331,7 @@ public class ProgressWindow : System.Windows.Forms.Form
                                 key.Flush();
 
                                 pubDoc.ClearAnnotations();
-                                pubDoc.SaveAs(0,plotLights,(string)inFilesArray[i], actualAppName);
+                                pubDoc.SaveAs(0,productCode,(string)inFilesArray[i], actualAppName);
 
                                 if(value != null)
                                 {
