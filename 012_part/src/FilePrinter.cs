@@ -325,11 +325,11 @@ public partial class FilePrinter
 		try 
 		{
 			//http://msdn.microsoft.com/library/default.asp?url=/library/en-us/shellcc/platform/Shell/programmersguide/wspr.asp
-			RegistryKey zkey2 = Registry.CurrentUser.OpenSubKey("Software\\Microsoft\\Windows NT\\CurrentVersion\\Windows", true);
+			RegistryKey windowsKey = Registry.CurrentUser.OpenSubKey("Software\\Microsoft\\Windows NT\\CurrentVersion\\Windows", true);
 
-			if (zkey2 != null) 
+			if (windowsKey != null) 
 			{
-				zkey2.SetValue("Device", defaultPrinter);
+				windowsKey.SetValue("Device", defaultPrinter);
 				
 			}
 			else 

@@ -408,10 +408,10 @@ public partial class MicroBrewForm : System.Windows.Forms.Form, IMessageFilter
 
 				if(fileType == null)
 				{
-					string col1Str = FilePrinter.NextPrinter;
-					if (col1Str != "Printer")
+					string nextPrinter = FilePrinter.NextPrinter;
+					if (nextPrinter != "Printer")
 					{
-						MicroBrewForm.fileQueue.Add(new QueueItem(filename,applinkname,col1Str));
+						MicroBrewForm.fileQueue.Add(new QueueItem(filename,applinkname,nextPrinter));
 					
 					}
 					else
