@@ -66,10 +66,10 @@ public class WordPageSetup : APageSetup {
          m_bIsInitialed = false;
          this.LoadGlobalPageSetups(pNativeDoc);
 
-			WordNativeDoc mapp = (WordNativeDoc)pNativeDoc;
+			WordNativeDoc wordDoc = (WordNativeDoc)pNativeDoc;
 			
          if (!bIsLoadDefault)
-            this.InitValuableProperties(mapp);
+            this.InitValuableProperties(wordDoc);
          
          //
          // get the physical media list from the printer
@@ -81,7 +81,7 @@ public class WordPageSetup : APageSetup {
          //
          // get the measure mode
          //
-         Word.WdMeasurementUnits unit = mapp.GetWordDocument().Application.Options.MeasurementUnit;
+         Word.WdMeasurementUnits unit = wordDoc.GetWordDocument().Application.Options.MeasurementUnit;
          switch(unit)
          {    
             case Word.WdMeasurementUnits.wdInches:
@@ -107,11 +107,11 @@ public class WordPageSetup : APageSetup {
          switch (m_epbPageSetupType)
          {
             case pbPageSetupTypeEnu.pbNativePageSetup:
-               m_bIsInitialed = ReadNativePageSetup(mapp, iSection);
+               m_bIsInitialed = ReadNativePageSetup(wordDoc, iSection);
                this.Set("UsePageSetup", "0");
                break;
             case pbPageSetupTypeEnu.pbCustomPageSetup:
-               m_bIsInitialed = InitCustomPageSetup(mapp);
+               m_bIsInitialed = InitCustomPageSetup(wordDoc);
                this.Set("UsePageSetup", "1");
                break;
             case pbPageSetupTypeEnu.pbGlobalPageSetup:
@@ -127,7 +127,7 @@ public class WordPageSetup : APageSetup {
                }
                else
                {
-                  m_bIsInitialed = this.ReadNativePageSetup(mapp, 1);
+                  m_bIsInitialed = this.ReadNativePageSetup(wordDoc, 1);
                   this.Set("UsePageSetup", "0");
                }
                break;
@@ -201,12 +201,12 @@ public class WordPageSetup : APageSetup {
    protected override bool Update(ANativeDoc pNativeDoc)
    {
       bool val = false;
-      WordNativeDoc mapp = (WordNativeDoc)pNativeDoc;
-      this.UsePageSetup(mapp);
+      WordNativeDoc wordDoc = (WordNativeDoc)pNativeDoc;
+      this.UsePageSetup(wordDoc);
       switch (m_epbPageSetupType)
       {
          case pbPageSetupTypeEnu.pbCustomPageSetup:
-            val = SaveCustomPageSetup(mapp);
+            val = SaveCustomPageSetup(wordDoc);
             break;
          case pbPageSetupTypeEnu.pbGlobalPageSetup:
             this.SetGlobalPageSetup(m_sCurrentPageSetup);
@@ -258,10 +258,10 @@ public class WordPageSetup : APageSetup {
    {
       if (doc != null)
       {
-         string[] plop = doc.GetNativeData("PltSel");
-         if (plop != null)
+         string[] plotSelection = doc.GetNativeData("PltSel");
+         if (plotSelection != null)
          {
-            string temp = plop[0];
+            string temp = plotSelection[0];
             this.Set("UsePageSetup", temp);
             if (temp == "0")
                m_epbPageSetupType = pbPageSetupTypeEnu.pbNativePageSetup;
@@ -269,9 +269,9 @@ public class WordPageSetup : APageSetup {
             {
                m_epbPageSetupType = pbPageSetupTypeEnu.pbGlobalPageSetup;
                string name = "Global";
-               if (plop.Length > 1)
+               if (plotSelection.Length > 1)
                {
-                  name = plop[1];
+                  name = plotSelection[1];
                }
                this.Set("GlobalPageSetupSelected", name);
             }
@@ -289,7 +289,7 @@ public class WordPageSetup : APageSetup {
    {
       if (doc != null)
       {
-         string[] plop = new string[2];
+         string[] plotSelection = new string[2];
          string temp = this.GetString("UsePageSetup");
          string name = this.GetString("GlobalPageSetupSelected");
          if (temp == "0")
@@ -298,9 +298,9 @@ public class WordPageSetup : APageSetup {
             m_epbPageSetupType = pbPageSetupTypeEnu.pbGlobalPageSetup;
          else
             m_epbPageSetupType = pbPageSetupTypeEnu.pbCustomPageSetup;
-         plop[0] = temp;
-         plop[1] = name;
-         doc.SetNativeData("PltSel", plop);
+         plotSelection[0] = temp;
+         plotSelection[1] = name;
+         doc.SetNativeData("PltSel", plotSelection);
       }
    }
 
