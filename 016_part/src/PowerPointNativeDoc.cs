@@ -1037,7 +1037,7 @@ public class PowerPointNativeDoc : Mirilix.SDK.ANativeDoc
 		xIn = xIn * 72.0;
 		yIn = yIn * 72.0;
 
-		PowerPointPageSetup opl = (PowerPointPageSetup)base.PageSetup;
+		PowerPointPageSetup pageSetup = (PowerPointPageSetup)base.PageSetup;
 
 		double wPPT = m_oPPTDoc.PageSetup.SlideWidth;
 		double hPPT = m_oPPTDoc.PageSetup.SlideHeight;
@@ -1047,11 +1047,11 @@ public class PowerPointNativeDoc : Mirilix.SDK.ANativeDoc
 			yIn = hPPT - yIn;
 		}
 
-		bool fitToPage = opl.GetInt("FitToPage") == 1 ? true : false;
+		bool fitToPage = pageSetup.GetInt("FitToPage") == 1 ? true : false;
 		double xBb;
 		double yBb;
 		int rotBb;
-		opl.GetPageSize(this, out xBb, out yBb, out rotBb);
+		pageSetup.GetPageSize(this, out xBb, out yBb, out rotBb);
 
 		//-------------------------------------------------------------
 		//figure out scaling factors
