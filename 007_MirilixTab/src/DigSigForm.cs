@@ -33,7 +33,7 @@ namespace Mirilix.Tab
 		private System.Windows.Forms.Button buttonOK;
 		private System.ComponentModel.Container components = null;
 
-		DigSig digig;
+		DigSig digSig;
 		Mirilix.SDK.APlugin PB;
 		Mirilix.SDK.Units m_units;
 		ResourceManager localResMgr;
@@ -81,22 +81,22 @@ namespace Mirilix.Tab
 				labelInchY2.Visible = false;
 			}
 			labelLayout.Text = PB.PageDescriptor + " Tab:";
-			this.digig = pDigSig;
+			this.digSig = pDigSig;
 			this.localResMgr = pResourceManager;
 			
-			textBoxTitle.Text = digig.Name;
-			textBoxDescription.Text = digig.Description;
+			textBoxTitle.Text = digSig.Name;
+			textBoxDescription.Text = digSig.Description;
 
 			textBoxX1.Attachment = m_units;
 			textBoxY1.Attachment = m_units;
 			textBoxX2.Attachment = m_units;
 			textBoxY2.Attachment = m_units;
 
-			this.textBoxX1.Text = digig.X1.ToString() + PB.DefaultUnit();
-			this.textBoxY1.Text = digig.Y1.ToString() + PB.DefaultUnit();
-			this.textBoxX2.Text = digig.X2.ToString() + PB.DefaultUnit();
-			this.textBoxY2.Text = digig.Y2.ToString() + PB.DefaultUnit();
-			this.comboBoxLayout.Text = digig.Layout;
+			this.textBoxX1.Text = digSig.X1.ToString() + PB.DefaultUnit();
+			this.textBoxY1.Text = digSig.Y1.ToString() + PB.DefaultUnit();
+			this.textBoxX2.Text = digSig.X2.ToString() + PB.DefaultUnit();
+			this.textBoxY2.Text = digSig.Y2.ToString() + PB.DefaultUnit();
+			this.comboBoxLayout.Text = digSig.Layout;
 			PB.OnTextFormat(textBoxX1);
 			PB.OnTextFormat(textBoxY1);
 			PB.OnTextFormat(textBoxX2);			
@@ -495,17 +495,17 @@ namespace Mirilix.Tab
 		}
 		private void UpdateDigSigInfo()
 		{
-			digig.Name = textBoxTitle.Text;
-			digig.Description = textBoxDescription.Text;
-			digig.X1 = (double)textBoxX1.Data;
-			digig.Y1 = (double)textBoxY1.Data;
-			digig.X2 = (double)textBoxX2.Data;
-			digig.Y2 = (double)textBoxY2.Data;
-			digig.Layout = comboBoxLayout.Text;
+			digSig.Name = textBoxTitle.Text;
+			digSig.Description = textBoxDescription.Text;
+			digSig.X1 = (double)textBoxX1.Data;
+			digSig.Y1 = (double)textBoxY1.Data;
+			digSig.X2 = (double)textBoxX2.Data;
+			digSig.Y2 = (double)textBoxY2.Data;
+			digSig.Layout = comboBoxLayout.Text;
 		}
 		public DigSig DigitalSignature
 		{
-			get	{	return digig;	}
+			get	{	return digSig;	}
 		}
 		private void buttonOK_KeyPress( object sender, System.Windows.Forms.KeyPressEventArgs e )
 		{
