@@ -984,22 +984,22 @@ namespace FTPClientApp
 			{
 				progressRect = (int)(longFilesSize*e.Panel.Width);
 				Rectangle r = e.Bounds;
-				SolidBrush redb = new SolidBrush(e.ForeColor);
+				SolidBrush barBrush = new SolidBrush(e.ForeColor);
 				r.Width = progressRect;
-				e.Graphics.FillRegion(redb, new Region(r));
+				e.Graphics.FillRegion(barBrush, new Region(r));
 				if((longFilesSize*100.0)!=0.0)
 				{
 					string str = ((int)(longFilesSize*100)).ToString() + "%";
-					SolidBrush blackb = new SolidBrush(Color.White);
+					SolidBrush textBrush = new SolidBrush(Color.White);
 
 					e.Graphics.DrawString(str,
 						e.Font,
-						blackb,
+						textBrush,
 						(float)r.Left,
 						(float)r.Top);
-					blackb.Dispose();
+					textBrush.Dispose();
 				}
-				redb.Dispose();
+				barBrush.Dispose();
 			}
 		}
 
