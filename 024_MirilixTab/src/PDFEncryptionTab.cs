@@ -14,7 +14,7 @@ namespace Mirilix.Tab
 	public class PDFEncryptionTab : ATabin
 	{
         private bool m_Start;
-        private bool m_EncryptForThipPeTools;
+        private bool m_bBatchRunning;
 
         private bool m_bLoading;
 
@@ -53,7 +53,7 @@ namespace Mirilix.Tab
 			Caption = "PDF Security";
 			HelpContextID = 480;
 			m_Start = true;
-			m_EncryptForThipPeTools = false;
+			m_bBatchRunning = false;
 		}
 		#region SDK Events
 		public override void LoadSettings()
@@ -858,7 +858,7 @@ namespace Mirilix.Tab
         public override void OnSaveAsEnd(string pPdfFileName)
         {
             //reset flag unless a batch is running
-            if (!m_EncryptForThipPeTools)
+            if (!m_bBatchRunning)
             {
                 m_Start = true;
             }
@@ -867,13 +867,13 @@ namespace Mirilix.Tab
         public override void OnBatchBegin()
         {
             // Ask only once for the whole batch
-            m_EncryptForThipPeTools = true;
+            m_bBatchRunning = true;
         }
 
         public override void OnBatchEnd()
         {
             //Clear batch flag and prompt at next Save As
-            m_EncryptForThipPeTools = false;
+            m_bBatchRunning = false;
             m_Start = true;
         }
        
