@@ -154,7 +154,7 @@ public class StampEditorTests
 		Assert.Contains("Width=\"141.73\" Height=\"70.87\"", brx);
 	}
 
-	// bottom.brx of the issue: one text "BOTTOM EDGE", Arial Bold 16, red, in a 140 x 24 box near the bottom edge
+	// bottom.brx: one text "BOTTOM EDGE", Arial Bold 16, red, in a 140 x 24 box near the bottom edge
 	static FormStampEditor OpenBottomEdge(string pFile)
 	{
 		File.WriteAllText(pFile, "<Stamp Name='bottom' Author='QA' Width='200' Height='100'><Object Index='1' Type='Text' Description='BOTTOM EDGE'"

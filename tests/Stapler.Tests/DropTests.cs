@@ -8,7 +8,7 @@ using Microsoft.Win32;
 using Xunit;
 using static FormTestHelpers;
 
-// The Stapler's other ways in (012, issue 15): dropped files by type, print-job messages, the Print Customizer.
+// The Stapler's other ways in (012): dropped files by type, print-job messages, the Print Customizer.
 public class DropTests
 {
 	public DropTests()
