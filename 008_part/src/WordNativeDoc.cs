@@ -260,13 +260,13 @@ public class WordNativeDoc : ANativeDoc
 					pProgressCallback.SetText("Plotting Range: " + wPageRange.ToString());
 					pProgressCallback.Increment(progressiveStep);
 					if (pProgressCallback.IsAborting)
-						return (AddToPubDocResultEnu)~0;
+						return AddToPubDocResultEnu.pbUserCancelled;
 				}
 
 				AddToPubDocResultEnu apResult = PlotSectionToPubDoc(pubDoc, key,
 					wPageRange, pJobOptions.Copy(), pSilent, pPlotByView, pXw);
 
-				if (apResult != (AddToPubDocResultEnu)0)
+				if (apResult != AddToPubDocResultEnu.pbAddToPubDocSuccessful)
 					return apResult;
 
 				if (pXw != null)
@@ -332,15 +332,15 @@ public class WordNativeDoc : ANativeDoc
 		catch (Exception caughtEx)
 		{
 			PushbuttonPub.log.Err("Mirilix.BbWordPlus.WordNativeDoc.PlotLayoutToPubDoc()", null, caughtEx);
-			return (AddToPubDocResultEnu)~1;
+			return AddToPubDocResultEnu.pbRuntimeError;
 		}
 
-		return (AddToPubDocResultEnu)0;
+		return AddToPubDocResultEnu.pbAddToPubDocSuccessful;
 	}
 
 	internal AddToPubDocResultEnu PlotSectionToPubDoc(PubDoc pubDoc, int pSectionNum, PageRange pRange, JobOpts pJobOptions, bool pSilent, bool pPlotByView, XmlTextWriter pXw)
 	{
-		AddToPubDocResultEnu functionReturnValue = (AddToPubDocResultEnu)0;
+		AddToPubDocResultEnu functionReturnValue = AddToPubDocResultEnu.pbAddToPubDocSuccessful;
 		Microsoft.Office.Interop.Word.WdAlertLevel displayAlerts;
 		WordPageSetup useDefaults = null, originalPageSetup = null;
 
@@ -384,7 +384,7 @@ public class WordNativeDoc : ANativeDoc
 
 						if( !useDefaults.IsInitiallized )
 						{
-							functionReturnValue = (AddToPubDocResultEnu)~4;
+							functionReturnValue = AddToPubDocResultEnu.pbNativePlotSettingsNotExist;
 							return functionReturnValue;
 						}
 					}
@@ -502,21 +502,21 @@ public class WordNativeDoc : ANativeDoc
 						{
 							PushbuttonPub.log.Err(null, "FAILED TO ADD PS TO PUB DOC = " + pRetStatus, null);
 
-							functionReturnValue = (AddToPubDocResultEnu)~11;
+							functionReturnValue = AddToPubDocResultEnu.pbAddPstoPubDocFailed;
 							return functionReturnValue;
 						}
 					}
 					catch (Exception ex)
 					{
 						PushbuttonPub.log.Err(null, null, ex);
-						functionReturnValue = (AddToPubDocResultEnu)~1;
+						functionReturnValue = AddToPubDocResultEnu.pbRuntimeError;
 						return functionReturnValue;
 					}
 				}
 				catch (Exception ex)
 				{
 					PushbuttonPub.log.Err(null, null, ex);
-					functionReturnValue = (AddToPubDocResultEnu)~1;
+					functionReturnValue = AddToPubDocResultEnu.pbRuntimeError;
 					return functionReturnValue;
 				}
 			}
@@ -537,7 +537,7 @@ public class WordNativeDoc : ANativeDoc
 			PushbuttonPub.log.End(((int)functionReturnValue).ToString() + " : " + functionReturnValue.ToString());
 			PushbuttonPub.log.Log("", "");
 		}
-		return (AddToPubDocResultEnu)0;
+		return AddToPubDocResultEnu.pbAddToPubDocSuccessful;
 	}
 
 
