@@ -650,7 +650,7 @@ public class WordPlugin : Pdf.APlugin
 		m_progress = progress;
 		Form progressWindow = (Form)m_progress;
 		MethodInvoker method = new MethodInvoker(DoProcessPrintSheets);
-		progressWindow.Invoke((Delegate)method);
+		progressWindow.Invoke(method);
 		return (plotResult);
 	} // StartPlotProgress
 
