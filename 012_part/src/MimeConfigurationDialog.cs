@@ -463,7 +463,6 @@ private MimeTypeDialog NewMimeDlg;
       {
         currList.Items.Clear();
         varListView.Load(rootRegKey, editable);
-        varListView.Parent = varListView.Parent;
 
         FileTypeItem var = null;
         foreach(string varKey in varListView.GetEntryNames())
@@ -862,6 +861,10 @@ private MimeTypeDialog NewMimeDlg;
         }
         ((FileTypeItem)variables[var]).AddExtension(mapKey);
       }
+
+      // the reloaded tables drop again what the parent list holds
+      if(_parentLV != null)
+        doParentCleanup(_parentLV);
     }
 
 		/// <summary>
