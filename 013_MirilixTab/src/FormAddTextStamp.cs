@@ -682,12 +682,6 @@ namespace Mirilix.Tab
 				numericUpDownOpacity.Value = m_stamp.Opacity;
 				numericUpDownScale.Value = m_stamp.Scale;
 
-				if(m_stamp.Path != "")
-				{
-					m_TemplateFolder = System.IO.Path.GetDirectoryName(m_stamp.Path);
-
-				}
-
 				int iRot = m_stamp.Rotation;
 				if(iRot>180)iRot-=360;
 				numericUpDownRotate.Value = iRot;
