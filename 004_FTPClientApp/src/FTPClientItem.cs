@@ -14,7 +14,8 @@ namespace FTPClientApp
 		FTPClient mFTPClient;
 		string mItemData, mName, mName2;
 		bool mDir;
-		int mCount, mSize;
+		int mCount;
+		long mSize;
 		string mAttrib, mUser, mGroup;
 		DateTime mDTStamp;
 		string dirpath;
@@ -145,7 +146,7 @@ namespace FTPClientApp
 						break;
 					case 4:
 						string pStr=mItemData.Substring(pStart, pEnd-pStart);
-						int pSaveCount=mSize;
+						long pSaveCount=mSize;
 						if (this.SetSize(pStr))
 						{
 							mType=0;
@@ -348,7 +349,7 @@ namespace FTPClientApp
 		{
 			try
 			{
-				mSize=Int32.Parse(pSize);
+				mSize=Int64.Parse(pSize);
 				return true;
 			}
 			catch (Exception)
@@ -456,7 +457,7 @@ namespace FTPClientApp
 		{
 			get{return this.mCount;}
 		}
-		public int Size
+		public long Size
 		{
 			get{return this.mSize;}
 		}

@@ -191,13 +191,14 @@ namespace FTPClient.Tests
 		[Theory]
 		[InlineData("-rw-r--r--   1 owner    staff        2048 Dec 11 01:44 report.pdf", "report.pdf", false, 2048, "owner", "staff")]
 		[InlineData("-rw-r--r--   1 1000     1000         4096 Jan  2  2024 data.bin", "data.bin", false, 4096, "1000", "1000")]
+		[InlineData("-rw-r--r--   1 owner    staff  3221225472 Jan  2  2024 disk.iso", "disk.iso", false, 3221225472L, "owner", "staff")]
 		[InlineData("-rw-rw-rw-   1 owner         512 Mar 14 09:30 nogroup.txt", "nogroup.txt", false, 512, "owner", "")]
 		[InlineData("d [RWCEAFMS] supervisor        512 Jan 16 18:53 login", "login", true, 512, "supervisor", null)]
 		[InlineData("drwxrwxr-x               folder        2 May 10  1996 network", "network", true, 2, null, null)]
 		[InlineData("05-24-07  01:25PM       <DIR>          Projects", "Projects", true, 0, null, null)]
 		[InlineData("05-24-07  01:25PM                12345 read me.txt", "read me.txt", false, 12345, null, null)]
 		[InlineData("lrwxrwxrwx   1 owner    staff          11 Dec 11 01:44 latest -> releases/42", "latest", true, 11, "owner", "staff")]
-		public void StringsToItems_ParsesListingFormats(string pLine, string pName, bool pDir, int pSize, string pUser, string pGroup)
+		public void StringsToItems_ParsesListingFormats(string pLine, string pName, bool pDir, long pSize, string pUser, string pGroup)
 		{
 			FTPClientItem[] items = FTPClientItem.StringsToItems(new string[] { pLine, "short line" }, new Mirilix.Utilities.FTPClient("127.0.0.1", 21));
 
