@@ -35,8 +35,8 @@ public class PrintInfoTests : ScratchFolder
         Assert.Equal("Letter", letter.ToString());
         Assert.Equal("Card", card.ToString());
         Assert.Equal(2, card.paperNum());
-        Assert.Equal(1016u, card.size().height()); // tenths of a millimetre: 4 x 6 in
-        Assert.Equal(1524u, card.size().width());
+        Assert.Equal(1016u, card.size().width()); // tenths of a millimetre: 4 x 6 in
+        Assert.Equal(1524u, card.size().height());
         Assert.Null(card.next());
     }
 
@@ -53,8 +53,8 @@ public class PrintInfoTests : ScratchFolder
         Assert.True(dc.EndPage());
         dc.EndDoc();
 
-        Assert.Equal(3600u, dc.pixelSize().height()); // x: 6 in at 600 dpi
-        Assert.Equal(2400u, dc.pixelSize().width());
+        Assert.Equal(3600u, dc.pixelSize().width()); // 6 in at 600 dpi
+        Assert.Equal(2400u, dc.pixelSize().height());
         string ps = File.ReadAllText(Path.Combine(PrinterDir, "PrintUtil.ps"));
         Assert.Contains("%%BoundingBox: 0 0 432 288", ps);
         Assert.Contains("/NumCopies 2 /Collate true", ps);

@@ -70,12 +70,12 @@ namespace PrintUtil {
 
         public uint height()
         {
-            return _x;
+            return _y;
         }
 
         public uint width()
         {
-            return _y;
+            return _x;
         }
     }
 
