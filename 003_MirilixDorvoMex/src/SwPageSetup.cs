@@ -106,8 +106,8 @@ namespace Mirilix.DorvoMex
 				if (docType == 3)
 				{
 					propValue = (double[])((ISheet)((IDrawingDoc)((DrawingDoc)swDoc)).GetCurrentSheet()).GetProperties();
-					width = (float)(propValue[5] * 39.370079);
-					height = (float)(propValue[6] * 39.370079);
+					width = (float)(propValue[5] * 2834.6456879999996);
+					height = (float)(propValue[6] * 2834.6456879999996);
 				}
 				else
 				{
@@ -511,11 +511,11 @@ namespace Mirilix.DorvoMex
 				this.m_iOrigPaperWidth = pageSetup.PrinterPaperWidth;
 				if (this.m_iOrigPaperLength <= this.m_iOrigPaperWidth)
 				{
-					this.Set("PageOrientation", 0);
+					this.Set("PageOrientation", 2);
 				}
 				else
 				{
-					this.Set("PageOrientation", 2);
+					this.Set("PageOrientation", 1);
 				}
 				this.Set("UseScaleToFit", pageSetup.ScaleToFit);
 				this.Set("DrawingScale", pageSetup.Scale2);

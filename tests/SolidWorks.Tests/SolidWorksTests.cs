@@ -207,6 +207,20 @@ public class SolidWorksTests : ScratchFolder
 		Assert.True(File.Exists(saved));
 	}
 
+	// the drawing's own page setup: the stand-in's letter paper (longer than wide) stands portrait, the sheet's size is in points
+	[Fact]
+	public void NativePageSetup_PaperLongerThanWideIsPortrait_SheetSizeInPoints()
+	{
+		SwNativeDoc doc;
+		PushbuttonPub pub = Open(out doc);
+		SwPageSetup ps = (SwPageSetup)doc.PageSetup;
+		System.Drawing.SizeF size = ps.GetNativePageSize(doc);
+		pub.ReleaseNativeApp();
+
+		Assert.Equal(1, ps.GetInt(SwPageSetup.PAGE_ORIENTATION));
+		Assert.Equal(1190.55, size.Width, 2);	// the Front sheet, 420 x 297 mm
+		Assert.Equal(841.89, size.Height, 2);
+	}
 	[Fact]
 	public void BatchExporter_ConvertsTheDrawing_AllSheets()
 	{
