@@ -116,6 +116,7 @@ public class StaplerTests
 	[InlineData("\"C:\\a b=c.ps\"", Token.SCANLiteral, "C:\\a b=c.ps")]
 	[InlineData("\"\"", Token.SCANLiteral, "")]
 	[InlineData("a#b(1).ps", Token.SCANLiteral, "a#b(1).ps")]
+	[InlineData("hello.ps", Token.SCANLiteral, "hello.ps")]
 	[InlineData("\"open", Token.SCANError, "\"o")]
 	public void Tokenizer_ReadsEachKeywordFlagAndString(string input, int type, string text)
 	{
