@@ -165,4 +165,21 @@ public class ExcelTests : ScratchFolder
 		Assert.True(File.Exists(Path.Combine(m_sDir, "Excel.plugin.xml")));
 		Assert.Contains("419.53 x 595.28 pts", Tool("pdfinfo", "\"" + Convert(reopened, 1) + "\""));
 	}
+
+	// a config folder that cannot be made: the global file is written to the default folder instead
+	[Fact]
+	public void GlobalPageSetups_ConfigFolderCannotBeMade_AreSavedInTheDefaultFolder()
+	{
+		using (RegistryKey key = Registry.CurrentUser.CreateSubKey(PAGESETUP_KEY))
+			key.SetValue("ConfigFolder", Path.Combine(Write("NotAFolder", ""), "PageSetup"));
+		string fallback = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData), "Mirilix Software", "Pushbutton PDF", "PageSetup", "Excel.plugin.xml");
+		Directory.CreateDirectory(Path.GetDirectoryName(fallback));
+		File.Delete(fallback);
+
+		ExcelDocument doc = Open(Rows(1));
+		Assert.True(doc.PageSetup.InitalizeGlobal(doc, "Global"));
+
+		Assert.True(File.Exists(fallback));
+		File.Delete(fallback);
+	}
 }

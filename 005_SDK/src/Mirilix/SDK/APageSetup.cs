@@ -651,7 +651,7 @@ namespace Mirilix.SDK
 				string path			= GetGlobalXmlPath();
 				string appName		= GetAppName(pNativeDoc);
 
-				if (!IsGlobalWritable(appName))
+				if (BBFileAccess.GetFileAccess(path) != BBFileAccessEnum.FullControl)
 				{
 					PushbuttonPub.log.Debug(StringDecoder.Decode("\u001B\n;=?\t?./*t\t;,?\u001D658;6\n;=?\t?./*)rs"),SdkRes.APageSetup_87);
 					return false;
