@@ -953,7 +953,7 @@ namespace Mirilix.Tab
 							}
 							break;
 						case ((int)pbPageSettingsPlotSizeEnu.CUSTOM): // custom size in inches
-							comboBoxPaperSize.SelectedIndex = 1;
+							comboBoxPaperSize.SelectedIndex = 0;
 							textBoxWidth.Text = (((DataHash)oPageSetup).GetDouble(PAPER_WIDTH) / 72).ToString();
 							m_oPlugin.OnTextFormat(textBoxWidth);
 							textBoxHeight.Text = (((DataHash)oPageSetup).GetDouble(PAPER_HEIGHT) / 72).ToString();

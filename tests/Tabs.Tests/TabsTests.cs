@@ -315,6 +315,28 @@ public class TabsTests : ScratchFolder
 		Assert.Contains("size:  841.89 x 595.28", ConvertAndGetPageSizes());
 	}
 
+	// a custom paper size (the tab has no entry for it) is not shown, nor saved, as the first named paper
+	[Fact]
+	public void ExcelSettings_CustomPaperSize_IsNotTakenForTheFirstNamedPaper()
+	{
+		Excel.Application app = new Excel.ApplicationClass();
+		Bind("Excel", app, "ExcelPlugin, Mirilix.SyneZa", "Mirilix.Tab.ExcelPageSetupTab, Mirilix.Tab.ExcelPageSetup");
+		string book = Path.Combine(m_sDir, "Sales.xls");
+		File.WriteAllLines(book, new string[] { "[North]", "North 12" });
+		object m = Type.Missing;
+		app.Workbooks.Open(book, m, m, m, m, m, m, m, m, m, m, m, m, m, m);
+		ANativeDoc doc = m_oPub.Plugin.GetActiveDoc();
+		Assert.True(doc.PageSetup.Initialize(doc, pbPageSetupTypeEnu.pbCustomPageSetup));
+		doc.PageSetup.Set("PlotSizeType", "2");
+		Assert.True(doc.PageSetup.Update(doc, "Custom"));
+
+		Settings<ExcelPageSetupTab>(delegate { m_oPub.GUI.ShowSettings(0); }, delegate(ExcelPageSetupTab tab)
+		{
+			Assert.Equal("Default", Field<ComboBox>(tab, "comboBoxPaperSize").Text);
+		}, true);
+		Assert.NotEqual(1, m_oPub.Plugin.GetActiveDoc().PageSetup.GetInt("PlotSizeType"));
+	}
+
 	[Fact]
 	public void UnitHandlingUpDown_ParsesAnyUnitAndShowsItsOwn()
 	{
