@@ -115,6 +115,7 @@ public partial class MicroBrewForm : System.Windows.Forms.Form, IMessageFilter
 	{
 		get 
 		{
+			if (InvokeRequired) return (bool)Invoke(new Func<bool>(delegate { return FormVisible; }));
 			if (!Visible || checkBox1.CheckState != CheckState.Checked) 
 			{  return false; }
 			return true;
@@ -1169,6 +1170,7 @@ public partial class MicroBrewForm : System.Windows.Forms.Form, IMessageFilter
 	}
 	private bool ExtCheckShow (string filename)
 	{
+		if (InvokeRequired) return (bool)Invoke(new Func<string, bool>(ExtCheckShow), filename);
 		bool opt;
 		AppConfig.AppSettings.GetIntParm("UnknownExtentionError", out opt, true);
 		if(opt)
@@ -1234,12 +1236,12 @@ public partial class MicroBrewForm : System.Windows.Forms.Form, IMessageFilter
 									fileResult);
 
 								// Pass the command to the parser to carry out the commands.
-								this.config.RunScript(sbBrewit.ToString());
+								this.Invoke(new Action<string>(this.config.RunScript), sbBrewit.ToString());
 							}
 
 							// brew after all files go through/ if multiple conversions
 							if(!(this.FormVisible))
-							{ config.RunScript("brew"); }
+							{ this.Invoke(new Action<string>(config.RunScript), "brew"); }
 						}
 						else if(fileType != null)
 						{
@@ -1254,7 +1256,7 @@ public partial class MicroBrewForm : System.Windows.Forms.Form, IMessageFilter
 
 							string text = sbBrewit.ToString();
 							// Pass the command to the parser to carry out the commands.
-							this.config.RunScript(text);
+							this.Invoke(new Action<string>(this.config.RunScript), text);
 						}
 						else
 						{
@@ -2044,6 +2046,7 @@ public partial class MicroBrewForm : System.Windows.Forms.Form, IMessageFilter
 
 	private void DisplayError(String pString)
 	{
+		if (InvokeRequired) { Invoke(new Action<string>(DisplayError), pString); return; }
 		this.Display("Error: "+pString);
 		bool dispDialog;
 		AppConfig.AppSettings.GetIntParm("ErrorPopups", out dispDialog, true);
