@@ -221,6 +221,7 @@ public class SolidWorksTests : ScratchFolder
 		Assert.Equal(1190.55, size.Width, 2);	// the Front sheet, 420 x 297 mm
 		Assert.Equal(841.89, size.Height, 2);
 	}
+
 	[Fact]
 	public void BatchExporter_ConvertsTheDrawing_AllSheets()
 	{

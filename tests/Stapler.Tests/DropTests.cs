@@ -49,17 +49,23 @@ public class DropTests
 		File.WriteAllText(dwf, "(DWF V00.55)");
 		string ps = StaplerTests.Ps("drop-b.ps", "B1");
 		Control.CheckForIllegalCrossThreadCalls = true;	// the worker hands the form's work to the form's thread
-		using (var form = ShownForm())
+		try
 		{
-			Call(form, "addDragDropNames", (object)new[] { dwf, ps });
-			for (int i = 0; i < 300 && MicroBrewForm.fileQueue.Count() < 2; i++) { Application.DoEvents(); Thread.Sleep(100); }
+			using (var form = ShownForm())
+			{
+				Call(form, "addDragDropNames", (object)new[] { dwf, ps });
+				for (int i = 0; i < 300 && MicroBrewForm.fileQueue.Count() < 2; i++) { Application.DoEvents(); Thread.Sleep(100); }
 
-			Assert.Equal(2, MicroBrewForm.fileQueue.Count());
-			Assert.EndsWith("plan_1_0.ps", MicroBrewForm.fileQueue.FileNameOf(0));
-			Assert.Equal("GhostScript", MicroBrewForm.fileQueue.ApplinknameOf(1));
-			Assert.EndsWith("plan_1_0.ps", Field<TextBox>(form, "destinationFileBox").Text);
+				Assert.Equal(2, MicroBrewForm.fileQueue.Count());
+				Assert.EndsWith("plan_1_0.ps", MicroBrewForm.fileQueue.FileNameOf(0));
+				Assert.Equal("GhostScript", MicroBrewForm.fileQueue.ApplinknameOf(1));
+				Assert.EndsWith("plan_1_0.ps", Field<TextBox>(form, "destinationFileBox").Text);
+			}
 		}
-		Control.CheckForIllegalCrossThreadCalls = false;
+		finally
+		{
+			Control.CheckForIllegalCrossThreadCalls = false;
+		}
 	}
 
 	// Drops the file on the shown Stapler and runs its message loop until a job is queued (or 30 s pass).
